@@ -1,0 +1,33 @@
+using MainApplication.Views.Game.PizzaCooking;
+using UnityEngine;
+
+namespace MainApplication.Models.Pool
+{
+    /// <summary>
+    /// Pools pizza component views under the pool's parent transform.
+    /// </summary>
+    public class ComponentsPizzaPool : BasePool<ComponentPizza>
+    {
+        public ComponentsPizzaPool(GameObject prefab, RectTransform parent, int defaultCount) : base(prefab,
+            parent,
+            defaultCount)
+        {
+        }
+
+        public override void SetParrent(ComponentPizza tempT)
+        {
+            // Passing false keeps local layout values instead of preserving the world position.
+            tempT.transform.SetParent(PoolRectTransform, false);
+        }
+
+        protected override void SetActive(ComponentPizza tempT, bool active)
+        {
+            tempT.gameObject.SetActive(active);
+        }
+
+        protected override void SetClear(ComponentPizza tempT)
+        {
+            tempT.Clear();
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using MainApplication.Views;
+using UnityEngine;
+
+namespace MainApplication.Models.Pool
+{
+    /// <summary>
+    /// Pools effect views under the pool's parent transform.
+    /// </summary>
+    public class EffectsPool : BasePool<Views.Effects>
+    {
+        public EffectsPool(GameObject prefab, RectTransform parent, int defaultCount) : base(prefab,
+                                                                                               parent,
+                                                                                               defaultCount)
+        {
+            
+        }
+        
+        public override void SetParrent(Effects tempT)
+        {
+            // Passing false keeps local layout values instead of preserving the world position.
+            tempT.transform.SetParent(PoolRectTransform, false);
+        }
+
+        protected override void SetActive(Effects tempT, bool active)
+        {
+            tempT.gameObject.SetActive(active);
+        }
+
+        protected override void SetClear(Effects tempT)
+        {
+            tempT.Clear();
+        }
+    }
+}

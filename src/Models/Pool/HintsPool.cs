@@ -1,0 +1,34 @@
+using MainApplication.Views.Dialogs.Bonus;
+using UnityEngine;
+
+namespace MainApplication.Models.Pool
+{
+    /// <summary>
+    /// Pools hints, reparenting through their own RectTransform.
+    /// </summary>
+    public class HintsPool : BasePool<Hint>
+    {
+        public HintsPool(GameObject prefab, RectTransform parent, int defaultCount) : base(prefab,
+                                                                                           parent,
+                                                                                           defaultCount)
+        {
+        }
+        
+        public override void SetParrent(Hint tempT)
+        {
+            // Moves HintRectTransform rather than the component's transform, and passing false
+            // keeps its local layout.
+            tempT.HintRectTransform.SetParent(PoolRectTransform, false);
+        }
+
+        protected override void SetActive(Hint tempT, bool active)
+        {
+            tempT.gameObject.SetActive(active);
+        }
+
+        protected override void SetClear(Hint tempT)
+        {
+            tempT.Clear();
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using MainApplication.Views;
+using UnityEngine;
+
+namespace MainApplication.Models.Pool
+{
+    /// <summary>
+    /// Pools sound objects under the pool's parent transform.
+    /// </summary>
+    public class SoundsPool : BasePool<Sound>
+    {
+        public SoundsPool(GameObject prefab, RectTransform parent, int defaultCount) : base(prefab,
+                                                                                           parent,
+                                                                                           defaultCount)
+        {
+        }
+
+        public override void SetParrent(Sound tempT)
+        {
+            // Passing false keeps local values instead of preserving the world position.
+            tempT.transform.SetParent(PoolRectTransform, false);
+        }
+
+        protected override void SetActive(Sound tempT, bool active)
+        {
+            tempT.gameObject.SetActive(active);
+        }
+
+        protected override void SetClear(Sound tempT)
+        {
+            tempT.Clear();
+        }
+    }
+}

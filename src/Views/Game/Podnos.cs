@@ -1,0 +1,702 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using DG.Tweening;
+using MainApplication.Controllers;
+using MainApplication.Models;
+using MainApplication.Models.Interfaces;
+using MainApplication.Models.PizzaCooking;
+using MainApplication.Models.Sounds;
+using MainApplication.Models.Singletons;
+using Sirenix.OdinInspector;
+using UnityEngine;
+using Object = UnityEngine.Object;
+using Random = System.Random;
+
+namespace MainApplication.Views.Game
+{
+    public class Podnos : MonoBehaviour, IInitialized
+    {
+        // ReSharper disable InconsistentNaming
+        [Required] public TablePanel TablePanel;
+        [Required] public RectTransform RecruitedPanelRectTransform;
+        [Required] public List<RectTransform> AdditionalsRectTransforms;
+
+        [Required] public List<CanvasGroup> AdditionalsCanvasGroups;
+
+        // ReSharper restore InconsistentNaming
+        [Required] public BoardWithRope BoardWithRope;
+        [Required] public PoolController PoolController;
+        [Required] public GameController GameController;
+        [Required] public Alphabet Alphabet;
+
+        [BoxGroup("Settings")] public float SpacingRecruited;
+        [BoxGroup("Settings")] public float SpacingWidthTablePercent;
+        [BoxGroup("Settings")] public float SpacingHeightTablePercent;
+        [BoxGroup("Settings")] public float PreferableSize;
+        [BoxGroup("Settings")] public int[] NumberColumnsDependingOnWords;
+        [BoxGroup("Settings")] public float PreferableSizeRecruited;
+        [BoxGroup("Settings")] public int MaxCountWordsSkipLetters;
+
+        [Required, SceneObjectsOnly] public PepperView PepperView;
+        [Required, SceneObjectsOnly] public Notebook Notebook;
+        [Required, SceneObjectsOnly] public TutorialPizzaLetters TutorialPizzaLetters;
+        [Required, SceneObjectsOnly] public TutorialHint TutorialHint;
+
+        public float TimeSkip;
+        private List<string> _words;
+        private int _maxLengthWords;
+        private Pizza _pizza;
+        private GameWords _gameWords;
+        private float _spacingWidthTable;
+        private float _spacingHeightTable;
+        private float _barrier;
+        private int _currentAdditionalIndex;
+        private DateTime _startLevelDateTime;
+        private DateTime _foundWordDateTime;
+        private bool _inscriptionTaskOne;
+        private bool _activityTaskThree;
+
+        [Required, SceneObjectsOnly] public Inscriptions Inscriptions;
+        [BoxGroup("Settings")] public int InscriptionSimpleSeconds;
+        [BoxGroup("Settings")] public int InscriptionsEpicSeconds;
+        [BoxGroup("Settings")] public int InscriptionsEpicPauseSeconds;
+        [BoxGroup("Settings")] public int InscriptionsSimplePauseSeconds;
+        [BoxGroup("Settings")] public int InscriptionBlunt;
+
+        public bool BlockHintAndSkip { get; private set; }
+        private readonly List<BoxLetter> _recruitedWrapLettersViews = new List<BoxLetter>();
+        private readonly List<BoxLetter> _tableWrapLettersView = new List<BoxLetter>();
+        private readonly List<BoxLetter> _tablePreviousWrapLettersView = new List<BoxLetter>();
+        private SoundsController _soundsController;
+        private bool _soundCell;
+        private string _boardWithRopeNotWord;
+        private readonly Random _random = new Random(3);
+        private readonly List<SoundType> _soundsLetterEnter = new List<SoundType>()
+        {
+            SoundType.SfxLetterEnter1,
+            SoundType.SfxLetterEnter2,
+            SoundType.SfxLetterEnter3,
+            SoundType.SfxLetterEnter4,
+            SoundType.SfxLetterEnter5,
+            SoundType.SfxLetterEnter6,
+            SoundType.SfxLetterEnter7
+        };
+
+        [HideInEditorMode] public readonly List<int> OpensWords = new List<int>();
+        [HideInEditorMode] public readonly List<int> HintOpens = new List<int>();
+        private bool _boardLenghtActivity;
+
+        public void SetPizza(Pizza pizza)
+        {
+            _pizza = pizza;
+        }
+
+        /// <summary>
+        /// Очищаем предыдущие прислоенные элементы
+        /// </summary>
+        private void ClearPrevious()
+        {
+            if (_tablePreviousWrapLettersView.Count > 0)
+            {
+                foreach (var _ in _tablePreviousWrapLettersView)
+                {
+                    PoolController.BoxLettersPool.Push(_);
+                }
+
+                _tablePreviousWrapLettersView.Clear();
+            }
+        }
+
+        public void Back()
+        {
+            ClearPrevious();
+        }
+
+        public void SetWords(List<string> words, List<int> hintOpens = null, List<int> numbersWords = null)
+        {
+            _startLevelDateTime = DateTime.Now;
+            _foundWordDateTime = DateTime.Now;
+            _inscriptionTaskOne = true;
+            _words = words;
+            _maxLengthWords = _words.Max(word => word.Length);
+            _activityTaskThree = _words.Count(word => word.Length == _maxLengthWords) == 1;
+            var countColumn = CountColumn();
+            var maxLength = MaxLength(countColumn);
+            _barrier = PreferableSize;
+            _spacingWidthTable = PreferableSize * SpacingWidthTablePercent;
+            _spacingHeightTable = PreferableSize * SpacingHeightTablePercent;
+            var spacingDistanceWidth = (maxLength - 1) * _spacingWidthTable + (countColumn - 1) * PreferableSize +
+                                       (countColumn - 1) * _spacingWidthTable * 2;
+            var requiredWidth = maxLength * PreferableSize + spacingDistanceWidth;
+
+            float size;
+            var currentPanelElementsRectTransform = TablePanel.CurrentPanelElementsRectTransform;
+            var panelWidth = currentPanelElementsRectTransform.rect.width;
+            var panelHeight = currentPanelElementsRectTransform.rect.height;
+            if (requiredWidth <= panelWidth)
+            {
+                size = PreferableSize;
+            }
+            else
+            {
+                var allSpacing = panelWidth * SpacingWidthTablePercent;
+                _spacingWidthTable = allSpacing / (maxLength + countColumn);
+                size = (panelWidth - allSpacing) / (maxLength + countColumn);
+                _barrier = size;
+                spacingDistanceWidth = (maxLength - 1) * _spacingWidthTable + (countColumn - 1) * _barrier +
+                                       (countColumn - 1) * _spacingWidthTable * 2;
+                requiredWidth = maxLength * size + spacingDistanceWidth;
+            }
+
+            var maxLengthColumn = MaxLengthColumn(countColumn);
+            _spacingHeightTable = ((panelHeight) - (maxLengthColumn * size)) / (maxLengthColumn) - 1;
+            if (_spacingHeightTable > size * SpacingHeightTablePercent)
+            {
+                _spacingHeightTable = size * SpacingHeightTablePercent;
+            }
+
+            var spacingDistanceHeight = (maxLengthColumn - 1) * _spacingHeightTable;
+            var requiredHeight = maxLengthColumn * size + spacingDistanceHeight;
+            if (requiredHeight > panelHeight)
+            {
+                spacingDistanceHeight = panelHeight * SpacingHeightTablePercent;
+                _spacingHeightTable = spacingDistanceHeight / (maxLengthColumn - 1);
+                size = (panelHeight - spacingDistanceHeight) / maxLengthColumn;
+                requiredHeight = maxLengthColumn * size + spacingDistanceHeight;
+                requiredWidth = maxLength * size + spacingDistanceWidth;
+            }
+
+            BlockHintAndSkip = false;
+            if (numbersWords != null)
+                OpensWords.AddRange(numbersWords);
+            if (hintOpens != null)
+                HintOpens.AddRange(hintOpens);
+            var positions = PositionsWrapsLitters(countColumn, maxLengthColumn, size, requiredHeight, requiredWidth);
+            var iter = 0;
+            var wordIndex = 0;
+            var numbersWordIndex = 0;
+            var globalLetterIndex = 0;
+            var hintIndex = 0;
+            for (var i = 0; i < _words.Count; i++)
+            {
+                var openWord = false;
+                if (numbersWords != null && numbersWords.Count > numbersWordIndex && numbersWords[numbersWordIndex] == i)
+                {
+                    numbersWordIndex++;
+                    openWord = true;
+                }
+
+                var word = words[i];
+                var chars = word.ToCharArray();
+                for (int j = 0; j < chars.Length; j++)
+                {
+                    // ставим буквы
+                    var letterChar = word[j];
+                    var letter = PoolController.BoxLettersPool.Pop();
+                    letter.Character = letterChar;
+                    letter.SetChar(letterChar);
+                    
+                    letter.SetSprite(Alphabet.ReturnSpriteRus(letterChar));
+                    letter.BoxLetterRectTransform.SetParent(currentPanelElementsRectTransform);
+                    letter.SizeDelta = new Vector2(size, size);
+                    if (j == 0)
+                    {
+                        letter.FirstLetter = true;
+                    }
+
+                    if (iter < positions.Count)
+                    {
+                        letter.BoxLetterRectTransform.anchoredPosition = positions[iter];
+                        iter++;
+                    }
+
+                    if (openWord)
+                    {
+                        var letterPrefabCharacter = PoolController.BoxLettersPool.Pop();
+                        letterPrefabCharacter.Character = letterChar;
+                        letterPrefabCharacter.SetChar(letterChar);
+                        letterPrefabCharacter.SetSprite(Alphabet.ReturnSpriteRus(letterChar));
+                        letterPrefabCharacter.ShowSucces(false);
+                        letter.SetBoxLetter(letterPrefabCharacter, false, null);
+                        _inscriptionTaskOne = false;
+                    }
+
+                    if (letter.Hint)
+                    {
+                        BlockHintAndSkip = false;
+                    }
+
+                    if (HintOpens.Count > hintIndex && HintOpens[hintIndex] == globalLetterIndex)
+                    {
+                        hintIndex++;
+                        letter.ShowHint(false);
+                        BlockHintAndSkip = true;
+                    }
+
+                    _tableWrapLettersView.Add(letter);
+                    globalLetterIndex++;
+                }
+            }
+
+            TablePanel.ShowPanel(ClearPrevious);
+        }
+
+        /// <summary>
+        /// Пропуск уровня
+        /// </summary>
+        public void Skip(Action finishSckip = null)
+        {
+            _soundsController.Play(SoundType.BSkip);
+            var time = 0f;
+            var flag = _tableWrapLettersView.FindAll(letter => letter.FirstLetter).Count <=
+                       MaxCountWordsSkipLetters;
+            foreach (var t in _tableWrapLettersView)
+            {
+                if (t.LetterShow)
+                    continue;
+                var letterLocale = t;
+                if (letterLocale.FirstLetter)
+                {
+                    time += TimeSkip;
+                }
+
+                DOTween.Sequence().InsertCallback(time, () => { letterLocale.ShowSucces(true); });
+                if (flag)
+                {
+                    time += TimeSkip;
+                }
+            }
+
+            _pizza.Skip(time);
+            DOTween.Sequence().InsertCallback(time, () => { finishSckip?.Invoke(); });
+        }
+
+        public bool StateButtonHint()
+        {
+            return _tableWrapLettersView.FindAll((p) => p.Hint).Count > 0;
+        }
+
+        public void Hint()
+        {
+            _soundsController.Play(SoundType.BHint);
+            var flag = false;
+            for (var count1 = 0; count1 < _maxLengthWords; count1++)
+            for (var count2 = 0; count2 < _tableWrapLettersView.Count; count2++)
+            {
+                if (!_tableWrapLettersView[count2].FirstLetter) continue;
+                var num = count2 + count1;
+                if (num >= _tableWrapLettersView.Count || !_tableWrapLettersView[num].Hint) continue;
+                if (flag)
+                    return;
+                _soundsController.Play(SoundType.SfxHint);
+                _tableWrapLettersView[num].ShowHint(true);
+                HintOpens.Add(num);
+                flag = true;
+            }
+
+            BlockHintAndSkip = true;
+        }
+
+        private List<Vector2> PositionsWrapsLitters(
+            int countColumn, int maxLengthColumn, float size, float requiredHeight, float requiredWidth)
+        {
+            var positionsWrapsLitters = new List<Vector2>();
+            float num1;
+            var num2 = 0.0f;
+            var num3 = requiredWidth / 2f - size / 2f;
+            var num4 = requiredHeight / 2f - size / 2f;
+            for (var index1 = 0; index1 < countColumn; ++index1)
+            {
+                num1 = 0.0f;
+                var num5 = num2;
+                for (var index2 = 0; index2 < maxLengthColumn; ++index2)
+                {
+                    var num6 = num5;
+
+                    if (index1 * maxLengthColumn + index2 >= _words.Count)
+                        return positionsWrapsLitters;
+                    for (var index3 = 0; index3 < _words[index1 * maxLengthColumn + index2].Length; ++index3)
+                    {
+                        positionsWrapsLitters.Add(new Vector2(num6 - num3, num1 + num4));
+                        num6 += size + _spacingWidthTable;
+                    }
+
+                    if (((num6)) > ((num2)))
+                        num2 = num6;
+                    num1 -= size + _spacingHeightTable;
+                }
+
+                num2 += _barrier + _spacingWidthTable * 2f;
+            }
+
+            return positionsWrapsLitters;
+        }
+
+        private int MaxLength(int countColumn)
+        {
+            var val2 = 0;
+            if (countColumn == 1)
+            {
+                val2 = _words.Select((Func<string, int>)(word => word.Length))
+                    .Concat(new int[1]
+                        {
+                            val2
+                        })
+                    .Max();
+            }
+            else
+            {
+                var num1 = _words.Count / countColumn;
+                var num2 = _words.Count % countColumn;
+                var num3 = num2 == 0 ? num1 : num1 + 1;
+
+                var num4 = 0;
+                for (var index1 = 0; index1 < countColumn; ++index1)
+                {
+                    var num5 = 0;
+                    for (var index2 = 0; index2 < num3; ++index2)
+                    {
+                        if (num4 < _words.Count && num5 < _words[num4].Length)
+                            num5 = _words[num4].Length;
+                        ++num4;
+                    }
+
+                    val2 += num5;
+                }
+            }
+
+            return val2;
+        }
+
+        private int MaxLengthColumn(int countColumn)
+        {
+            var wordsInColumn = _words.Count / countColumn;
+            wordsInColumn += _words.Count % countColumn > 0 ? 1 : 0;
+            return wordsInColumn;
+        }
+
+        private int CountColumn()
+        {
+            var countColumn = NumberColumnsDependingOnWords.Length + 1;
+            for (int index = 0; index < NumberColumnsDependingOnWords.Length; index++)
+            {
+                if (_words.Count <= NumberColumnsDependingOnWords[index])
+                {
+                    countColumn = index + 1;
+                    break;
+                }
+            }
+
+            return countColumn;
+        }
+
+        public void AddLitterRecruited(char letter)
+        {
+            _soundsController.Play(_soundsLetterEnter[_random.Next(0, _soundsLetterEnter.Count)]);
+            var boxLetter = PoolController.BoxLettersPool.Pop();
+            boxLetter.BoxLetterRectTransform.SetParent(RecruitedPanelRectTransform);
+            boxLetter.Character = letter;
+            boxLetter.ShowNoraml(true);
+            boxLetter.SetChar(letter);
+            boxLetter.SetSprite(Alphabet.ReturnSpriteRus(letter));
+            _recruitedWrapLettersViews.Add(boxLetter);
+
+
+            UpdateRecruitedPanel();
+        }
+
+        public void ClearLittersRecruited()
+        {
+            if (_recruitedWrapLettersViews.Count == 0)
+            {
+                return;
+            }
+
+            var stringBuilder = new StringBuilder();
+            foreach (var boxLetter in _recruitedWrapLettersViews)
+            {
+                stringBuilder.Append(boxLetter.Character);
+            }
+
+            var word = stringBuilder.ToString();
+            if (_words.Contains(word))
+            {
+                _boardLenghtActivity = false;
+                var index = _words.IndexOf(word);
+                if (!OpensWords.Contains(index))
+                {
+                    OpensWords.Add(index);
+                }
+
+                int countChar = 0;
+                for (var i = 0; i < index; i++)
+                {
+                    countChar += _words[i].Length;
+                }
+
+                if (countChar < _tableWrapLettersView.Count &&
+                    _tableWrapLettersView[countChar].BoxLetterRecruited == null && _pizza.CountOpen + 1 < _words.Count)
+                {
+                    _pizza.NextOpen(null);
+                }
+
+                var flagShowNoRecruitedLetter = false;
+                _soundCell = true;
+                var i1 = countChar;
+                var num2 = 0;
+                while (i1 < countChar + word.Length)
+                {
+                    if (i1 < _tableWrapLettersView.Count)
+                    {
+                        if (_tableWrapLettersView[i1].BoxLetterRecruited == null)
+                        {
+                            _recruitedWrapLettersViews[num2].ShowSucces(true);
+                            flagShowNoRecruitedLetter = true;
+                        }
+
+                        if (!flagShowNoRecruitedLetter)
+                            _soundCell = false;
+                        _tableWrapLettersView[i1].SetBoxLetter(_recruitedWrapLettersViews[num2], true, () =>
+                        {
+                            if (_soundCell)
+                            {
+                                _soundCell = false;
+                                _soundsController.Play(SoundType.SfxWordCell);
+                            }
+                        });
+                    }
+
+                    ++i1;
+                    ++num2;
+                }
+
+                _soundsController.Play(flagShowNoRecruitedLetter
+                    ? SoundType.SfxShowLetterSuccesWord
+                    : SoundType.SfxShowLetterFailWord);
+                if (flagShowNoRecruitedLetter)
+                {
+                    TutorialHint.Reset();
+                    var validateTasks = true;
+                    if (_inscriptionTaskOne)
+                    {
+                        var totalSeconds = (DateTime.Now - _startLevelDateTime).TotalSeconds;
+                        if (totalSeconds > InscriptionsEpicSeconds)
+                        {
+                            Inscriptions.ShowInscription(Inscription.TypeInscription.Epic);
+                            validateTasks = false;
+                        }
+                        else if (totalSeconds > InscriptionSimpleSeconds)
+                        {
+                            Inscriptions.ShowInscription(Inscription.TypeInscription.Simple);
+                            validateTasks = false;
+                        }
+                    }
+
+                    if (validateTasks)
+                    {
+                        var totalSeconds = (DateTime.Now - _foundWordDateTime).TotalSeconds;
+                        if (totalSeconds <=
+                            InscriptionsEpicPauseSeconds)
+                        {
+                            Inscriptions.ShowInscription(Inscription.TypeInscription.Epic);
+                            validateTasks = false;
+                        }
+                        else if (totalSeconds <= InscriptionsSimplePauseSeconds ||
+                                 totalSeconds >= InscriptionBlunt)
+                        {
+                            Inscriptions.ShowInscription(Inscription.TypeInscription.Simple);
+                            validateTasks = false;
+                        }
+
+                        if (validateTasks && _activityTaskThree &&
+                            word.Length == _maxLengthWords)
+                        {
+                            Inscriptions.ShowInscription(Inscription.TypeInscription.Simple);
+                        }
+                    }
+
+                    _foundWordDateTime = DateTime.Now;
+                    _inscriptionTaskOne = false;
+
+                    TutorialPizzaLetters.RemoveWord(word);
+                }
+                else if (!String.IsNullOrEmpty(_boardWithRopeNotWord) && _boardWithRopeNotWord.Equals(word))
+                {
+                    BoardWithRope.ShowFound(word);
+                }
+                else
+                {
+                    _boardWithRopeNotWord = word;
+                }
+
+                _recruitedWrapLettersViews.Clear();
+                if (_tableWrapLettersView.Any(wrapLetters => wrapLetters.SuccessfulResponse == false))
+                    return;
+                GameController.SuccesGame(() => { _pizza.NextOpen(() => { GameController.ActivityContinueSkip(); }); });
+            }
+            else
+            {
+                var indexWord = _gameWords.IndexWord(word);
+                var openWord = false;
+                if (word.Length > 2 && indexWord > -1)
+                {
+                    openWord = !Notebook.Contains(indexWord);
+                }
+
+                if (openWord)
+                {
+                    _boardLenghtActivity = false;
+                    BoardWithRope.ShowExtra();
+                    var copyRecruitedWrapLettersViews = new List<BoxLetter>(_recruitedWrapLettersViews);
+                    _recruitedWrapLettersViews.Clear();
+                    if (_currentAdditionalIndex == AdditionalsRectTransforms.Count)
+                    {
+                        _currentAdditionalIndex = 0;
+                    }
+
+                    var currentAdditional = _currentAdditionalIndex;
+                    _currentAdditionalIndex++;
+
+                    var additional = AdditionalsRectTransforms[currentAdditional];
+                    additional.gameObject.SetActive(true);
+                    AdditionalsCanvasGroups[currentAdditional].alpha = 1;
+                    additional.anchoredPosition = new Vector2(0f, 11);
+                    additional.localScale = Vector3.one;
+                    additional.sizeDelta = RecruitedPanelRectTransform.sizeDelta;
+
+                    foreach (var boxLetter in copyRecruitedWrapLettersViews)
+                    {
+                        boxLetter.BoxLetterRectTransform.SetParent(additional);
+                        boxLetter.ShowExtra();
+                    }
+
+                    PepperView.Play((type) => GameController.PlaySpicesShow(type));
+
+                    _soundsController.Play(SoundType.SfxExtraWordToBar);
+
+                    DOTween.Sequence().Append(additional.DOMove(Notebook.NotebookRectTransform.position, 0.7f))
+                        .Join(additional.DOScale(Vector3.one * 0.2f, 0.7f))
+                        .Insert(0.5f, AdditionalsCanvasGroups[currentAdditional].DOFade(0f, 0.2f))
+                        .AppendCallback(() =>
+                        {
+                            Notebook.AccidentallyTyped(indexWord);
+                            foreach (var boxLetter1 in copyRecruitedWrapLettersViews)
+                                PoolController.BoxLettersPool.Push(boxLetter1);
+                            additional.gameObject.SetActive(false);
+                        });
+                }
+                else
+                {
+                    var contains = Notebook.Contains(indexWord);
+                    if ((!GameController.TutoralLongerLevelsActivity &&
+                         word.Length > BoardWithRope.LongerLetters ||
+                         GameController.TutoralLongerLevelsActivity &&
+                         word.Length > BoardWithRope.LongerTutorialLevel) &&
+                        !String.IsNullOrEmpty(_boardWithRopeNotWord) && _boardWithRopeNotWord.Equals(word))
+                    {
+                        _boardLenghtActivity = false;
+                        BoardWithRope.ShowWithRope(word);
+                    }
+                    else if ((!GameController.TutoralLongerLevelsActivity &&
+                              word.Length <= BoardWithRope.LongerLetters ||
+                              GameController.TutoralLongerLevelsActivity &&
+                              word.Length <= BoardWithRope.LongerTutorialLevel) && !contains)
+                    {
+                        if (_boardLenghtActivity)
+                        {
+                            _boardLenghtActivity = false;
+                            BoardWithRope.ShowLength(GameController.TutoralLongerLevelsActivity);
+                        }
+                        else
+                        {
+                            _boardLenghtActivity = true;
+                        }
+                    }
+                    else
+                    {
+                        _boardLenghtActivity = false;
+                    }
+
+                    if (contains)
+                    {
+                        BoardWithRope.ShowFound(word);
+                    }
+
+                    _boardWithRopeNotWord = word;
+
+                    if (!contains)
+                    {
+                        _soundsController.Play(SoundType.SfxLetterEnterBreak);
+                    }
+
+                    foreach (var boxLetter1 in _recruitedWrapLettersViews)
+                    {
+                        var letterTemp = boxLetter1;
+                        if (contains)
+                        {
+                            letterTemp.ShowTwoSucces();
+                        }
+                        else
+                        {
+                            letterTemp.ShowFailure();
+                        }
+
+                        DOTween.Sequence().InsertCallback(0.3f, () =>
+                        {
+                            letterTemp.Hide(() => { PoolController.BoxLettersPool.Push(letterTemp); });
+                        });
+                    }
+
+                    if (!contains)
+                    {
+                        TutorialHint.PlayTutorial();
+                    }
+
+                    _recruitedWrapLettersViews.Clear();
+                }
+            }
+        }
+
+        private void UpdateRecruitedPanel()
+        {
+            var num1 = _recruitedWrapLettersViews.Count * PreferableSizeRecruited +
+                       (_recruitedWrapLettersViews.Count - 1) * SpacingRecruited;
+            float num2;
+            if (num1 <= RecruitedPanelRectTransform.rect.width)
+            {
+                num2 = PreferableSizeRecruited;
+            }
+            else
+            {
+                num2 = (RecruitedPanelRectTransform.rect.width - (_recruitedWrapLettersViews.Count - 1) * SpacingRecruited) /
+                       _recruitedWrapLettersViews.Count;
+                num1 = _recruitedWrapLettersViews.Count * num2 + (_recruitedWrapLettersViews.Count - 1) * SpacingRecruited;
+            }
+
+            var num3 = 0.0f;
+            var num4 = num1 / 2.0f - num2 / 2.0f;
+            foreach (var boxLetter in _recruitedWrapLettersViews)
+            {
+                boxLetter.SizeDelta = new Vector2(num2, num2);
+                boxLetter.BoxLetterRectTransform.anchoredPosition = new Vector2(num3 - num4, 0.0f);
+                num3 += num2 + SpacingRecruited;
+            }
+        }
+
+        public void Clear()
+        {
+            _tablePreviousWrapLettersView.AddRange(_tableWrapLettersView);
+            _tableWrapLettersView.Clear();
+            OpensWords.Clear();
+            HintOpens.Clear();
+        }
+
+        public void Initialized()
+        {
+            _gameWords = Singleton<GameWords>.Instance;
+            _soundsController = UnitySingleton<SoundsController>.Instance;
+        }
+    }
+}
