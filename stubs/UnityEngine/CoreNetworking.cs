@@ -1,0 +1,112 @@
+// Stand-in for Unity's UnityEngine.Networking.UnityWebRequest and UnityEngine.WWW: plain C# replacement for the engine,
+// doing real HTTP through one HttpClient on a background task (HttpClient.DefaultProxy, e.g. HTTP_PROXY, is honoured).
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using UnityEngine.Networking;
+
+namespace UnityEngine.Networking
+{
+    public class DownloadHandler
+    {
+        internal byte[] _data;
+        public byte[] data => _data;
+        public string text => _data == null ? null : Encoding.UTF8.GetString(_data);
+    }
+
+    public class UnityWebRequestAsyncOperation : AsyncOperation
+    {
+        public UnityWebRequest webRequest { get; internal set; }
+        public override bool isDone => webRequest.isDone;
+    }
+
+    public class UnityWebRequest : IDisposable
+    {
+        static HttpClient _client;
+        readonly Dictionary<string, string> _headers = new Dictionary<string, string>();
+        HttpContent _content;
+        Task _task;
+
+        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
+
+        public string url { get; set; }
+        public string method { get; set; }
+        public int timeout { get; set; }
+        public DownloadHandler downloadHandler { get; set; } = new DownloadHandler();
+        public long responseCode { get; private set; }
+        public string error { get; private set; }
+        public bool isNetworkError { get; private set; }
+        public bool isHttpError => responseCode >= 400;
+        public bool isDone => _task != null && _task.IsCompleted;
+
+        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET");
+        /// <summary>POST with the fields as an application/x-www-form-urlencoded body.</summary>
+        public static UnityWebRequest Post(string uri, Dictionary<string, string> formFields) =>
+            new UnityWebRequest(uri, "POST") { _content = new FormUrlEncodedContent(formFields) };
+
+        public void SetRequestHeader(string name, string value) => _headers[name] = value;
+
+        public UnityWebRequestAsyncOperation SendWebRequest()
+        {
+            _task ??= Task.Run(Run);
+            return new UnityWebRequestAsyncOperation { webRequest = this };
+        }
+        public AsyncOperation Send() => SendWebRequest();
+
+        async Task Run()
+        {
+            try
+            {
+                _client ??= new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
+                var message = new HttpRequestMessage(new HttpMethod(method), url) { Content = _content };
+                foreach (var h in _headers) message.Headers.TryAddWithoutValidation(h.Key, h.Value);
+                using var cancel = new CancellationTokenSource(timeout > 0 ? TimeSpan.FromSeconds(timeout) : Timeout.InfiniteTimeSpan);
+                using var response = await _client.SendAsync(message, cancel.Token);
+                downloadHandler._data = await response.Content.ReadAsByteArrayAsync();
+                responseCode = (long)response.StatusCode;
+                if (responseCode >= 400) error = $"HTTP/1.1 {responseCode} {response.ReasonPhrase}";
+            }
+            catch (Exception e)
+            {
+                isNetworkError = true;
+                error = e.Message;
+            }
+        }
+
+        public void Dispose() { }
+    }
+}
+
+namespace UnityEngine
+{
+    /// <summary>A GET request started by the constructor; yield it to wait until it is done.</summary>
+    public class WWW : CustomYieldInstruction, IDisposable
+    {
+        readonly UnityWebRequest _request;
+
+        public WWW(string url)
+        {
+            _request = UnityWebRequest.Get(url);
+            _request.SendWebRequest();
+        }
+
+        public string url => _request.url;
+        public bool isDone => _request.isDone;
+        public override bool keepWaiting => !isDone;
+        public string error => _request.error;
+        public byte[] bytes => _request.downloadHandler.data ?? Array.Empty<byte>();
+        public string text => _request.downloadHandler.text ?? "";
+        public Texture2D texture
+        {
+            get { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; }
+        }
+
+        public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
+
+        public void Dispose() { }
+    }
+}
