@@ -1,0 +1,34 @@
+// Stand-in for the device's share sheet (the NativeShare plug-in's API): nothing leaves the machine; each share is
+// printed as [share] and recorded in NativeShare.Shared for the host and tests.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public class NativeShare
+{
+    /// <summary>
+    /// For the host and tests (not part of the plug-in): every share so far, oldest first.
+    /// </summary>
+    public static readonly List<NativeShare> Shared = new List<NativeShare>();
+
+    public readonly Dictionary<string, Texture2D> Files = new Dictionary<string, Texture2D>();
+    public string Text;
+
+    public NativeShare AddFile(Texture2D texture, string createdFileName = "Image.png")
+    {
+        Files[createdFileName] = texture;
+        return this;
+    }
+
+    public NativeShare SetText(string text)
+    {
+        Text = text;
+        return this;
+    }
+
+    public void Share()
+    {
+        Shared.Add(this);
+        Runtime.Log("[share] " + string.Join(", ", Files.Select(f => f.Key + " " + f.Value.width + "x" + f.Value.height)) + " \"" + Text + "\"");
+    }
+}
