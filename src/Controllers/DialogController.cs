@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using MainApplication.Models.Interfaces;
 using MainApplication.Models.Singletons;
 using MainApplication.Views;
@@ -90,6 +91,17 @@ namespace MainApplication.Controllers
             {
                 _stackDialogs.Pop().Close(true);
             }
+        }
+
+        /// <summary>
+        /// A dialog closing itself: it is taken off the stack wherever it sits, then closed.
+        /// </summary>
+        public void Close(Dialog dialog)
+        {
+            var others = _stackDialogs.Where(d => d != dialog).Reverse().ToList();
+            _stackDialogs.Clear();
+            others.ForEach(_stackDialogs.Push);
+            dialog.Close(true);
         }
         
         #region INSTANCES

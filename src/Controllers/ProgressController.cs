@@ -8,7 +8,7 @@ using MainApplication.Views.Progress;
 using UnityEngine;
 using UnityEngine.UI;
 using Sirenix.OdinInspector;
-using MainApplication.Models.Sounds;
+using static MainApplication.Models.Sounds;
 
 namespace MainApplication.Controllers
 {

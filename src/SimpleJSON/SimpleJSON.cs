@@ -157,4 +157,266 @@ namespace SimpleJSON
 			}
 		}
 	}
+
+	/// <summary>
+	/// A node of a parsed JSON text. Reading a missing element gives a JSONLazyCreator, never
+	/// null, so reads can be chained: json["error"]["code"].AsInt.
+	/// </summary>
+	public abstract class JSONNode
+	{
+		public virtual JSONNode this[int aIndex]
+		{
+			get { return new JSONLazyCreator(this); }
+			set { }
+		}
+
+		public virtual JSONNode this[string aKey]
+		{
+			get { return new JSONLazyCreator(this); }
+			set { }
+		}
+
+		public virtual int Count
+		{
+			get { return 0; }
+		}
+
+		public virtual void Add(string aKey, JSONNode aItem)
+		{
+		}
+
+		public virtual JSONNode Remove(int aIndex)
+		{
+			return null;
+		}
+
+		public virtual JSONNode Remove(JSONNode aNode)
+		{
+			return aNode;
+		}
+
+		public virtual IEnumerable<JSONNode> Children
+		{
+			get { yield break; }
+		}
+
+		/// <summary>
+		/// The unescaped text of a value node; "" for objects, arrays and missing elements.
+		/// </summary>
+		public virtual string Value
+		{
+			get { return string.Empty; }
+		}
+
+		public int AsInt
+		{
+			get
+			{
+				int result;
+				return int.TryParse(Value, out result) ? result : 0;
+			}
+		}
+
+		public virtual JSONArray AsArray
+		{
+			get { return this as JSONArray; }
+		}
+
+		public virtual string ToString(string aPrefix)
+		{
+			return ToString();
+		}
+
+		public virtual string ToJSON(int prefix)
+		{
+			return ToString();
+		}
+
+		public virtual void Serialize(BinaryWriter aWriter)
+		{
+			aWriter.Write((byte)JSONBinaryTag.Value);
+			aWriter.Write(Value);
+		}
+
+		protected static string Escape(string aText)
+		{
+			return aText.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\n", "\\n").Replace("\r", "\\r")
+				.Replace("\t", "\\t");
+		}
+	}
+
+	/// <summary>
+	/// A JSON object: named children.
+	/// </summary>
+	public class JSONClass : JSONNode
+	{
+		private readonly Dictionary<string, JSONNode> m_Dict = new Dictionary<string, JSONNode>();
+
+		public override JSONNode this[string aKey]
+		{
+			get
+			{
+				JSONNode node;
+				return m_Dict.TryGetValue(aKey, out node) ? node : new JSONLazyCreator(this);
+			}
+			set { m_Dict[aKey] = value; }
+		}
+
+		public override int Count
+		{
+			get { return m_Dict.Count; }
+		}
+
+		public override void Add(string aKey, JSONNode aItem)
+		{
+			m_Dict[aKey] = aItem;
+		}
+
+		public override IEnumerable<JSONNode> Children
+		{
+			get { return m_Dict.Values; }
+		}
+
+		public override string ToString()
+		{
+			return "{" + string.Join(", ", m_Dict.Select(p => "\"" + Escape(p.Key) + "\" : " + p.Value)) + "}";
+		}
+
+		public override void Serialize(BinaryWriter aWriter)
+		{
+			aWriter.Write((byte)JSONBinaryTag.Class);
+			aWriter.Write(m_Dict.Count);
+			foreach (var pair in m_Dict)
+			{
+				aWriter.Write(pair.Key);
+				pair.Value.Serialize(aWriter);
+			}
+		}
+	}
+
+	/// <summary>
+	/// A value: a string, number or boolean, kept as its text.
+	/// </summary>
+	public class JSONData : JSONNode
+	{
+		private readonly string m_Data;
+
+		public JSONData(string aData)
+		{
+			m_Data = aData;
+		}
+
+		public override string Value
+		{
+			get { return m_Data; }
+		}
+
+		public override string ToString()
+		{
+			return "\"" + Escape(m_Data) + "\"";
+		}
+	}
+
+	/// <summary>
+	/// Stands for a missing element of a node: it reads as "", 0 or an empty array.
+	/// </summary>
+	public class JSONLazyCreator : JSONNode
+	{
+		public JSONLazyCreator(JSONNode aNode)
+		{
+		}
+
+		public override JSONArray AsArray
+		{
+			get { return new JSONArray(); }
+		}
+
+		public override string ToString()
+		{
+			return string.Empty;
+		}
+	}
+
+	public static class JSON
+	{
+		/// <summary>
+		/// Parses objects, arrays, strings (with escapes), numbers and booleans; throws on a cut-off
+		/// text.
+		/// </summary>
+		public static JSONNode Parse(string aJSON)
+		{
+			var i = 0;
+			return ParseValue(aJSON, ref i);
+		}
+
+		private static JSONNode ParseValue(string s, ref int i)
+		{
+			JSONNode node;
+			switch (Next(s, ref i))
+			{
+				case '{':
+					node = new JSONClass();
+					for (i++; Next(s, ref i) != '}'; )
+					{
+						var key = ParseString(s, ref i);
+						Next(s, ref i);
+						i++;
+						node.Add(key, ParseValue(s, ref i));
+					}
+					i++;
+					return node;
+				case '[':
+					node = new JSONArray();
+					for (i++; Next(s, ref i) != ']'; )
+						node.Add(string.Empty, ParseValue(s, ref i));
+					i++;
+					return node;
+				case '"':
+					return new JSONData(ParseString(s, ref i));
+			}
+			var start = i;
+			while (i < s.Length && ",:}] \t\r\n".IndexOf(s[i]) < 0)
+				i++;
+			return new JSONData(s.Substring(start, i - start));
+		}
+
+		/// <summary>
+		/// Skips white space and commas; returns the character it stops on.
+		/// </summary>
+		private static char Next(string s, ref int i)
+		{
+			while (char.IsWhiteSpace(s[i]) || s[i] == ',')
+				i++;
+			return s[i];
+		}
+
+		private static string ParseString(string s, ref int i)
+		{
+			var result = new System.Text.StringBuilder();
+			for (i++; s[i] != '"'; i++)
+			{
+				if (s[i] != '\\')
+				{
+					result.Append(s[i]);
+					continue;
+				}
+				var c = s[++i];
+				switch (c)
+				{
+					case 'n': result.Append('\n'); break;
+					case 't': result.Append('\t'); break;
+					case 'r': result.Append('\r'); break;
+					case 'b': result.Append('\b'); break;
+					case 'f': result.Append('\f'); break;
+					case 'u':
+						result.Append((char)Convert.ToInt32(s.Substring(i + 1, 4), 16));
+						i += 4;
+						break;
+					default: result.Append(c); break;
+				}
+			}
+			i++;
+			return result.ToString();
+		}
+	}
 }

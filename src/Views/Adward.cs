@@ -1,7 +1,7 @@
 using System;
 using DG.Tweening;
 using MainApplication.Controllers;
-using MainApplication.Models.Sounds;
+using static MainApplication.Models.Sounds;
 using MainApplication.Models.Singletons;
 using Sirenix.OdinInspector;
 using UnityEngine;

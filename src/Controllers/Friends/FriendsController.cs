@@ -4,7 +4,6 @@ using System.Linq;
 using Fillwords.Models;
 using MainApplication.Models;
 using MainApplication.Models.Interfaces;
-using MainApplication.Models.Main;
 using MainApplication.Models.Server;
 using MainApplication.Models.Singletons;
 using MainApplication.Models.Social;

@@ -1,4 +1,5 @@
 using System;
+using MainApplication.Models.Data;
 using MainApplication.Models.Singletons;
 using SimpleJSON;
 using UnityEngine;

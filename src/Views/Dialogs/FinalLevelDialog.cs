@@ -3,7 +3,7 @@ using DG.Tweening;
 using MainApplication.Controllers;
 using MainApplication.Models;
 using MainApplication.Models.Singletons;
-using MainApplication.Models.Sounds;
+using static MainApplication.Models.Sounds;
 using MainApplication.Utils.Share;
 using MainApplication.Views.Dialogs.Bonus;
 using MainApplication.Views.Game.PizzaCooking;
@@ -94,7 +94,7 @@ namespace MainApplication.Views.Dialogs
 		private Action _father;
 		private bool _fatherOnClick;
 
-		private Store _store;
+		private Models.Store _store;
 		private int _gravity;
 		private RectTransform _pointMoney;
 
@@ -218,7 +218,7 @@ namespace MainApplication.Views.Dialogs
 		public override void Initialized()
 		{
 			base.Initialized();
-			_store = UnitySingleton<Store>.Instance;
+			_store = UnitySingleton<Models.Store>.Instance;
 			_shareManager = Singleton<ShareManager>.Instance;
 			_advertising = UnitySingleton<Advertising>.Instance;
 		}
@@ -383,7 +383,7 @@ namespace MainApplication.Views.Dialogs
 
 			if (oldGratuity > 0)
 			{
-				var param = share ? Analytics.ResouceItemTypes.Share : Analytics.ResouceItemTypes.Watch_video;
+				var param = share ? Analytics.ResouceItemTypes.Share : Analytics.ResouceItemTypes.VideoFinal;
 				Singleton<Analytics>.Instance.TrackHintsAmountChanges(true, oldGratuity,  param, param.ToString());
 			}
 

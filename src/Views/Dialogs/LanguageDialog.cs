@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using MainApplication.Models;
 using MainApplication.Models.Singletons;
-using MainApplication.Models.Sounds;
+using static MainApplication.Models.Sounds;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

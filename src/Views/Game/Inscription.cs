@@ -1,6 +1,6 @@
 using MainApplication.Controllers;
 using MainApplication.Models.Singletons;
-using MainApplication.Models.Sounds;
+using static MainApplication.Models.Sounds;
 using Sirenix.OdinInspector;
 using System;
 using System.Collections.Generic;

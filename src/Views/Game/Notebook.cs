@@ -4,7 +4,7 @@ using MainApplication.Controllers;
 using MainApplication.Models;
 using MainApplication.Models.Interfaces;
 using MainApplication.Models.Singletons;
-using MainApplication.Models.Sounds;
+using static MainApplication.Models.Sounds;
 using MainApplication.Views.Animations;
 using Sirenix.OdinInspector;
 using UnityEngine;
@@ -76,8 +76,8 @@ namespace MainApplication.Views.Game
                 UnitySingleton<SoundsController>.Instance.Play(SoundType.BExtraword);
                 _advertising.HideBanner();
                 Singleton<Analytics>.Instance.TrackEvent(_notebookList.Count >= CountStep
-                    ? Analytics.EventNames.ExtraWordDone
-                    : Analytics.EventNames.ExtraWordNonDone);
+                    ? Analytics.EventNames.ExtraWordsCompletedClick
+                    : Analytics.EventNames.ExtraWordsIncompletedClick);
                 _dialogController.ShowNotebookDialog(_gameWords.GetWords(_notebookList), () =>
                 {
                     // Takes away only whole multiples of CountStep and keeps the rest. With
@@ -117,11 +117,11 @@ namespace MainApplication.Views.Game
         {
             if (patycle)
             {
-                // FireWork1 plays only on the word that reaches exactly CountStep. Every other
-                // added word uses FireWork2.
+                // Effect One plays only on the word that reaches exactly CountStep. Every other
+                // added word uses Two.
                 StartPaticleSystem(_notebookList.Count == CountStep
-                    ? Effects.TypeEffects.FireWork1
-                    : Effects.TypeEffects.FireWork2);
+                    ? Effects.TypeEffects.One
+                    : Effects.TypeEffects.Two);
             }
 
             // A pulse of 10% that lasts 0.2 seconds. The size read here is the target it returns

@@ -1,7 +1,7 @@
 using DG.Tweening;
 using MainApplication.Controllers;
 using MainApplication.Models.Singletons;
-using MainApplication.Models.Sounds;
+using static MainApplication.Models.Sounds;
 using Sirenix.OdinInspector;
 using System;
 using UnityEngine;

@@ -4,7 +4,7 @@ using DG.Tweening;
 using MainApplication.Controllers;
 using MainApplication.Models;
 using MainApplication.Models.Singletons;
-using MainApplication.Models.Sounds;
+using static MainApplication.Models.Sounds;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using UnityEngine.UI;

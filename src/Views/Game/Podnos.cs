@@ -7,7 +7,7 @@ using MainApplication.Controllers;
 using MainApplication.Models;
 using MainApplication.Models.Interfaces;
 using MainApplication.Models.PizzaCooking;
-using MainApplication.Models.Sounds;
+using static MainApplication.Models.Sounds;
 using MainApplication.Models.Singletons;
 using Sirenix.OdinInspector;
 using UnityEngine;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using DG.Tweening;
 using MainApplication.Controllers;
+using MainApplication.Models;
 using MainApplication.Models.Singletons;
 using Sirenix.OdinInspector;
 using UnityEngine;

@@ -1,5 +1,6 @@
 using DG.Tweening;
 using MainApplication.Controllers;
+using MainApplication.Models;
 using MainApplication.Models.Singletons;
 using MainApplication.Views.Animations;
 using Sirenix.OdinInspector;

@@ -2,7 +2,6 @@ using DG.Tweening;
 using MainApplication.Controllers;
 using MainApplication.Models;
 using MainApplication.Models.Singletons;
-using MainApplication.Views.Adwards;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using UnityEngine.UI;

@@ -3,7 +3,7 @@ using MainApplication.Controllers;
 using MainApplication.Models;
 using MainApplication.Models.Singletons;
 using MainApplication.Models.Social;
-using MainApplication.Models.Sounds;
+using static MainApplication.Models.Sounds;
 using MainApplication.Views.Dialogs;
 using System;
 using System.Collections.Generic;

@@ -51,7 +51,7 @@ namespace MainApplication.Views.Dialogs.Store
         {
             // Only reports the tap to analytics; the purchase itself is driven by the IAPButton
             // and reported back through the dialog's success or failure handlers.
-            Singleton<Models.Analytics>.Instance.TrackEvent(ProductType == TypeProduct.Normal ? Models.Analytics.EventNames.StoreBuyNormal : Models.Analytics.EventNames.StoreBuySale, Models.Analytics.Param.ProductId, IapButton.productId);
+            Singleton<Models.Analytics>.Instance.TrackEvent(ProductType == TypeProduct.Normal ? Models.Analytics.EventNames.StoreStartBuyProduct : Models.Analytics.EventNames.StoreStartBuySaleProduct, Models.Analytics.Param.ProductId, IapButton.productId);
         }
 
         public void SetBuy(Models.Store.Buy buy, bool activityAds, string remark = null)

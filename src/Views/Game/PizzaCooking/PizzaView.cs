@@ -2,7 +2,7 @@ using DG.Tweening;
 using Facebook.Unity;
 using MainApplication.Controllers;
 using MainApplication.Models.PizzaCooking;
-using MainApplication.Models.Sounds;
+using static MainApplication.Models.Sounds;
 using MainApplication.Models.Singletons;
 using Sirenix.OdinInspector;
 using System;

@@ -1,0 +1,16 @@
+using MainApplication.Models;
+using UnityEngine;
+
+namespace MainApplication.Views.Game
+{
+    /// <summary>
+    /// The letter tiles' sprites, for the letters of every language.
+    /// </summary>
+    public class Alphabet : MonoBehaviour
+    {
+        public Sprite ReturnSpriteRus(char c)
+        {
+            return BlankSprites.Get(c.ToString());
+        }
+    }
+}

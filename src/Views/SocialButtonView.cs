@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace MainApplication.Views
+{
+    public class SocialButtonView : MonoBehaviour
+    {
+    }
+}
