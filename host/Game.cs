@@ -22,6 +22,10 @@ namespace Host
         {
             Scenes.Register();
             SceneManager.LoadScene(Scenes.Load);
+            // The loading screen at each step of its progress, until the main scene takes over.
+            for (var loading = ""; SceneManager.GetActiveScene().name != Scenes.Main; Runtime.Frame(Step))
+                if (SceneManager.GetActiveScene().name == Scenes.Load && Screen() != loading)
+                    Runtime.Log(loading = Screen());
             Wait(3f);
         }
 

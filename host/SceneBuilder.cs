@@ -58,6 +58,7 @@ namespace Host
                 parent = Root;
             var go = new GameObject(name, typeof(RectTransform));
             go.transform.SetParent(parent, false);
+            ((RectTransform) go.transform).sizeDelta = new Vector2(800, 800);
             var component = AddComponent(go, type);
             _made[key] = component;
             Fill(component);

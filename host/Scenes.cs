@@ -102,6 +102,9 @@ namespace Host
             {"GameController.ContinueSkipButton", "under ContinueBreath"},
             {"GameController.ButtonsActivity", new List<Button>()},
             {"BoxLetter.TextChar", "under LetterTextCanvasGroup"}, {"BoxLetter.LetterImage", "under LetterCanvasGroup"}, {"BoxLetter.Colors.Count", 10},
+            {"TablePanel.PanelRectTransforms.Count", 2}, {"TablePanel.LeftAndRightPositions", new List<Vector2> {new Vector2(-1080, 0), new Vector2(1080, 0)}},
+            {"TablePanel.PanelElementsRectTransforms", (Func<Component, object>) (c => ((TablePanel) c).PanelRectTransforms
+                .Select(panel => Scene.Get(typeof(RectTransform), panel, "Elements")).Cast<RectTransform>().ToList())},
             {"Inscription.ListImages.Count", 2}, {"Hands.HandsCook.Count", 2}, {"Flingers.FlingersCook.Count", 2}, {"StoreDialog.BuyButtons.Count", 4}, {"StoreDialog.SaleBuyButtons.Count", 3}, {"DescriptionAdwardDialog.AdwardsSprites.Count", 15},
             {"Adwards.AdwardsList.Count", 15}, {"MainController.Birdies.Count", 2},
             {"ScreensController.CurtainCanvasGroup", SceneBuilder.Hidden}, {"TutorialHint.Finger", SceneBuilder.Hidden},
@@ -123,6 +126,7 @@ namespace Host
         private static readonly Dictionary<string, string[]> Buttons = new Dictionary<string, string[]>
         {
             {"GameController", new[] {"Skip", "ContinueSkipButton=OnClickContinueSkip"}},
+            {"FinalLevelDialog", new[] {"VideoButton=Video", "PhotoButton=Photo", "FatherButton=Father"}},
         };
 
         /// <summary>The main scene's objects that Initialized runs on, in the order the scripts need.</summary>

@@ -1,0 +1,19 @@
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>One short test a job of shared/JOBS.md, through the start and its typed commands.</summary>
+    public class JobTests
+    {
+        [Fact]
+        public void LaunchSchedulesRemindersAndOpensTheFirstLevel()
+        {
+            using var host = new HostRun();
+            var output = host.Run("screen");
+            Assert.Contains("[notifications] schedule 0 in 1.00:00:00", output);
+            Assert.Contains("[notifications] schedule 3 in 31.00:00:00", output);
+            Assert.Contains("NameTownText: \"Rome\n1/3\"", output);
+            Assert.DoesNotContain("[error]", output);
+        }
+    }
+}
