@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using MainApplication.Views.Game;
 using TMPro;
@@ -124,18 +125,27 @@ namespace Host
             }
         }
 
-        /// <summary>What is visible, as text: active objects with their texts, sprites and buttons.</summary>
+        /// <summary>What is visible, as text: active objects with their texts, sprites and buttons; the platter's letters and the table's words.</summary>
         public static string Screen()
         {
             var screen = new StringBuilder("[screen]\n");
-            foreach (var go in Visible())
+            var visible = Visible().ToList();
+            foreach (var go in visible)
             {
+                // Platter letters and table cells show as one line each: letters clockwise from the top, words with "_" for unfound letters.
+                if (go.GetComponentInParent<Letter>() != null || go.GetComponentInParent<TablePanel>() != null)
+                    continue;
+                var ring = go.GetComponent<Platter>() == null ? "" : string.Concat(visible.Select(v => v.GetComponent<Letter>()).Where(l => l != null)
+                    .OrderBy(l => (Math.Atan2(l.LetterRectTransform.anchoredPosition.x, l.LetterRectTransform.anchoredPosition.y) + 2 * Math.PI) % (2 * Math.PI)).Select(l => l.Character));
+                var cells = go.GetComponent<Podnos>() is Podnos podnos
+                    ? (List<BoxLetter>) typeof(Podnos).GetField("_tableWrapLettersView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(podnos) : new List<BoxLetter>();
                 var text = go.GetComponent<TMP_Text>();
                 var image = go.GetComponent<Image>();
                 var button = go.GetComponent<Button>();
                 var line = (button != null ? "[" + go.name + (button.enabled && button.interactable ? "]" : " (disabled)]") : "")
                     + (text != null && text.enabled && text.color.a > 0 && !string.IsNullOrEmpty(text.text) ? " " + go.name + ": \"" + text.text + "\"" : "")
-                    + (image != null && image.enabled && image.color.a > 0 && image.sprite != null ? " " + go.name + " <" + image.sprite.name + ">" : "");
+                    + (image != null && image.enabled && image.color.a > 0 && image.sprite != null ? " " + go.name + " <" + image.sprite.name + ">" : "") + (ring != "" ? " Platter: " + ring : "")
+                    + (cells.Count > 0 ? " Table:" + string.Concat(cells.Select(c => (c.FirstLetter ? " " : "") + (c.LetterShow || c.LetterCanvasGroup.alpha > 0 ? c.Character : '_'))) : "");
                 if (line != "")
                     screen.Append(new string(' ', Depth(go.transform) * 2)).AppendLine(line.Trim());
             }

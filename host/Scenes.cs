@@ -47,6 +47,14 @@ namespace Host
             return group;
         };
 
+        /// <summary>A child with a component of its own, where another class's field of that name must not share it.</summary>
+        private static Func<Component, object> Own<T>(string name) where T : Component => c =>
+        {
+            var own = new GameObject(name, typeof(RectTransform)).AddComponent<T>();
+            own.transform.SetParent(c.transform, false);
+            return own;
+        };
+
         /// <summary>Settings as the inspector holds them, by "Class.Field" ("Class.Field.Count" for the length of a list).</summary>
         private static readonly Dictionary<string, object> Settings = new Dictionary<string, object>
         {
@@ -60,7 +68,14 @@ namespace Host
                 CheesesElementsLayer = new List<MainApplication.Models.PizzaCooking.ComponentsPizza.Cheese>(), FragrantHerbsElementsLayer = new List<MainApplication.Models.PizzaCooking.ComponentsPizza.FragrantHerb>(),
                 MaxFleshes = new List<int>(), MaxProduces = new List<int>(), MaxCheese = new List<int>(), MaxFragrantHerb = new List<int>(),
             })},
+            {"ComponentPizza.ComponentRectTransform", (Func<Component, object>) (c => c.transform)}, {"ComponentPizza.ComponentImage", Own<Image>("ComponentImage")},
+            {"ComponentPizza.CanvasGroup", (Func<Component, object>) (c => { var group = c.gameObject.AddComponent<CanvasGroup>(); group.alpha = 0f; return group; })},
+            {"PizzaView.Basic", "under PizzaRectTransform"}, {"PizzaView.Sauce", "under PizzaRectTransform"}, {"PizzaView.ElementsRectTransform", "under PizzaRectTransform"},
             {"BoardWithRope.ListLocalizedsKeys", new List<string> {"board_not_word", "board_found", "board_extra", "board_length"}},
+            {"BoardWithRope.Text", Own<TMPro.TextMeshProUGUI>("BoardText")}, {"BoardWithRope.TimePause", 2f}, {"BoardWithRope.LongerLetters", 2}, {"BoardWithRope.LongerTutorialLevel", 2},
+            {"Podnos.PepperView", SceneBuilder.Hidden}, {"PepperView.ParticleSystems.Count", 3},
+            {"Spice.ListSpices", (Func<Component, object>) (c => Enum.GetNames(typeof(PepperView.TypeSpice)).Select(Blank.Sprite).ToList())},
+            {"UiMoneyView", (Action<Component>) (c => c.gameObject.AddComponent<HintText>().Text = (TMPro.TextMeshProUGUI) Own<TMPro.TextMeshProUGUI>("HintsText")(c))},
             {"Podnos.NumberColumnsDependingOnWords", new[] {1, 1, 1, 1, 2, 2, 2, 2, 2, 3, 3, 3, 3, 3, 3, 3}},
             {"Podnos.PreferableSize", 100f}, {"Podnos.PreferableSizeRecruited", 80f}, {"Podnos.SpacingWidthTablePercent", 0.05f},
             {"Podnos.SpacingHeightTablePercent", 0.05f}, {"Podnos.SpacingRecruited", 5f}, {"Podnos.MaxCountWordsSkipLetters", 3}, {"Podnos.TimeSkip", 0.5f},
@@ -127,6 +142,7 @@ namespace Host
         {
             {"GameController", new[] {"Skip", "ContinueSkipButton=OnClickContinueSkip"}},
             {"FinalLevelDialog", new[] {"VideoButton=Video", "PhotoButton=Photo", "FatherButton=Father"}},
+            {"NotebookDialog", new[] {"TakeButton=TakeOnClick"}},
         };
 
         /// <summary>The main scene's objects that Initialized runs on, in the order the scripts need.</summary>
