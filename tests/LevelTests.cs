@@ -34,6 +34,16 @@ namespace Tests
         }
 
         [Fact]
+        public void ATooShortWordFailsSilentlyThenTheBoardTellsTheLength()
+        {
+            using var host = new HostRun();
+            var screens = Screens(host.Run("swipe AR", "screen", "swipe AR", "screen"));
+            Assert.DoesNotContain("BoardText", screens[1]);
+            Assert.Contains("BoardText: \"A word has more than 2 letters.\"", screens[2]);
+            Assert.Contains("Table: ___ ___ ___ ____", screens[2]);
+        }
+
+        [Fact]
         public void ExtraWordsGoToTheNotebookAndAFullPageGivesHints()
         {
             using var host = new HostRun();
