@@ -4,10 +4,12 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using MainApplication.Views.Game;
+using MainApplication.Views.Progress;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 namespace Host
 {
@@ -27,6 +29,9 @@ namespace Host
                 if (SceneManager.GetActiveScene().name == Scenes.Load && Screen() != loading)
                     Runtime.Log(loading = Screen());
             Wait(3f);
+            // The towns' play buttons, by town key, so that "click rome" tells them apart.
+            foreach (var town in Object.FindObjectsOfType<TownView>(true).Where(t => t.Town != null))
+                town.PlayButton.name = town.Town.Key;
         }
 
         public void Wait(float seconds)
@@ -60,6 +65,8 @@ namespace Host
                     Wait(float.Parse(argument, CultureInfo.InvariantCulture));
                     break;
                 case "quit":
+                    // The player leaves the app: it goes to the background before it ends.
+                    Runtime.Pause(true);
                     return false;
                 case "":
                     break;

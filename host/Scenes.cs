@@ -65,7 +65,8 @@ namespace Host
             {"Podnos.PreferableSize", 100f}, {"Podnos.PreferableSizeRecruited", 80f}, {"Podnos.SpacingWidthTablePercent", 0.05f},
             {"Podnos.SpacingHeightTablePercent", 0.05f}, {"Podnos.SpacingRecruited", 5f}, {"Podnos.MaxCountWordsSkipLetters", 3}, {"Podnos.TimeSkip", 0.5f},
             {"Podnos.InscriptionSimpleSeconds", 5}, {"Podnos.InscriptionsEpicSeconds", 3}, {"Podnos.InscriptionBlunt", 30},
-            {"Podnos.InscriptionsEpicPauseSeconds", 10}, {"Podnos.InscriptionsSimplePauseSeconds", 10},
+            {"Podnos.InscriptionsEpicPauseSeconds", 10}, {"Podnos.InscriptionsSimplePauseSeconds", 10}, {"Podnos.PepperView", SceneBuilder.Hidden},
+            {"CountriesView.ScrollRect", (Func<Component, object>) (c => Scene.Get(typeof(ScrollRect), c.transform, "CountriesScrollRect"))},
             {"CountriesView.Step", 1f}, {"Notebook.CountStep", 5}, {"Notebook.CountHints", 25},
             {"Settings.LevelStartBeggar", 3}, {"Settings.RepeartBeggar", 5}, {"Settings.ProgressArcMaxFriendsCount", 3}, {"Settings.AchievementManyCoins", 1000},
             {"Settings.GooglePlay", "https://play.google.com/store/apps/details?id="}, {"Settings.TargetFrameRate", 30},
@@ -127,6 +128,7 @@ namespace Host
         {
             {"GameController", new[] {"Skip", "ContinueSkipButton=OnClickContinueSkip"}},
             {"FinalLevelDialog", new[] {"VideoButton=Video", "PhotoButton=Photo", "FatherButton=Father"}},
+            {"TownView", new[] {"PlayButton=PlayOnClick"}},
         };
 
         /// <summary>The main scene's objects that Initialized runs on, in the order the scripts need.</summary>
