@@ -7,6 +7,7 @@ using MainApplication.Views.Dialogs;
 using MainApplication.Views.Game;
 using MainApplication.Views.Map;
 using MainApplication.Views.Dialogs.Store;
+using TMPro;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
@@ -91,11 +92,25 @@ namespace Host
                         Wire.Add(buttons[i].IapButton, "onPurchaseFailed", dialog, "OnFailure");
                     }
             })},
+            {"Adwards", (Action<Component>) (c =>
+            {
+                foreach (var (adward, i) in ((Adwards) c).AdwardsChef.Select((a, i) => (a, i)))
+                    adward.name = (adward.AdwardType = (Adwards.AdwardType) i).ToString();
+            })},
             {"MapView.CountriesMap", (Func<Component, object>) (c => Resources.Load<TextAsset>("Countries").text.Split('\n', StringSplitOptions.RemoveEmptyEntries)
-                .Select((line, i) =>
+                .Select(line =>
                 {
-                    var country = Scene.Get(typeof(CountryMap), c.transform, "CountryMap" + i) as CountryMap;
-                    country.TownsMap = line.Trim().Split(' ').Skip(1).Select((town, j) => (TownMap) Scene.Get(typeof(TownMap), country.transform, "TownMap" + j)).ToList();
+                    // Each country and town of the map has its own marker and name label.
+                    var keys = line.Trim().Split(' ').Select(key => key.Split(':')[0]).ToList();
+                    var country = (CountryMap) Scene.Get(typeof(CountryMap), c.transform, keys[0]);
+                    country.CountryNameText = (TextMeshProUGUI) Scene.Get(typeof(TextMeshProUGUI), country.transform, keys[0] + "Name");
+                    country.TownsMap = keys.Skip(1).Select(key =>
+                    {
+                        var town = (TownMap) Scene.Get(typeof(TownMap), country.transform, key);
+                        town.TownRectTransform = (RectTransform) town.transform;
+                        town.TownNameText = (TextMeshProUGUI) Scene.Get(typeof(TextMeshProUGUI), town.transform, key + "Name");
+                        return town;
+                    }).ToList();
                     return country;
                 }).ToList())},
             {"BoxLetter.LetterCanvasGroup", Faded}, {"BoxLetter.LetterTextCanvasGroup", Faded}, {"BoxLetter.OriolCanvasGroup", Faded},
@@ -107,10 +122,10 @@ namespace Host
             {"TablePanel.PanelElementsRectTransforms", (Func<Component, object>) (c => ((TablePanel) c).PanelRectTransforms
                 .Select(panel => Scene.Get(typeof(RectTransform), panel, "Elements")).Cast<RectTransform>().ToList())},
             {"Inscription.ListImages.Count", 2}, {"Hands.HandsCook.Count", 2}, {"Flingers.FlingersCook.Count", 2}, {"StoreDialog.BuyButtons.Count", 4}, {"StoreDialog.SaleBuyButtons.Count", 3}, {"DescriptionAdwardDialog.AdwardsSprites.Count", 15},
-            {"Adwards.AdwardsList.Count", 15}, {"MainController.Birdies.Count", 2},
+            {"Adwards.AdwardsChef.Count", 15}, {"MainController.Birdies.Count", 2},
             {"ScreensController.CurtainCanvasGroup", SceneBuilder.Hidden}, {"TutorialHint.Finger", SceneBuilder.Hidden},
             {"TutorialPlayChef.Finger", SceneBuilder.Hidden}, {"TutorialPizzaLetters.FingerRectTransform", SceneBuilder.Hidden},
-            {"CountryView.Stiker", SceneBuilder.Hidden}, {"TownView.StateRectTransform", SceneBuilder.Hidden},
+            {"CountryView.Stiker", SceneBuilder.Hidden}, {"TownView.StateRectTransform", SceneBuilder.Hidden}, {"TownView.InviteFriends", SceneBuilder.Hidden},
             {"MainController.MapView", SceneBuilder.Hidden}, {"GameController.MapView", SceneBuilder.Hidden}, {"GameController.PhotographerView", SceneBuilder.Hidden},
         };
 
@@ -129,6 +144,8 @@ namespace Host
             {"GameController", new[] {"Skip", "ContinueSkipButton=OnClickContinueSkip"}},
             {"FinalLevelDialog", new[] {"VideoButton=Video", "PhotoButton=Photo", "FatherButton=Father"}},
             {"TownView", new[] {"PlayButton=PlayOnClick"}},
+            {"ProgressController", new[] {"BackButton=BackOnClick"}},
+            {"Adward", new[] {"=ShowDialog"}}, {"Lamp", new[] {"=OnClick"}},
         };
 
         /// <summary>The main scene's objects that Initialized runs on, in the order the scripts need.</summary>
