@@ -6,6 +6,7 @@ using MainApplication.Views;
 using MainApplication.Views.Dialogs;
 using MainApplication.Views.Game;
 using MainApplication.Views.Map;
+using MainApplication.Views.Photographer;
 using MainApplication.Views.Dialogs.Store;
 using TMPro;
 using UnityEngine;
@@ -97,6 +98,15 @@ namespace Host
                 foreach (var (adward, i) in ((Adwards) c).AdwardsChef.Select((a, i) => (a, i)))
                     adward.name = (adward.AdwardType = (Adwards.AdwardType) i).ToString();
             })},
+            {"PhotographerAdwards", (Action<Component>) (c =>
+            {
+                foreach (var (adward, i) in ((PhotographerAdwards) c).Adwards.Select((a, i) => (a, i)))
+                {
+                    adward.name = (adward.AdwardType = (Adwards.AdwardType) i).ToString();
+                    adward.gameObject.SetActive(false);
+                }
+            })},
+            {"TakeAwayButton", (Action<Component>) (c => c.gameObject.AddComponent<Button>())},
             {"MapView.CountriesMap", (Func<Component, object>) (c => Resources.Load<TextAsset>("Countries").text.Split('\n', StringSplitOptions.RemoveEmptyEntries)
                 .Select(line =>
                 {
@@ -122,7 +132,7 @@ namespace Host
             {"TablePanel.PanelElementsRectTransforms", (Func<Component, object>) (c => ((TablePanel) c).PanelRectTransforms
                 .Select(panel => Scene.Get(typeof(RectTransform), panel, "Elements")).Cast<RectTransform>().ToList())},
             {"Inscription.ListImages.Count", 2}, {"Hands.HandsCook.Count", 2}, {"Flingers.FlingersCook.Count", 2}, {"StoreDialog.BuyButtons.Count", 4}, {"StoreDialog.SaleBuyButtons.Count", 3}, {"DescriptionAdwardDialog.AdwardsSprites.Count", 15},
-            {"Adwards.AdwardsChef.Count", 15}, {"MainController.Birdies.Count", 2},
+            {"Adwards.AdwardsChef.Count", 15}, {"PhotographerAdwards.Adwards.Count", 15}, {"MainController.Birdies.Count", 2},
             {"ScreensController.CurtainCanvasGroup", SceneBuilder.Hidden}, {"TutorialHint.Finger", SceneBuilder.Hidden},
             {"TutorialPlayChef.Finger", SceneBuilder.Hidden}, {"TutorialPizzaLetters.FingerRectTransform", SceneBuilder.Hidden},
             {"CountryView.Stiker", SceneBuilder.Hidden}, {"TownView.StateRectTransform", SceneBuilder.Hidden}, {"TownView.InviteFriends", SceneBuilder.Hidden},
@@ -146,6 +156,7 @@ namespace Host
             {"TownView", new[] {"PlayButton=PlayOnClick"}},
             {"ProgressController", new[] {"BackButton=BackOnClick"}},
             {"Adward", new[] {"=ShowDialog"}}, {"Lamp", new[] {"=OnClick"}},
+            {"PhotographerView", new[] {"TakeAwayButton=PickPrize"}}, {"AdwardPhotographer", new[] {"=ShowDescription"}},
         };
 
         /// <summary>The main scene's objects that Initialized runs on, in the order the scripts need.</summary>
