@@ -1,0 +1,113 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Leaving and resuming, the progress screen, the map, the award, the main menu and the back key (jobs 7-11, 20).</summary>
+    public class ScreenTests
+    {
+        /// <summary>Swipes a level's words, continues and takes the final-level dialog's button.</summary>
+        private static string[] Level(params string[] words) => words.Select(w => "swipe " + w)
+            .Concat(new[] {"wait 3", "click ContinueSkipButton", "wait 5", "click FatherButton", "wait 4"}).ToArray();
+
+        private static readonly string[] Rome = Level("ART", "RAT", "TAR", "STAR").Concat(Level("TEN", "NET", "SENT", "NEST"))
+            .Concat(Level("CAT", "ACT", "COAT", "TACO")).ToArray();
+
+        private static readonly string[] Venice = new[] {"click venice", "wait 3"}.Concat(Level("PAN", "NAP", "SPAN", "SNAP"))
+            .Concat(Level("DOG", "GOD", "GOLD")).ToArray();
+
+        /// <summary>The letters, pizza parts and spices of a screen.</summary>
+        private static string Level(string screen) =>
+            string.Join("\n", screen.Split('\n').Where(l => l.Contains("Image <") || l.Contains("Spice")).OrderBy(l => l));
+
+        [Fact]
+        public void LeavingTheLevelOrTheAppBringsItBack()
+        {
+            using var host = new HostRun();
+            var first = host.Run("swipe ART", "swipe ARTS", "wait 3", "screen", "click BackOnClick", "click rome", "wait 3", "screen",
+                "click HintOnClick", "wait 2", "screen").Split("[screen]").Select(Level).ToArray();
+            Assert.Contains("Spice", first[^3]);
+            Assert.Equal(first[^3], first[^2]);
+            // The platter's four letters, ART and the hinted letter in the cells.
+            Assert.Equal(8, first[^1].Split('\n').Count(l => l.Contains("LetterImage")));
+            Assert.Equal(first[^1], Level(host.Run("screen").Split("[screen]").Last()));
+        }
+
+        [Fact]
+        public void ProgressShowsTheTownsAndStartsAnOpenOne()
+        {
+            using var host = new HostRun();
+            var output = host.Run("click BackOnClick", "screen", "click venice", "click rome", "wait 3", "screen", "click BackOnClick", "click BackButton", "screen");
+            Assert.Contains("Title: \"France\"", output);
+            Assert.Contains("[rome]", output);
+            Assert.Contains("[venice (disabled)]", output);
+            Assert.Contains("[host] no active button venice", output);
+            Assert.Contains("NameTownText: \"Rome\n1/3\"", output);
+            Assert.Contains("[OnClickPlay]", output.Split("[screen]").Last());
+        }
+
+        [Fact]
+        public void FinishingATownFliesToTheNextAndOpensIt()
+        {
+            using var host = new HostRun();
+            var output = host.Run(Rome.Append("screen").ToArray());
+            var map = output.IndexOf("event map_screen", StringComparison.Ordinal);
+            Assert.True(map > 0 && output.IndexOf("event select_pack_screen", map, StringComparison.Ordinal) > map);
+            Assert.Contains("CountLetterText: \"3/3\"", output);
+            Assert.Contains("[venice]", output.Split("[screen]").Last());
+        }
+
+        [Fact]
+        public void FinishingACountryGivesItsAwardForTheShelf()
+        {
+            using var host = new HostRun();
+            var output = host.Run(Rome.Concat(Venice).Concat(new[] {"screen", "click TakeAwayButton", "wait 3", "click Wine", "screen"}).ToArray());
+            Assert.Contains("[achievements] progress achievement_italy 100", output);
+            Assert.Contains("[TakeAwayButton]", output);
+            Assert.Contains("event main_menu_screen", output);
+            Assert.Contains("BodyText: \"Italy: a souvenir for your kitchen shelf.\"", output);
+            Assert.Contains("[Wine]", output.Split("[screen]").Last());
+        }
+
+        [Fact]
+        public void PlayGoesToProgressTheGameOrThePendingMap()
+        {
+            using var host = new HostRun();
+            var toMenu = new[] {"click BackOnClick", "click BackButton"};
+            var progress = host.Run(toMenu.Append("click OnClickPlay").Append("screen").ToArray());
+            Assert.Contains("[rome]", progress.Split("[screen]").Last());
+            var game = host.Run(Level("ART", "RAT", "TAR", "STAR").Concat(toMenu).Append("click OnClickPlay").Append("screen").ToArray());
+            Assert.Contains("NameTownText: \"Rome\n2/3\"", game.Split("[screen]").Last());
+            var map = host.Run(Level("TEN", "NET", "SENT", "NEST").Concat(Level("CAT", "ACT", "COAT", "TACO")).Concat(Venice)
+                .Concat(new[] {"click TakeAwayButton", "wait 3", "click OnClickPlay", "wait 8", "screen"}).ToArray());
+            Assert.Contains("event map_screen", map.Substring(map.LastIndexOf("main_menu_screen", StringComparison.Ordinal)));
+            Assert.Contains("[paris]", map.Split("[screen]").Last());
+        }
+
+        [Fact]
+        public void TheLampIsDescribedWhenAdsAreOff()
+        {
+            using var host = new HostRun();
+            Directory.CreateDirectory(host.Data);
+            File.WriteAllText(Path.Combine(host.Data, "PlayerPrefs.json"), "{\"_ads\":\"i:0\"}");
+            var output = host.Run("click BackOnClick", "click BackButton", "click Lamp", "screen");
+            Assert.Contains("BodyText: \"A gift for turning off the ads. Thank you!\"", output);
+        }
+
+        [Fact]
+        public void BackKeyClosesTheTopDialogElseGoesBackAScreen()
+        {
+            using var host = new HostRun();
+            var screens = host.Run("key escape", "key escape", "click SettingOnClick", "screen", "key escape", "screen").Split("[screen]");
+            Assert.Contains("event select_pack_screen", screens[^3]);
+            Assert.Contains("event main_menu_screen", screens[^3]);
+            Assert.Contains("[MusicOnClick]", screens[^2]);
+            Assert.DoesNotContain("[MusicOnClick]", screens[^1]);
+            Assert.Contains("[OnClickPlay]", screens[^1]);
+            var blocked = host.Run(Level("ART", "RAT", "TAR", "STAR").Take(7).Append("key escape").Append("screen").ToArray());
+            Assert.Contains("[FatherButton]", blocked.Split("[screen]").Last());
+        }
+    }
+}
