@@ -7,6 +7,7 @@ using MainApplication.Views.Dialogs;
 using MainApplication.Views.Game;
 using MainApplication.Views.Map;
 using MainApplication.Views.Photographer;
+using MainApplication.Views.Progress;
 using MainApplication.Views.Dialogs.Store;
 using TMPro;
 using UnityEngine;
@@ -135,6 +136,13 @@ namespace Host
             {"Adwards.AdwardsChef.Count", 15}, {"PhotographerAdwards.Adwards.Count", 15}, {"MainController.Birdies.Count", 2},
             {"ScreensController.CurtainCanvasGroup", SceneBuilder.Hidden}, {"TutorialHint.Finger", SceneBuilder.Hidden},
             {"TutorialPlayChef.Finger", SceneBuilder.Hidden}, {"TutorialPizzaLetters.FingerRectTransform", SceneBuilder.Hidden},
+            // The progress screen's art that tells a state: a closed town's grey cover, a finished town's mark, a finished country's sticker.
+            {"TownView", (Action<Component>) (c =>
+            {
+                ((TownView) c).GrayscaleCanvasGroup.gameObject.AddComponent<Image>().sprite = Blank.Sprite("Closed");
+                ((TownView) c).StateRectTransform.gameObject.AddComponent<Image>().sprite = Blank.Sprite("Done");
+            })},
+            {"Stiker", (Action<Component>) (c => c.gameObject.AddComponent<Image>().sprite = Blank.Sprite("Sticker"))},
             {"CountryView.Stiker", SceneBuilder.Hidden}, {"TownView.StateRectTransform", SceneBuilder.Hidden}, {"TownView.InviteFriends", SceneBuilder.Hidden},
             {"MainController.MapView", SceneBuilder.Hidden}, {"GameController.MapView", SceneBuilder.Hidden}, {"GameController.PhotographerView", SceneBuilder.Hidden},
         };

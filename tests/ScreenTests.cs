@@ -42,7 +42,7 @@ namespace Tests
             var output = host.Run("click BackOnClick", "screen", "click venice", "click rome", "wait 3", "screen", "click BackOnClick", "click BackButton", "screen");
             Assert.Contains("Title: \"France\"", output);
             Assert.Contains("[rome]", output);
-            Assert.Contains("[venice (disabled)]", output);
+            Assert.Contains("[venice (disabled)]\n                  GrayscaleCanvasGroup <Closed>", output);
             Assert.Contains("[host] no active button venice", output);
             Assert.Contains("NameTownText: \"Rome\n1/3\"", output);
             Assert.Contains("[OnClickPlay]", output.Split("[screen]").Last());
@@ -55,7 +55,7 @@ namespace Tests
             var output = host.Run(Rome.Append("screen").ToArray());
             var map = output.IndexOf("event map_screen", StringComparison.Ordinal);
             Assert.True(map > 0 && output.IndexOf("event select_pack_screen", map, StringComparison.Ordinal) > map);
-            Assert.Contains("CountLetterText: \"3/3\"", output);
+            Assert.Contains("CountLetterText: \"3/3\"\n                  [rome]\n                  StateRectTransform <Done>", output);
             Assert.Contains("[venice]", output.Split("[screen]").Last());
         }
 
@@ -83,6 +83,7 @@ namespace Tests
             var map = host.Run(Level("TEN", "NET", "SENT", "NEST").Concat(Level("CAT", "ACT", "COAT", "TACO")).Concat(Venice)
                 .Concat(new[] {"click TakeAwayButton", "wait 3", "click OnClickPlay", "wait 8", "screen"}).ToArray());
             Assert.Contains("event map_screen", map.Substring(map.LastIndexOf("main_menu_screen", StringComparison.Ordinal)));
+            Assert.Contains("Stiker <Sticker>", map.Split("[screen]").Last());
             Assert.Contains("[paris]", map.Split("[screen]").Last());
         }
 
