@@ -60,19 +60,25 @@ namespace Tests
         }
 
         [Fact]
-        public void FinishingACountryGivesItsAwardForTheShelf()
+        public void FinishingACountryGivesItsAwardForTheShelfThenPlayFliesOn()
         {
             using var host = new HostRun();
-            var output = host.Run(Rome.Concat(Venice).Concat(new[] {"screen", "click TakeAwayButton", "wait 3", "click Wine", "screen"}).ToArray());
+            var output = host.Run(Rome.Concat(Venice).Concat(new[] {"screen", "click TakeAwayButton", "wait 3", "click Wine", "screen",
+                "key escape", "click OnClickPlay", "wait 8", "screen"}).ToArray());
+            var screens = output.Split("[screen]");
             Assert.Contains("[achievements] progress achievement_italy 100", output);
-            Assert.Contains("[TakeAwayButton]", output);
-            Assert.Contains("event main_menu_screen", output);
-            Assert.Contains("BodyText: \"Italy: a souvenir for your kitchen shelf.\"", output);
-            Assert.Contains("[Wine]", output.Split("[screen]").Last());
+            Assert.Contains("[TakeAwayButton]", screens[^3]);
+            Assert.Contains("event main_menu_screen", screens[^3]);
+            Assert.Contains("[Wine]", screens[^2]);
+            Assert.Contains("BodyText: \"Italy: a souvenir for your kitchen shelf.\"", screens[^2]);
+            // The pending flight to the next country, then its first town opens.
+            Assert.Contains("event map_screen", screens[^2]);
+            Assert.Contains("Stiker <Sticker>", screens[^1]);
+            Assert.Contains("[paris]", screens[^1]);
         }
 
         [Fact]
-        public void PlayGoesToProgressTheGameOrThePendingMap()
+        public void PlayGoesToProgressOrTheGame()
         {
             using var host = new HostRun();
             var toMenu = new[] {"click BackOnClick", "click BackButton"};
@@ -80,11 +86,6 @@ namespace Tests
             Assert.Contains("[rome]", progress.Split("[screen]").Last());
             var game = host.Run(Level("ART", "RAT", "TAR", "STAR").Concat(toMenu).Append("click OnClickPlay").Append("screen").ToArray());
             Assert.Contains("NameTownText: \"Rome\n2/3\"", game.Split("[screen]").Last());
-            var map = host.Run(Level("TEN", "NET", "SENT", "NEST").Concat(Level("CAT", "ACT", "COAT", "TACO")).Concat(Venice)
-                .Concat(new[] {"click TakeAwayButton", "wait 3", "click OnClickPlay", "wait 8", "screen"}).ToArray());
-            Assert.Contains("event map_screen", map.Substring(map.LastIndexOf("main_menu_screen", StringComparison.Ordinal)));
-            Assert.Contains("Stiker <Sticker>", map.Split("[screen]").Last());
-            Assert.Contains("[paris]", map.Split("[screen]").Last());
         }
 
         [Fact]
