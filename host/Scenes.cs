@@ -6,7 +6,10 @@ using MainApplication.Views;
 using MainApplication.Views.Dialogs;
 using MainApplication.Views.Game;
 using MainApplication.Views.Map;
+using MainApplication.Views.Photographer;
+using MainApplication.Views.Progress;
 using MainApplication.Views.Dialogs.Store;
+using TMPro;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
@@ -81,6 +84,7 @@ namespace Host
             {"Podnos.SpacingHeightTablePercent", 0.05f}, {"Podnos.SpacingRecruited", 5f}, {"Podnos.MaxCountWordsSkipLetters", 3}, {"Podnos.TimeSkip", 0.5f},
             {"Podnos.InscriptionSimpleSeconds", 5}, {"Podnos.InscriptionsEpicSeconds", 3}, {"Podnos.InscriptionBlunt", 30},
             {"Podnos.InscriptionsEpicPauseSeconds", 10}, {"Podnos.InscriptionsSimplePauseSeconds", 10},
+            {"CountriesView.ScrollRect", (Func<Component, object>) (c => Scene.Get(typeof(ScrollRect), c.transform, "CountriesScrollRect"))},
             {"CountriesView.Step", 1f}, {"Notebook.CountStep", 5}, {"Notebook.CountHints", 25},
             {"Settings.LevelStartBeggar", 3}, {"Settings.RepeartBeggar", 5}, {"Settings.ProgressArcMaxFriendsCount", 3}, {"Settings.AchievementManyCoins", 1000},
             {"Settings.GooglePlay", "https://play.google.com/store/apps/details?id="}, {"Settings.TargetFrameRate", 30},
@@ -105,11 +109,34 @@ namespace Host
                         Wire.Add(buttons[i].IapButton, "onPurchaseFailed", dialog, "OnFailure");
                     }
             })},
-            {"MapView.CountriesMap", (Func<Component, object>) (c => Resources.Load<TextAsset>("Countries").text.Split('\n', StringSplitOptions.RemoveEmptyEntries)
-                .Select((line, i) =>
+            {"Adwards", (Action<Component>) (c =>
+            {
+                foreach (var (adward, i) in ((Adwards) c).AdwardsChef.Select((a, i) => (a, i)))
+                    adward.name = (adward.AdwardType = (Adwards.AdwardType) i).ToString();
+            })},
+            {"PhotographerAdwards", (Action<Component>) (c =>
+            {
+                foreach (var (adward, i) in ((PhotographerAdwards) c).Adwards.Select((a, i) => (a, i)))
                 {
-                    var country = Scene.Get(typeof(CountryMap), c.transform, "CountryMap" + i) as CountryMap;
-                    country.TownsMap = line.Trim().Split(' ').Skip(1).Select((town, j) => (TownMap) Scene.Get(typeof(TownMap), country.transform, "TownMap" + j)).ToList();
+                    adward.name = (adward.AdwardType = (Adwards.AdwardType) i).ToString();
+                    adward.gameObject.SetActive(false);
+                }
+            })},
+            {"TakeAwayButton", (Action<Component>) (c => c.gameObject.AddComponent<Button>())},
+            {"MapView.CountriesMap", (Func<Component, object>) (c => Resources.Load<TextAsset>("Countries").text.Split('\n', StringSplitOptions.RemoveEmptyEntries)
+                .Select(line =>
+                {
+                    // Each country and town of the map has its own marker and name label.
+                    var keys = line.Trim().Split(' ').Select(key => key.Split(':')[0]).ToList();
+                    var country = (CountryMap) Scene.Get(typeof(CountryMap), c.transform, keys[0]);
+                    country.CountryNameText = (TextMeshProUGUI) Scene.Get(typeof(TextMeshProUGUI), country.transform, keys[0] + "Name");
+                    country.TownsMap = keys.Skip(1).Select(key =>
+                    {
+                        var town = (TownMap) Scene.Get(typeof(TownMap), country.transform, key);
+                        town.TownRectTransform = (RectTransform) town.transform;
+                        town.TownNameText = (TextMeshProUGUI) Scene.Get(typeof(TextMeshProUGUI), town.transform, key + "Name");
+                        return town;
+                    }).ToList();
                     return country;
                 }).ToList())},
             {"BoxLetter.LetterCanvasGroup", Faded}, {"BoxLetter.LetterTextCanvasGroup", Faded}, {"BoxLetter.OriolCanvasGroup", Faded},
@@ -121,10 +148,17 @@ namespace Host
             {"TablePanel.PanelElementsRectTransforms", (Func<Component, object>) (c => ((TablePanel) c).PanelRectTransforms
                 .Select(panel => Scene.Get(typeof(RectTransform), panel, "Elements")).Cast<RectTransform>().ToList())},
             {"Inscription.ListImages.Count", 2}, {"Hands.HandsCook.Count", 2}, {"Flingers.FlingersCook.Count", 2}, {"StoreDialog.BuyButtons.Count", 4}, {"StoreDialog.SaleBuyButtons.Count", 3}, {"DescriptionAdwardDialog.AdwardsSprites.Count", 15},
-            {"Adwards.AdwardsList.Count", 15}, {"MainController.Birdies.Count", 2},
+            {"Adwards.AdwardsChef.Count", 15}, {"PhotographerAdwards.Adwards.Count", 15}, {"MainController.Birdies.Count", 2},
             {"ScreensController.CurtainCanvasGroup", SceneBuilder.Hidden}, {"TutorialHint.Finger", SceneBuilder.Hidden},
             {"TutorialPlayChef.Finger", SceneBuilder.Hidden}, {"TutorialPizzaLetters.FingerRectTransform", SceneBuilder.Hidden},
-            {"CountryView.Stiker", SceneBuilder.Hidden}, {"TownView.StateRectTransform", SceneBuilder.Hidden},
+            // The progress screen's art that tells a state: a closed town's grey cover, a finished town's mark, a finished country's sticker.
+            {"TownView", (Action<Component>) (c =>
+            {
+                ((TownView) c).GrayscaleCanvasGroup.gameObject.AddComponent<Image>().sprite = Blank.Sprite("Closed");
+                ((TownView) c).StateRectTransform.gameObject.AddComponent<Image>().sprite = Blank.Sprite("Done");
+            })},
+            {"Stiker", (Action<Component>) (c => c.gameObject.AddComponent<Image>().sprite = Blank.Sprite("Sticker"))},
+            {"CountryView.Stiker", SceneBuilder.Hidden}, {"TownView.StateRectTransform", SceneBuilder.Hidden}, {"TownView.InviteFriends", SceneBuilder.Hidden},
             {"MainController.MapView", SceneBuilder.Hidden}, {"GameController.MapView", SceneBuilder.Hidden}, {"GameController.PhotographerView", SceneBuilder.Hidden},
         };
 
@@ -143,6 +177,10 @@ namespace Host
             {"GameController", new[] {"Skip", "ContinueSkipButton=OnClickContinueSkip"}},
             {"FinalLevelDialog", new[] {"VideoButton=Video", "PhotoButton=Photo", "FatherButton=Father"}},
             {"NotebookDialog", new[] {"TakeButton=TakeOnClick"}},
+            {"TownView", new[] {"PlayButton=PlayOnClick"}},
+            {"ProgressController", new[] {"BackButton=BackOnClick"}},
+            {"Adward", new[] {"=ShowDialog"}}, {"Lamp", new[] {"=OnClick"}},
+            {"PhotographerView", new[] {"TakeAwayButton=PickPrize"}}, {"AdwardPhotographer", new[] {"=ShowDescription"}},
         };
 
         /// <summary>The main scene's objects that Initialized runs on, in the order the scripts need.</summary>
