@@ -41,7 +41,9 @@ namespace UnityEngine.Networking
         public string error { get; private set; }
         public bool isNetworkError { get; private set; }
         public bool isHttpError => responseCode >= 400;
-        public bool isDone => _task != null && _task.IsCompleted;
+        /// <summary>Waits (up to 10 s) for the answer, so that a run does not hang on how fast the machine is: the frame
+        /// that first asks gets it.</summary>
+        public bool isDone => _task != null && _task.Wait(10000);
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET");
         /// <summary>POST with the fields as an application/x-www-form-urlencoded body.</summary>
