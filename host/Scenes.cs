@@ -69,7 +69,7 @@ namespace Host
             {"CountriesView.ScrollRect", (Func<Component, object>) (c => Scene.Get(typeof(ScrollRect), c.transform, "CountriesScrollRect"))},
             {"CountriesView.Step", 1f}, {"Notebook.CountStep", 5}, {"Notebook.CountHints", 25},
             {"Settings.LevelStartBeggar", 3}, {"Settings.RepeartBeggar", 5}, {"Settings.ProgressArcMaxFriendsCount", 3}, {"Settings.AchievementManyCoins", 1000},
-            {"Settings.GooglePlay", "https://play.google.com/store/apps/details?id="}, {"Settings.TargetFrameRate", 30},
+            {"Settings.GooglePlay", "https://play.google.com/store/apps/details?id="}, {"Settings.TargetFrameRate", 30}, {"StateController.LeaderboardId", "leaderboard_levels"},
             {"Advertising.StartLevelShowInterstitial", 2}, {"Advertising.PropabilityShowInterstitial", 100}, {"Advertising.CountMinutesNotInterstitial", 0},
             {"FinalLevelDialog.IncreaseFoto", 5}, {"FinalLevelDialog.IncreaseVideo", 5}, {"FinalLevelDialog.AddFoto", 5}, {"FinalLevelDialog.AddVideo", 10},
             {"FinalLevelDialog.Scale", Vector3.one}, {"InviteFriendsDialog.CountAddFrineds", 5}, {"BoxLetter.Size", 1f}, {"BoxLetter.Percent", 0.5f}, {"MapView.LengthStep", 50f}, {"MapView.StepTime", 0.05f}, {"MapView.MinTime", 1f}, {"MapView.StepScale", 0.1f},
@@ -110,7 +110,8 @@ namespace Host
             {"Adwards.AdwardsList.Count", 15}, {"MainController.Birdies.Count", 2},
             {"ScreensController.CurtainCanvasGroup", SceneBuilder.Hidden}, {"TutorialHint.Finger", SceneBuilder.Hidden},
             {"TutorialPlayChef.Finger", SceneBuilder.Hidden}, {"TutorialPizzaLetters.FingerRectTransform", SceneBuilder.Hidden},
-            {"CountryView.Stiker", SceneBuilder.Hidden}, {"TownView.StateRectTransform", SceneBuilder.Hidden},
+            {"CountryView.Stiker", SceneBuilder.Hidden}, {"CountryView.SocialButtonProgress", SceneBuilder.Hidden}, {"TownView.StateRectTransform", SceneBuilder.Hidden},
+            {"TownView.InviteFriends", SceneBuilder.Hidden}, {"InviteFriends.ReturnCurrentButton", SceneBuilder.Hidden},
             {"MainController.MapView", SceneBuilder.Hidden}, {"GameController.MapView", SceneBuilder.Hidden}, {"GameController.PhotographerView", SceneBuilder.Hidden},
         };
 
@@ -129,6 +130,7 @@ namespace Host
             {"GameController", new[] {"Skip", "ContinueSkipButton=OnClickContinueSkip"}},
             {"FinalLevelDialog", new[] {"VideoButton=Video", "PhotoButton=Photo", "FatherButton=Father"}},
             {"TownView", new[] {"PlayButton=PlayOnClick"}},
+            {"SocialButtonProgress", new[] {"LoginIn"}}, {"InviteFriends", new[] {"ReturnCurrentButton=InviteOnClick"}}, {"InviteFriend", new[] {"InviteButton=InviteOnClick"}},
         };
 
         /// <summary>The main scene's objects that Initialized runs on, in the order the scripts need.</summary>
