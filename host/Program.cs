@@ -1,5 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using Facebook.Unity;
 using UnityEngine;
 
 namespace Host
@@ -8,21 +12,30 @@ namespace Host
     /// The start: plays the host's part for the game's scripts. Starts the game server's stand-in on the
     /// loopback address and points the game's requests at it through the process's HTTP proxy setting,
     /// keeps PlayerPrefs and the avatar cache in the folder given as the first argument (default ./data),
-    /// then reads one command a line from standard input.
+    /// then reads one command a line from standard input. Further arguments: an http:// address uses the server's
+    /// stand-in that another run (another device) started there instead; "friend:ID:NAME" makes a Facebook friend to
+    /// invite, "friend:ID:NAME:LEVEL" one who plays and has reached that level.
     /// </summary>
     public static class Program
     {
         public static void Main(string[] args)
         {
             Runtime.PersistentDataPath = Path.GetFullPath(args.Length > 0 ? args[0] : "data");
-            var server = GameServer.Server.Start();
-            server.UseAsProxy();
+            var address = args.Skip(1).FirstOrDefault(a => a.StartsWith("http://"));
+            var server = address == null ? GameServer.Server.Start() : null;
+            HttpClient.DefaultProxy = new WebProxy(address ?? server.Address.ToString());
+            foreach (var friend in args.Skip(1).Select(a => a.Split(':')).Where(a => a[0] == "friend"))
+            {
+                FacebookStandIn.AddFriend(friend[1], friend[2], friend.Length > 3);
+                if (friend.Length > 3)
+                    server?.AddPlayer("facebook", friend[1], "En", int.Parse(friend[3]));
+            }
             var game = new Game();
             string line;
             while ((line = Console.ReadLine()) != null && game.Command(line))
             {
             }
-            server.Stop();
+            server?.Stop();
         }
     }
 }

@@ -9,10 +9,13 @@ namespace Tests
     {
         public readonly string Data = Path.Combine(Path.GetTempPath(), "pizza-test-" + Guid.NewGuid().ToString("N"));
 
+        /// <summary>The program's further arguments (see host/Program.cs): other players, another run's server.</summary>
+        public string Options = "";
+
         /// <summary>One start of the program with these commands; returns all that it printed.</summary>
         public string Run(params string[] commands)
         {
-            var start = new ProcessStartInfo("dotnet", $"\"{typeof(Host.Game).Assembly.Location}\" \"{Data}\"")
+            var start = new ProcessStartInfo("dotnet", $"\"{typeof(Host.Game).Assembly.Location}\" \"{Data}\" {Options}")
             {
                 RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
             };
