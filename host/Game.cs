@@ -61,6 +61,13 @@ namespace Host
                     Runtime.PressKey(argument == "escape" ? KeyCode.Escape : (KeyCode) Enum.Parse(typeof(KeyCode), argument, true));
                     Wait(0.5f);
                     break;
+                case "scroll":
+                    // A drag on the named list; a list shown to its end asks for more.
+                    var list = Visible().FirstOrDefault(go => go.name == argument && go.GetComponent<ScrollRect>() != null);
+                    foreach (var kind in list == null ? new string[0] : new[] {"beginDrag", "drag", "endDrag"})
+                        Runtime.Pointer(list, kind);
+                    Wait(1f);
+                    break;
                 case "wait":
                     Wait(float.Parse(argument, CultureInfo.InvariantCulture));
                     break;
@@ -71,7 +78,7 @@ namespace Host
                 case "":
                     break;
                 default:
-                    Runtime.Log("[host] commands: screen, click NAME, swipe WORD, key escape, wait SECONDS, quit");
+                    Runtime.Log("[host] commands: screen, click NAME, swipe WORD, scroll NAME, key escape, wait SECONDS, quit");
                     break;
             }
             return true;

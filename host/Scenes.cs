@@ -77,6 +77,12 @@ namespace Host
             {"TwitchingAnimation.MinRandomSeconds", 1}, {"TwitchingAnimation.MaxRandomSeconds", 3}, {"Birdie.MinMaxTime", new Vector2(1, 2)},
             {"Projector.MinMaxRotation", new Vector2(-10, 10)}, {"Lights.Colors.Count", 2}, {"Chef.AnimationCurve", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1))},
             {"BuyButton.IapButton", (Func<Component, object>) (c => c.gameObject.AddComponent<Button>().gameObject.AddComponent<IAPButton>())},
+            {"InviteFriendsDialog", (Action<Component>) (c =>
+            {
+                var dialog = (InviteFriendsDialog) c;
+                dialog.ScrollRect.content = dialog.FriendsPanelRectTransform;
+                Wire.Add(dialog.ScrollRect, "onValueChanged", dialog, "ChangeScroll");
+            })},
             {"StoreDialog", (Action<Component>) (c =>
             {
                 var dialog = (StoreDialog) c;

@@ -7,7 +7,7 @@ namespace Host
 {
     /// <summary>
     /// A listener as the Unity editor stores it in a scene: a button's click, or the event named Event of
-    /// Source, calls a method of a component ("Method" or "Method:argument"). Instantiate points Source and
+    /// Source (a field or a property), calls a method of a component ("Method" or "Method:argument"). Instantiate points Source and
     /// Target at the copies, as Unity does.
     /// </summary>
     public class Wire : MonoBehaviour
@@ -21,7 +21,7 @@ namespace Host
         {
             if (Source == null)
                 return;
-            var unityEvent = Source.GetType().GetField(Event).GetValue(Source);
+            var unityEvent = Source.GetType().GetProperty(Event)?.GetValue(Source) ?? Source.GetType().GetField(Event).GetValue(Source);
             var add = unityEvent.GetType().GetMethod("AddListener");
             var listener = add.GetParameters()[0].ParameterType;
             add.Invoke(unityEvent, new object[] {Delegate.CreateDelegate(listener, Target, Target.GetType().GetMethod(Method))});

@@ -41,17 +41,19 @@ namespace Tests
         }
 
         [Fact]
-        public void TheInviteDialogListsAPageOfFriendsAndTheFirstInviteIsRewarded()
+        public void TheInviteDialogPagesFriendsToInviteAndTheFirstInviteIsRewarded()
         {
             using var host = new HostRun {Options = string.Join(" ", "Clara Dan Eve Fay Gus Hal".Split(' ').Select((n, i) => $"friend:10001{i}:{n}"))};
-            var output = host.Run(Rome.Concat(new[] {"click LoginIn", "wait 2", "click OnClickClose", "screen", "click ReturnCurrentButton", "wait 2",
-                "screen", "click InviteButton", "click OnClickClose", "wait 2", "screen"}).ToArray());
-            Assert.Contains("Text: \"Invite friends: +50 coins\"", output);
-            Assert.Contains("[facebook] API GET /me/invitable_friends?fields=id,name&limit=5&offset=0", output);
-            Assert.Contains("NameText: \"Gus\"", output);
-            Assert.DoesNotContain("NameText: \"Hal\"", output);
-            Assert.Contains("[facebook] app request to 100010: Come and cook word pizzas with me!", output);
-            Assert.Contains("BodyText: \"You get 50 coins for inviting friends.\"", output);
+            var output = host.Run(Rome.Concat(new[] {"click LoginIn", "wait 2", "click OnClickClose", "click ReturnCurrentButton", "wait 2", "screen",
+                "scroll ScrollRect", "screen", "click InviteButton", "click OnClickClose", "wait 2", "screen"}).ToArray());
+            var screens = output.Split("[screen]");
+            Assert.Contains("Text: \"Invite friends: +50 coins\"", screens[^3]);
+            Assert.Contains("NameText: \"Gus\"", screens[^3]);
+            Assert.DoesNotContain("NameText: \"Hal\"", screens[^3]);
+            Assert.Contains("[facebook] API GET /me/invitable_friends?fields=id,name&limit=5&offset=5", screens[^3]);
+            Assert.Contains("NameText: \"Hal\"", screens[^2]);
+            Assert.Contains("[facebook] app request to 100010: Come and cook word pizzas with me!", screens[^2]);
+            Assert.Contains("BodyText: \"You get 50 coins for inviting friends.\"", screens[^1]);
         }
 
         [Fact]
