@@ -87,7 +87,7 @@ namespace Host
             {"CountriesView.ScrollRect", (Func<Component, object>) (c => Scene.Get(typeof(ScrollRect), c.transform, "CountriesScrollRect"))},
             {"CountriesView.Step", 1f}, {"Notebook.CountStep", 5}, {"Notebook.CountHints", 25},
             {"Settings.LevelStartBeggar", 3}, {"Settings.RepeartBeggar", 5}, {"Settings.ProgressArcMaxFriendsCount", 3}, {"Settings.AchievementManyCoins", 1000},
-            {"Settings.GooglePlay", "https://play.google.com/store/apps/details?id="}, {"Settings.TargetFrameRate", 30},
+            {"Settings.GooglePlay", "https://play.google.com/store/apps/details?id="}, {"Settings.TargetFrameRate", 30}, {"StateController.LeaderboardId", "leaderboard_levels"},
             {"Advertising.StartLevelShowInterstitial", 2}, {"Advertising.PropabilityShowInterstitial", 100}, {"Advertising.CountMinutesNotInterstitial", 0},
             {"FinalLevelDialog.IncreaseFoto", 5}, {"FinalLevelDialog.IncreaseVideo", 5}, {"FinalLevelDialog.AddFoto", 5}, {"FinalLevelDialog.AddVideo", 10},
             {"FinalLevelDialog.Scale", Vector3.one}, {"InviteFriendsDialog.CountAddFrineds", 5}, {"BoxLetter.Size", 1f}, {"BoxLetter.Percent", 0.5f}, {"MapView.LengthStep", 50f}, {"MapView.StepTime", 0.05f}, {"MapView.MinTime", 1f}, {"MapView.StepScale", 0.1f},
@@ -95,6 +95,12 @@ namespace Host
             {"TwitchingAnimation.MinRandomSeconds", 1}, {"TwitchingAnimation.MaxRandomSeconds", 3}, {"Birdie.MinMaxTime", new Vector2(1, 2)},
             {"Projector.MinMaxRotation", new Vector2(-10, 10)}, {"Lights.Colors.Count", 2}, {"Chef.AnimationCurve", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1))},
             {"BuyButton.IapButton", (Func<Component, object>) (c => c.gameObject.AddComponent<Button>().gameObject.AddComponent<IAPButton>())},
+            {"InviteFriendsDialog", (Action<Component>) (c =>
+            {
+                var dialog = (InviteFriendsDialog) c;
+                dialog.ScrollRect.content = dialog.FriendsPanelRectTransform;
+                Wire.Add(dialog.ScrollRect, "onValueChanged", dialog, "ChangeScroll");
+            })},
             {"StoreDialog", (Action<Component>) (c =>
             {
                 var dialog = (StoreDialog) c;
@@ -158,7 +164,8 @@ namespace Host
                 ((TownView) c).StateRectTransform.gameObject.AddComponent<Image>().sprite = Blank.Sprite("Done");
             })},
             {"Stiker", (Action<Component>) (c => c.gameObject.AddComponent<Image>().sprite = Blank.Sprite("Sticker"))},
-            {"CountryView.Stiker", SceneBuilder.Hidden}, {"TownView.StateRectTransform", SceneBuilder.Hidden}, {"TownView.InviteFriends", SceneBuilder.Hidden},
+            {"CountryView.Stiker", SceneBuilder.Hidden}, {"CountryView.SocialButtonProgress", SceneBuilder.Hidden}, {"TownView.StateRectTransform", SceneBuilder.Hidden},
+            {"TownView.InviteFriends", SceneBuilder.Hidden}, {"InviteFriends.ReturnCurrentButton", SceneBuilder.Hidden},
             {"MainController.MapView", SceneBuilder.Hidden}, {"GameController.MapView", SceneBuilder.Hidden}, {"GameController.PhotographerView", SceneBuilder.Hidden},
         };
 
@@ -181,6 +188,7 @@ namespace Host
             {"ProgressController", new[] {"BackButton=BackOnClick"}},
             {"Adward", new[] {"=ShowDialog"}}, {"Lamp", new[] {"=OnClick"}},
             {"PhotographerView", new[] {"TakeAwayButton=PickPrize"}}, {"AdwardPhotographer", new[] {"=ShowDescription"}},
+            {"SocialButtonProgress", new[] {"LoginIn"}}, {"InviteFriends", new[] {"ReturnCurrentButton=InviteOnClick"}}, {"InviteFriend", new[] {"InviteButton=InviteOnClick"}},
         };
 
         /// <summary>The main scene's objects that Initialized runs on, in the order the scripts need.</summary>
