@@ -64,7 +64,9 @@ namespace MainApplication.Controllers
         private void UpdatePromo()
         {
             Prefs prefs = Singleton<Prefs>.Instance;
-            double hours = (DateTime.Now - prefs.CurrentDateTimeStarPromo).TotalHours;
+            // Read before Now: a first read stores Now - HoursNotActivityPromo, which must count as elapsed.
+            DateTime start = prefs.CurrentDateTimeStarPromo;
+            double hours = (DateTime.Now - start).TotalHours;
 
             if (!prefs.PromoActivity && hours >= HoursNotActivityPromo)
             {
