@@ -50,7 +50,7 @@ namespace Host
         public Component Get(Type type, Transform parent, string name)
         {
             var key = IsSingleton(type) ? type.FullName : type.FullName + "/" + name;
-            if (_made.TryGetValue(key, out var made))
+            if (type.Assembly == GameAssembly && _made.TryGetValue(key, out var made))
                 return made;
             if (IsSingleton(type) && _scene != null)
                 return null; // A prefab cannot point at a scene object; the scripts find those themselves.

@@ -84,7 +84,6 @@ namespace Host
             {"Podnos.SpacingHeightTablePercent", 0.05f}, {"Podnos.SpacingRecruited", 5f}, {"Podnos.MaxCountWordsSkipLetters", 3}, {"Podnos.TimeSkip", 0.5f},
             {"Podnos.InscriptionSimpleSeconds", 5}, {"Podnos.InscriptionsEpicSeconds", 3}, {"Podnos.InscriptionBlunt", 30},
             {"Podnos.InscriptionsEpicPauseSeconds", 10}, {"Podnos.InscriptionsSimplePauseSeconds", 10},
-            {"CountriesView.ScrollRect", (Func<Component, object>) (c => Scene.Get(typeof(ScrollRect), c.transform, "CountriesScrollRect"))},
             {"CountriesView.Step", 1f}, {"Notebook.CountStep", 5}, {"Notebook.CountHints", 25},
             {"Settings.LevelStartBeggar", 3}, {"Settings.RepeartBeggar", 5}, {"Settings.ProgressArcMaxFriendsCount", 3}, {"Settings.AchievementManyCoins", 1000},
             {"Settings.GooglePlay", "https://play.google.com/store/apps/details?id="}, {"Settings.TargetFrameRate", 30}, {"StateController.LeaderboardId", "leaderboard_levels"},
