@@ -189,6 +189,22 @@ namespace Tests
             Assert.Equal("Rom", localized.GetLanguageText("rome"));
         }
 
+        [Fact]
+        public void EveryToppingOpensByTheLevelsLastWord()
+        {
+            var components = Promo.gameObject.AddComponent<MainApplication.Models.PizzaCooking.ComponentsPizza>();
+            var formula = components.FormulaPizza = new MainApplication.Models.PizzaCooking.FormulaPizza
+            {
+                MaxCountElementType = 3, MinCountElementType = 1, PercentFlesh = 0.3f, PercentProduce = 0.3f, PercentCheese = 0.2f, PercentFragrant = 0.2f,
+                FleshesElementsLayer = new(), ProducesElementsLayer = new(), CheesesElementsLayer = new(), FragrantHerbsElementsLayer = new(),
+                MaxFleshes = new(), MaxProduces = new(), MaxCheese = new(), MaxFragrantHerb = new(),
+            };
+            // Playing opens word ids up to the word count: base 0, sauce 1, then the toppings' groups.
+            formula.NumberInitialization(new System.Random(1), 4, 100);
+            Assert.Equal(4, formula.Descriptions.Max(d => d.IdWord));
+            UnityEngine.Object.DestroyImmediate(components);
+        }
+
         private static readonly PromoController Promo = new GameObject("rules").AddComponent<PromoController>();
         private static readonly MainApplication.Models.Store Store = Promo.gameObject.AddComponent<MainApplication.Models.Store>();
 

@@ -345,7 +345,7 @@ namespace MainApplication.Models.PizzaCooking
             var divMod = tmp / countWords;
             var del1   = tmp - divMod * countWords;
 
-            var startCookingComponentsPosition = 1;
+            var startCookingComponentsPosition = 0;
             var id = 2;
             
             // Starts at 2 because base and sauce already hold word ids 0 and 1.
