@@ -76,6 +76,15 @@ namespace Host
             {"TwitchingAnimation.MinRandomSeconds", 1}, {"TwitchingAnimation.MaxRandomSeconds", 3}, {"Birdie.MinMaxTime", new Vector2(1, 2)},
             {"Projector.MinMaxRotation", new Vector2(-10, 10)}, {"Lights.Colors.Count", 2}, {"Chef.AnimationCurve", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1))},
             {"BuyButton.IapButton", (Func<Component, object>) (c => c.gameObject.AddComponent<Button>().gameObject.AddComponent<IAPButton>())},
+            {"UiMoneyView", (Action<Component>) (c =>
+            {
+                var text = new GameObject("HintsText", typeof(RectTransform)).AddComponent<TMPro.TextMeshProUGUI>();
+                text.transform.SetParent(c.transform, false);
+                c.gameObject.AddComponent<HintText>().Text = text;
+            })},
+            {"StoreDialog.SaleBuyButtons", Rows("SaleBuyButtons", 3, BuyButton.TypeProduct.Sale)}, {"StoreDialog.BuyButtons", Rows("BuyButtons", 4, BuyButton.TypeProduct.Normal)},
+            {"StoreDialog.StarterButton", SceneBuilder.Hidden},
+            {"LanguageDialog.FlagsImages.Count", 6}, {"LanguageDialog.ListTexts.Count", 6}, {"LanguageDialog.Sprites.Count", 7},
             {"StoreDialog", (Action<Component>) (c =>
             {
                 var dialog = (StoreDialog) c;
@@ -84,7 +93,6 @@ namespace Host
                     for (var i = 0; i < buttons.Count; i++)
                     {
                         buttons[i].IapButton.productId = id == "starter" ? id : id + (i + 1);
-                        SceneBuilder.MakeButton(buttons[i], null, "=OnClickBuy");
                         SceneBuilder.MakeButton(dialog, buttons[i].transform, buttons[i].name + "=OnStartBuy");
                         Wire.Add(buttons[i].IapButton, "onPurchaseComplete", dialog, complete);
                         Wire.Add(buttons[i].IapButton, "onPurchaseFailed", dialog, "OnFailure");
@@ -105,13 +113,22 @@ namespace Host
             {"TablePanel.PanelRectTransforms.Count", 2}, {"TablePanel.LeftAndRightPositions", new List<Vector2> {new Vector2(-1080, 0), new Vector2(1080, 0)}},
             {"TablePanel.PanelElementsRectTransforms", (Func<Component, object>) (c => ((TablePanel) c).PanelRectTransforms
                 .Select(panel => Scene.Get(typeof(RectTransform), panel, "Elements")).Cast<RectTransform>().ToList())},
-            {"Inscription.ListImages.Count", 2}, {"Hands.HandsCook.Count", 2}, {"Flingers.FlingersCook.Count", 2}, {"StoreDialog.BuyButtons.Count", 4}, {"StoreDialog.SaleBuyButtons.Count", 3}, {"DescriptionAdwardDialog.AdwardsSprites.Count", 15},
+            {"Inscription.ListImages.Count", 2}, {"Hands.HandsCook.Count", 2}, {"Flingers.FlingersCook.Count", 2}, {"DescriptionAdwardDialog.AdwardsSprites.Count", 15},
             {"Adwards.AdwardsList.Count", 15}, {"MainController.Birdies.Count", 2},
             {"ScreensController.CurtainCanvasGroup", SceneBuilder.Hidden}, {"TutorialHint.Finger", SceneBuilder.Hidden},
             {"TutorialPlayChef.Finger", SceneBuilder.Hidden}, {"TutorialPizzaLetters.FingerRectTransform", SceneBuilder.Hidden},
             {"CountryView.Stiker", SceneBuilder.Hidden}, {"TownView.StateRectTransform", SceneBuilder.Hidden},
             {"MainController.MapView", SceneBuilder.Hidden}, {"GameController.MapView", SceneBuilder.Hidden}, {"GameController.PhotographerView", SceneBuilder.Hidden},
         };
+
+        /// <summary>Store rows, each with its own texts and pictures; only the regular ones start shown.</summary>
+        private static Func<Component, object> Rows(string name, int count, BuyButton.TypeProduct type) => c => Enumerable.Range(0, count).Select(i =>
+        {
+            var row = (BuyButton) new SceneBuilder(Settings, Buttons, Prefabs(), Scene).Get(typeof(BuyButton), c.transform, name + i);
+            row.ProductType = type;
+            row.gameObject.SetActive(type == BuyButton.TypeProduct.Normal);
+            return row;
+        }).ToList();
 
         private static AudioSource Music(Component owner, string name)
         {
@@ -127,6 +144,8 @@ namespace Host
         {
             {"GameController", new[] {"Skip", "ContinueSkipButton=OnClickContinueSkip"}},
             {"FinalLevelDialog", new[] {"VideoButton=Video", "PhotoButton=Photo", "FatherButton=Father"}},
+            {"BuyButton", new[] {"=OnClickBuy"}}, {"VideoAdvertisingDialog", new[] {"ShowVideo"}}, {"UniversalDialog", new[] {"Okey"}},
+            {"LanguageDialog", Enumerable.Range(0, 6).Select(i => $"Language{i}=OnClickLanguage:{i}").ToArray()}, {"DailyBonusDialog", new[] {"TakeButton=TakeOnClick"}},
         };
 
         /// <summary>The main scene's objects that Initialized runs on, in the order the scripts need.</summary>
