@@ -78,7 +78,7 @@ namespace Host
             {"BuyButton.IapButton", (Func<Component, object>) (c => c.gameObject.AddComponent<Button>().gameObject.AddComponent<IAPButton>())},
             {"UiMoneyView", (Action<Component>) (c =>
             {
-                var text = new GameObject("HintsText", typeof(RectTransform)).AddComponent<TMPro.TextMeshProUGUI>();
+                var text = new GameObject("HintCount", typeof(RectTransform)).AddComponent<TMPro.TextMeshProUGUI>();
                 text.transform.SetParent(c.transform, false);
                 c.gameObject.AddComponent<HintText>().Text = text;
             })},

@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Settings and language, the store, the daily bonus, the rate-us and promo dialogs and the ads (jobs 12 to 16).</summary>
+    public class StoreTests
+    {
+        /// <summary>Changes one stored value in the PlayerPrefs file that an earlier start left, as a later start will read it.</summary>
+        private static void Prefs(HostRun host, string key, string value)
+        {
+            var file = Path.Combine(host.Data, "PlayerPrefs.json");
+            var prefs = JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(file));
+            prefs[key] = value;
+            File.WriteAllText(file, JsonSerializer.Serialize(prefs));
+        }
+
+        private static int Count(string text, string part) => text.Split(part).Length - 1;
+
+        [Fact]
+        public void SettingsStoreTheTogglesAndANewLanguageReloadsTextsLevelsAndItsOwnProgress()
+        {
+            using var host = new HostRun();
+            var first = host.Run(Level("ART", "RAT", "TAR", "STAR").Concat(new[] {"click BackOnClick", "click BackOnClick", "click SettingOnClick",
+                "click MusicOnClick", "click SoundOnClick", "click LanguageOnClick", "click Language0", "wait 2", "screen"}).ToArray());
+            Assert.Contains("MusicImage <OffSprite>", first);
+            Assert.Contains("SoundImage <OffSprite>", first);
+            Assert.Contains("TitleText: \"Einstellungen\"", first);
+            Assert.Contains("LanguageText: \"Deutsch\"", first);
+            // German has its own progress and levels; back in English, Rome's second level is waiting.
+            var second = host.Run("screen", "click BackOnClick", "click BackOnClick", "click SettingOnClick", "screen",
+                "click LanguageOnClick", "click Language0", "wait 2", "click OnClickClose", "click OnClickPlay", "wait 2", "screen");
+            Assert.Contains("NameTownText: \"Rom\n1/3\"", second);
+            Assert.Contains("MusicImage <OffSprite>", second);
+            Assert.Contains("NameTownText: \"Rome\n2/3\"", second);
+            Assert.DoesNotContain("[error]", first + second);
+        }
+
+        private static IEnumerable<string> Level(params string[] words) =>
+            words.Select(w => "swipe " + w).Concat(new[] {"wait 2", "click ContinueSkipButton", "wait 5", "click FatherButton", "wait 6"});
+
+        [Fact]
+        public void StoreListsPacksABuyEndsUnpaidAndTheVideoOfferedOnCloseGrantsHints()
+        {
+            using var host = new HostRun();
+            var output = host.Run("click StoreOnClick", "wait 1", "screen", "click BuyButtons0", "click OnClickClose", "wait 1",
+                "click ShowVideo", "wait 1", "screen");
+            Assert.Contains("HintsText: \"5000\"", output);
+            Assert.Contains("[StarterButton]", output);
+            Assert.Contains("RemarkText: \"23:59:5", output);
+            Assert.Contains("[billing] purchase hints_1: unpaid", output);
+            Assert.Contains("BodyText: \"You get 25 coins for the video.\"", output);
+            Assert.Contains("HintCount: \"225\"", output);
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void StoreOpensFromTheMenuAndFromAHintWithTooFewHints()
+        {
+            using var host = new HostRun();
+            var output = host.Run(Enumerable.Repeat("click HintOnClick", 5).Concat(new[] {"wait 1", "click OnClickClose", "wait 1", "click OnClickClose",
+                "wait 1", "click BackOnClick", "click BackOnClick", "click StoreOnClick"}).ToArray());
+            Assert.Contains("click_hint_without_hints", output);
+            Assert.Equal(2, Count(output, "[firebase] event store_open"));
+        }
+
+        [Fact]
+        public void WithAdsOffTheStoreOffersTheSaleInsteadOfTheStarter()
+        {
+            using var host = new HostRun();
+            host.Run();
+            Prefs(host, "_ads", "i:0");
+            var output = host.Run("click StoreOnClick", "wait 1", "screen");
+            Assert.Contains("[SaleBuyButtons0]", output);
+            Assert.Contains("HintsText: \"400\"", output);
+            Assert.DoesNotContain("[StarterButton]", output);
+            Assert.DoesNotContain("[ads] show banner", output);
+        }
+
+        [Fact]
+        public void AfterTheStoredDateTheDailyBonusGrantsTheDaysHintsAndMovesTheDateADayAhead()
+        {
+            using var host = new HostRun();
+            Assert.DoesNotContain("daily_bonus_complete", host.Run());
+            Prefs(host, "_dailyBonusDateTime", "s:01/01/2020 00:00:00");
+            Prefs(host, "_dayliBonus", "i:1");
+            var output = host.Run("screen", "click TakeButton", "wait 3", "screen");
+            Assert.Contains("TitleText: \"Daily bonus: day 2\"", output);
+            Assert.Contains("BonusText: \"+15\"", output);
+            Assert.Contains("HintCount: \"215\"", output);
+            var next = JsonDocument.Parse(File.ReadAllText(Path.Combine(host.Data, "PlayerPrefs.json"))).RootElement.GetProperty("_dailyBonusDateTime").GetString();
+            var ahead = DateTime.Parse(next.Substring(2), CultureInfo.InvariantCulture) - DateTime.Now;
+            Assert.InRange(ahead.TotalHours, 23, 24);
+            Assert.DoesNotContain("daily_bonus_complete", host.Run());
+        }
+    }
+}
