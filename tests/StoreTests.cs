@@ -3,7 +3,13 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Text.Json;
+using AppodealAds.Unity.Api;
+using MainApplication.Controllers;
+using MainApplication.Models.Singletons;
+using UnityEngine;
+using UnityEngine.Purchasing;
 using Xunit;
 
 namespace Tests
@@ -97,6 +103,69 @@ namespace Tests
             var ahead = DateTime.Parse(next.Substring(2), CultureInfo.InvariantCulture) - DateTime.Now;
             Assert.InRange(ahead.TotalHours, 23, 24);
             Assert.DoesNotContain("daily_bonus_complete", host.Run());
+        }
+    }
+
+    [CollectionDefinition("In-process game", DisableParallelization = true)]
+    public class InProcessGame
+    {
+    }
+
+    /// <summary>
+    /// The stand-ins' test switches (a paid purchase, a video closed before its end) and what the sounds do can only be
+    /// reached inside the game's process: this test builds the game in the test's own process. Only one such game a
+    /// process (the engine's and the game's singletons are static), so it is the only test that does.
+    /// </summary>
+    [Collection("In-process game")]
+    public class InProcessGameTests
+    {
+        [Fact]
+        public void APaidPurchaseAddsHintsAndTurnsAdsOffAnUnfinishedVideoGrantsNothingAndTheTogglesSilenceTheGame()
+        {
+            var log = new StringBuilder();
+            Runtime.Log = line => log.AppendLine(line);
+            Runtime.PersistentDataPath = Path.Combine(Path.GetTempPath(), "pizza-test-" + Guid.NewGuid().ToString("N"));
+            var server = GameServer.Server.Start();
+            server.UseAsProxy();
+            var game = new Host.Game();
+
+            Appodeal.TestCloseBeforeEnd = true;
+            Assert.True(game.Click("StoreOnClick"));
+            game.Click("OnClickClose");
+            game.Wait(1);
+            Assert.True(game.Click("ShowVideo"));
+            game.Wait(1);
+            Assert.Contains("[ads] show rewarded video", log.ToString());
+            Assert.DoesNotContain("for the video", Host.Game.Screen());
+            Assert.Contains("HintCount: \"200\"", Host.Game.Screen());
+
+            game.Click("StoreOnClick");
+            IAPButton.IAPButtonStoreManager.Instance.TestCompletePurchase("hints_1");
+            game.Wait(1);
+            Assert.Contains("BodyText: \"You get 200 coins.\"", Host.Game.Screen());
+            Assert.Contains("HintCount: \"400\"", Host.Game.Screen());
+            var paid = log.Length;
+            Assert.True(game.Click("Okey"));
+            game.Wait(1);
+            Assert.False(MainApplication.Models.Prefs.Instance.ActivityAds);
+            Assert.DoesNotContain("[ads] show banner", log.ToString(paid, log.Length - paid));
+
+            var sounds = UnitySingleton<SoundsController>.Instance;
+            Assert.True(sounds.MusicGame.isPlaying);
+            Runtime.Verbose = true;
+            game.Click("BackOnClick");
+            game.Click("BackOnClick");
+            game.Click("SettingOnClick");
+            game.Click("MusicOnClick");
+            game.Click("SoundOnClick");
+            var silent = log.Length;
+            game.Click("OnClickClose");
+            game.Click("StoreOnClick");
+            Assert.False(sounds.MusicKitchen.isPlaying || sounds.MusicGame.isPlaying);
+            Assert.DoesNotContain("[audio]", log.ToString(silent, log.Length - silent));
+            Assert.Empty(Runtime.Errors);
+            server.Stop();
+            Directory.Delete(Runtime.PersistentDataPath, true);
         }
     }
 }
