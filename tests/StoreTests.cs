@@ -88,6 +88,19 @@ namespace Tests
             Assert.DoesNotContain("[ads] show banner", output);
         }
 
+        private static readonly string[] Rome = Level("ART", "RAT", "TAR", "STAR").Concat(Level("TEN", "NET", "SENT", "NEST"))
+            .Concat(Level("CAT", "ACT", "COAT", "TACO")).ToArray();
+
+        [Fact]
+        public void AnInterstitialFollowsALevelOnlyOnceMoreThanStartLevelShowInterstitialLevelsAreWonAndTheBannerMakesRoomForDialogs()
+        {
+            using var host = new HostRun();
+            Assert.DoesNotContain("[ads] show interstitial", host.Run(Rome));
+            // The next start goes straight into Venice; its first level is the fourth won.
+            var venice = host.Run(Level("PAN", "NAP", "SPAN", "SNAP").ToArray());
+            Assert.Matches(@"\[ads\] show interstitial[\s\S]*\[ads\] hide banner[\s\S]*\[ads\] show banner", venice);
+        }
+
         [Fact]
         public void AfterTheStoredDateTheDailyBonusGrantsTheDaysHintsAndMovesTheDateADayAhead()
         {
