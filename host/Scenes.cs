@@ -76,12 +76,6 @@ namespace Host
             {"TwitchingAnimation.MinRandomSeconds", 1}, {"TwitchingAnimation.MaxRandomSeconds", 3}, {"Birdie.MinMaxTime", new Vector2(1, 2)},
             {"Projector.MinMaxRotation", new Vector2(-10, 10)}, {"Lights.Colors.Count", 2}, {"Chef.AnimationCurve", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1))},
             {"BuyButton.IapButton", (Func<Component, object>) (c => c.gameObject.AddComponent<Button>().gameObject.AddComponent<IAPButton>())},
-            {"UiMoneyView", (Action<Component>) (c =>
-            {
-                var text = new GameObject("HintCount", typeof(RectTransform)).AddComponent<TMPro.TextMeshProUGUI>();
-                text.transform.SetParent(c.transform, false);
-                c.gameObject.AddComponent<HintText>().Text = text;
-            })},
             {"StoreDialog.SaleBuyButtons", Rows("SaleBuyButtons", 3, BuyButton.TypeProduct.Sale)}, {"StoreDialog.BuyButtons", Rows("BuyButtons", 4, BuyButton.TypeProduct.Normal)},
             {"StoreDialog.StarterButton", SceneBuilder.Hidden},
             {"LanguageDialog.FlagsImages.Count", 6}, {"LanguageDialog.ListTexts.Count", 6}, {"LanguageDialog.Sprites.Count", 7},

@@ -61,7 +61,7 @@ namespace Tests
             Assert.Contains("RemarkText: \"23:59:5", output);
             Assert.Contains("[billing] purchase hints_1: unpaid", output);
             Assert.Contains("BodyText: \"You get 25 coins for the video.\"", output);
-            Assert.Contains("HintCount: \"225\"", output);
+            Assert.Contains("HintsText: \"225\"", output);
             Assert.DoesNotContain("[error]", output);
         }
 
@@ -111,7 +111,7 @@ namespace Tests
             var output = host.Run("screen", "click TakeButton", "wait 3", "screen");
             Assert.Contains("TitleText: \"Daily bonus: day 2\"", output);
             Assert.Contains("BonusText: \"+15\"", output);
-            Assert.Contains("HintCount: \"215\"", output);
+            Assert.Contains("HintsText: \"215\"", output);
             var next = JsonDocument.Parse(File.ReadAllText(Path.Combine(host.Data, "PlayerPrefs.json"))).RootElement.GetProperty("_dailyBonusDateTime").GetString();
             var ahead = DateTime.Parse(next.Substring(2), CultureInfo.InvariantCulture) - DateTime.Now;
             Assert.InRange(ahead.TotalHours, 23, 24);
@@ -150,13 +150,13 @@ namespace Tests
             game.Wait(1);
             Assert.Contains("[ads] show rewarded video", log.ToString());
             Assert.DoesNotContain("for the video", Host.Game.Screen());
-            Assert.Contains("HintCount: \"200\"", Host.Game.Screen());
+            Assert.Contains("HintsText: \"200\"", Host.Game.Screen());
 
             game.Click("StoreOnClick");
             IAPButton.IAPButtonStoreManager.Instance.TestCompletePurchase("hints_1");
             game.Wait(1);
             Assert.Contains("BodyText: \"You get 200 coins.\"", Host.Game.Screen());
-            Assert.Contains("HintCount: \"400\"", Host.Game.Screen());
+            Assert.Contains("HintsText: \"400\"", Host.Game.Screen());
             var paid = log.Length;
             Assert.True(game.Click("Okey"));
             game.Wait(1);
