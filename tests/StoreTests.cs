@@ -26,20 +26,27 @@ namespace Tests
             File.WriteAllText(file, JsonSerializer.Serialize(prefs));
         }
 
+        private static string Stored(HostRun host, string key) =>
+            JsonDocument.Parse(File.ReadAllText(Path.Combine(host.Data, "PlayerPrefs.json"))).RootElement.GetProperty(key).GetString();
+
+        /// <summary>Hours from now to a stored date.</summary>
+        private static double HoursTo(HostRun host, string key) =>
+            (DateTime.Parse(Stored(host, key).Substring(2), CultureInfo.InvariantCulture) - DateTime.Now).TotalHours;
+
         private static int Count(string text, string part) => text.Split(part).Length - 1;
 
         [Fact]
         public void SettingsStoreTheTogglesAndANewLanguageReloadsTextsLevelsAndItsOwnProgress()
         {
             using var host = new HostRun();
-            var first = host.Run(Level("ART", "RAT", "TAR", "STAR").Concat(new[] {"click BackOnClick", "click BackOnClick", "click SettingOnClick",
+            var first = host.Run(Level("ART", "RAT", "TAR", "STAR").Concat(new[] {"click BackOnClick", "click BackButton", "click SettingOnClick",
                 "click MusicOnClick", "click SoundOnClick", "click LanguageOnClick", "click Language0", "wait 2", "screen"}).ToArray());
             Assert.Contains("MusicImage <OffSprite>", first);
             Assert.Contains("SoundImage <OffSprite>", first);
             Assert.Contains("TitleText: \"Einstellungen\"", first);
             Assert.Contains("LanguageText: \"Deutsch\"", first);
             // German has its own progress and levels; back in English, Rome's second level is waiting.
-            var second = host.Run("screen", "click BackOnClick", "click BackOnClick", "click SettingOnClick", "screen",
+            var second = host.Run("screen", "click BackOnClick", "click BackButton", "click SettingOnClick", "screen",
                 "click LanguageOnClick", "click Language0", "wait 2", "click OnClickClose", "click OnClickPlay", "wait 2", "screen");
             Assert.Contains("NameTownText: \"Rom\n1/3\"", second);
             Assert.Contains("MusicImage <OffSprite>", second);
@@ -48,7 +55,7 @@ namespace Tests
         }
 
         private static IEnumerable<string> Level(params string[] words) =>
-            words.Select(w => "swipe " + w).Concat(new[] {"wait 2", "click ContinueSkipButton", "wait 5", "click FatherButton", "wait 6"});
+            words.Select(w => "swipe " + w).Concat(new[] {"wait 3", "click ContinueSkipButton", "wait 5", "click FatherButton", "wait 6"});
 
         [Fact]
         public void StoreListsPacksABuyEndsUnpaidAndTheVideoOfferedOnCloseGrantsHints()
@@ -70,7 +77,7 @@ namespace Tests
         {
             using var host = new HostRun();
             var output = host.Run(Enumerable.Repeat("click HintOnClick", 5).Concat(new[] {"wait 1", "click OnClickClose", "wait 1", "click OnClickClose",
-                "wait 1", "click BackOnClick", "click BackOnClick", "click StoreOnClick"}).ToArray());
+                "wait 1", "click BackOnClick", "click BackButton", "click StoreOnClick"}).ToArray());
             Assert.Contains("click_hint_without_hints", output);
             Assert.Equal(2, Count(output, "[firebase] event store_open"));
         }
@@ -91,14 +98,35 @@ namespace Tests
         private static readonly string[] Rome = Level("ART", "RAT", "TAR", "STAR").Concat(Level("TEN", "NET", "SENT", "NEST"))
             .Concat(Level("CAT", "ACT", "COAT", "TACO")).ToArray();
 
+        private static readonly string[] Venice = Level("PAN", "NAP", "SPAN", "SNAP").Concat(Level("DOG", "GOD", "GOLD")).ToArray();
+
         [Fact]
-        public void AnInterstitialFollowsALevelOnlyOnceMoreThanStartLevelShowInterstitialLevelsAreWonAndTheBannerMakesRoomForDialogs()
+        public void AnInterstitialFollowsALevelOnceMoreThanStartLevelShowInterstitialAreWonAndNotAgainWithinCountMinutesNotInterstitial()
         {
             using var host = new HostRun();
             Assert.DoesNotContain("[ads] show interstitial", host.Run(Rome));
             // The next start goes straight into Venice; its first level is the fourth won.
-            var venice = host.Run(Level("PAN", "NAP", "SPAN", "SNAP").ToArray());
-            Assert.Matches(@"\[ads\] show interstitial[\s\S]*\[ads\] hide banner[\s\S]*\[ads\] show banner", venice);
+            var venice = host.Run(Venice);
+            Assert.Matches(@"\[ads\] show interstitial\n[^\n]*complete_level level=3[\s\S]*\[ads\] hide banner[\s\S]*\[ads\] show banner", venice);
+            Assert.Equal(1, Count(venice, "[ads] show interstitial"));
+        }
+
+        [Fact]
+        public void TheRateUsDialogComesAtLevelStartBeggarAndThePromoNamesTheTownJustFinished()
+        {
+            using var later = new HostRun();
+            var output = later.Run(Rome.Concat(new[] {"click venice", "wait 3", "screen", "click LaterOnClick"}).Concat(Venice)
+                .Concat(new[] {"wait 5", "click TakeAwayButton", "wait 10", "click OnClickPlay", "wait 15", "click paris", "wait 3"})
+                .Concat(Level("EAR", "ERA", "ARE", "HEAR", "HARE")).Concat(Level("TOP", "POT", "STOP", "SPOT", "POST"))
+                .Concat(new[] {"wait 5", "click lyon", "wait 3", "screen"}).ToArray());
+            Assert.Contains("[RateOnClick]", output);
+            Assert.Contains("TitleText: \"Paris is done!\"", output);
+            Assert.Equal("i:1", Stored(later, "_beggarDialogShow"));
+            Assert.InRange(HoursTo(later, "_beggarDateTime"), 23, 24);
+            using var rate = new HostRun();
+            output = rate.Run(Rome.Concat(new[] {"click venice", "wait 3", "click RateOnClick"}).ToArray());
+            Assert.Contains("[application] open URL https://play.google.com/store/apps/details?id=com.example.game", output);
+            Assert.Equal("i:0", Stored(rate, "_beggarDialogShow"));
         }
 
         [Fact]
@@ -112,9 +140,7 @@ namespace Tests
             Assert.Contains("TitleText: \"Daily bonus: day 2\"", output);
             Assert.Contains("BonusText: \"+15\"", output);
             Assert.Contains("HintsText: \"215\"", output);
-            var next = JsonDocument.Parse(File.ReadAllText(Path.Combine(host.Data, "PlayerPrefs.json"))).RootElement.GetProperty("_dailyBonusDateTime").GetString();
-            var ahead = DateTime.Parse(next.Substring(2), CultureInfo.InvariantCulture) - DateTime.Now;
-            Assert.InRange(ahead.TotalHours, 23, 24);
+            Assert.InRange(HoursTo(host, "_dailyBonusDateTime"), 23, 24);
             Assert.DoesNotContain("daily_bonus_complete", host.Run());
         }
     }
@@ -167,7 +193,7 @@ namespace Tests
             Assert.True(sounds.MusicGame.isPlaying);
             Runtime.Verbose = true;
             game.Click("BackOnClick");
-            game.Click("BackOnClick");
+            game.Click("BackButton");
             game.Click("SettingOnClick");
             game.Click("MusicOnClick");
             game.Click("SoundOnClick");
