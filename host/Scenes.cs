@@ -76,7 +76,7 @@ namespace Host
             {"TwitchingAnimation.MinRandomSeconds", 1}, {"TwitchingAnimation.MaxRandomSeconds", 3}, {"Birdie.MinMaxTime", new Vector2(1, 2)},
             {"Projector.MinMaxRotation", new Vector2(-10, 10)}, {"Lights.Colors.Count", 2}, {"Chef.AnimationCurve", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1))},
             {"BuyButton.IapButton", (Func<Component, object>) (c => c.gameObject.AddComponent<Button>().gameObject.AddComponent<IAPButton>())},
-            {"StoreDialog.SaleBuyButtons", Rows("SaleBuyButtons", 3, BuyButton.TypeProduct.Sale)}, {"StoreDialog.BuyButtons", Rows("BuyButtons", 4, BuyButton.TypeProduct.Normal)},
+            {"StoreDialog.SaleBuyButtons", Rows("SaleBuyButtons", BuyButton.TypeProduct.Sale)}, {"StoreDialog.BuyButtons", Rows("BuyButtons", BuyButton.TypeProduct.Normal)},
             {"StoreDialog.StarterButton", SceneBuilder.Hidden},
             {"LanguageDialog.FlagsImages.Count", 6}, {"LanguageDialog.ListTexts.Count", 6}, {"LanguageDialog.Sprites.Count", 7},
             {"StoreDialog", (Action<Component>) (c =>
@@ -107,7 +107,7 @@ namespace Host
             {"TablePanel.PanelRectTransforms.Count", 2}, {"TablePanel.LeftAndRightPositions", new List<Vector2> {new Vector2(-1080, 0), new Vector2(1080, 0)}},
             {"TablePanel.PanelElementsRectTransforms", (Func<Component, object>) (c => ((TablePanel) c).PanelRectTransforms
                 .Select(panel => Scene.Get(typeof(RectTransform), panel, "Elements")).Cast<RectTransform>().ToList())},
-            {"Inscription.ListImages.Count", 2}, {"Hands.HandsCook.Count", 2}, {"Flingers.FlingersCook.Count", 2}, {"DescriptionAdwardDialog.AdwardsSprites.Count", 15},
+            {"Inscription.ListImages.Count", 2}, {"Hands.HandsCook.Count", 2}, {"Flingers.FlingersCook.Count", 2}, {"StoreDialog.BuyButtons.Count", 4}, {"StoreDialog.SaleBuyButtons.Count", 3}, {"DescriptionAdwardDialog.AdwardsSprites.Count", 15},
             {"Adwards.AdwardsList.Count", 15}, {"MainController.Birdies.Count", 2},
             {"ScreensController.CurtainCanvasGroup", SceneBuilder.Hidden}, {"TutorialHint.Finger", SceneBuilder.Hidden},
             {"TutorialPlayChef.Finger", SceneBuilder.Hidden}, {"TutorialPizzaLetters.FingerRectTransform", SceneBuilder.Hidden},
@@ -116,7 +116,7 @@ namespace Host
         };
 
         /// <summary>Store rows, each with its own texts and pictures; only the regular ones start shown.</summary>
-        private static Func<Component, object> Rows(string name, int count, BuyButton.TypeProduct type) => c => Enumerable.Range(0, count).Select(i =>
+        private static Func<Component, object> Rows(string name, BuyButton.TypeProduct type) => c => Enumerable.Range(0, (int) Settings["StoreDialog." + name + ".Count"]).Select(i =>
         {
             var row = (BuyButton) new SceneBuilder(Settings, Buttons, Prefabs(), Scene).Get(typeof(BuyButton), c.transform, name + i);
             row.ProductType = type;
