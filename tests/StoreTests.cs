@@ -152,8 +152,9 @@ namespace Tests
 
     /// <summary>
     /// The stand-ins' test switches (a paid purchase, a video closed before its end) and what the sounds do can only be
-    /// reached inside the game's process: this test builds the game in the test's own process. Only one such game a
-    /// process (the engine's and the game's singletons are static), so it is the only test that does.
+    /// reached inside the game's process: this test builds the game in the test's own process. The engine's and the
+    /// game's singletons are static, so it runs alone (its collection is not parallel) and is the only test that builds
+    /// the whole game; it starts from a reset engine.
     /// </summary>
     [Collection("In-process game")]
     public class InProcessGameTests
@@ -164,6 +165,9 @@ namespace Tests
             var log = new StringBuilder();
             Runtime.Log = line => log.AppendLine(line);
             Runtime.PersistentDataPath = Path.Combine(Path.GetTempPath(), "pizza-test-" + Guid.NewGuid().ToString("N"));
+            // Other in-process tests of this assembly may have left objects and texts of another language behind.
+            Runtime.Reset();
+            Singleton<MainApplication.Models.Localized>.Instance.UpdateLocalized();
             var server = GameServer.Server.Start();
             server.UseAsProxy();
             var game = new Host.Game();
