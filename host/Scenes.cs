@@ -87,8 +87,8 @@ namespace Host
             {"CountriesView.ScrollRect", (Func<Component, object>) (c => Scene.Get(typeof(ScrollRect), c.transform, "CountriesScrollRect"))},
             {"CountriesView.Step", 1f}, {"Notebook.CountStep", 5}, {"Notebook.CountHints", 25},
             {"Settings.LevelStartBeggar", 3}, {"Settings.RepeartBeggar", 5}, {"Settings.ProgressArcMaxFriendsCount", 3}, {"Settings.AchievementManyCoins", 1000},
-            {"Settings.GooglePlay", "https://play.google.com/store/apps/details?id="}, {"Settings.TargetFrameRate", 30}, {"StateController.LeaderboardId", "leaderboard_levels"},
-            {"Advertising.StartLevelShowInterstitial", 2}, {"Advertising.PropabilityShowInterstitial", 100}, {"Advertising.CountMinutesNotInterstitial", 0},
+            {"Settings.GooglePlay", "https://play.google.com/store/apps/details?id=com.example.game"}, {"Settings.TargetFrameRate", 30}, {"StateController.LeaderboardId", "leaderboard_levels"},
+            {"Advertising.StartLevelShowInterstitial", 2}, {"Advertising.PropabilityShowInterstitial", 100}, {"Advertising.CountMinutesNotInterstitial", 3},
             {"FinalLevelDialog.IncreaseFoto", 5}, {"FinalLevelDialog.IncreaseVideo", 5}, {"FinalLevelDialog.AddFoto", 5}, {"FinalLevelDialog.AddVideo", 10},
             {"FinalLevelDialog.Scale", Vector3.one}, {"InviteFriendsDialog.CountAddFrineds", 5}, {"BoxLetter.Size", 1f}, {"BoxLetter.Percent", 0.5f}, {"MapView.LengthStep", 50f}, {"MapView.StepTime", 0.05f}, {"MapView.MinTime", 1f}, {"MapView.StepScale", 0.1f},
             {"Breath.ScaleStart", Vector3.one}, {"Breath.ScaleFinish", Vector3.one * 1.1f}, {"BreathAuto.MinScale", Vector3.one}, {"BreathAuto.MaxScale", Vector3.one * 1.1f},
@@ -101,6 +101,9 @@ namespace Host
                 dialog.ScrollRect.content = dialog.FriendsPanelRectTransform;
                 Wire.Add(dialog.ScrollRect, "onValueChanged", dialog, "ChangeScroll");
             })},
+            {"StoreDialog.SaleBuyButtons", Rows("SaleBuyButtons", BuyButton.TypeProduct.Sale)}, {"StoreDialog.BuyButtons", Rows("BuyButtons", BuyButton.TypeProduct.Normal)},
+            {"StoreDialog.StarterButton", SceneBuilder.Hidden},
+            {"LanguageDialog.FlagsImages.Count", 6}, {"LanguageDialog.ListTexts.Count", 6}, {"LanguageDialog.Sprites.Count", 7},
             {"StoreDialog", (Action<Component>) (c =>
             {
                 var dialog = (StoreDialog) c;
@@ -109,7 +112,6 @@ namespace Host
                     for (var i = 0; i < buttons.Count; i++)
                     {
                         buttons[i].IapButton.productId = id == "starter" ? id : id + (i + 1);
-                        SceneBuilder.MakeButton(buttons[i], null, "=OnClickBuy");
                         SceneBuilder.MakeButton(dialog, buttons[i].transform, buttons[i].name + "=OnStartBuy");
                         Wire.Add(buttons[i].IapButton, "onPurchaseComplete", dialog, complete);
                         Wire.Add(buttons[i].IapButton, "onPurchaseFailed", dialog, "OnFailure");
@@ -169,6 +171,15 @@ namespace Host
             {"MainController.MapView", SceneBuilder.Hidden}, {"GameController.MapView", SceneBuilder.Hidden}, {"GameController.PhotographerView", SceneBuilder.Hidden},
         };
 
+        /// <summary>Store rows, each with its own texts and pictures; only the regular ones start shown.</summary>
+        private static Func<Component, object> Rows(string name, BuyButton.TypeProduct type) => c => Enumerable.Range(0, (int) Settings["StoreDialog." + name + ".Count"]).Select(i =>
+        {
+            var row = (BuyButton) new SceneBuilder(Settings, Buttons, Prefabs(), Scene).Get(typeof(BuyButton), c.transform, name + i);
+            row.ProductType = type;
+            row.gameObject.SetActive(type == BuyButton.TypeProduct.Normal);
+            return row;
+        }).ToList();
+
         private static AudioSource Music(Component owner, string name)
         {
             var source = new GameObject(name).AddComponent<AudioSource>();
@@ -189,6 +200,8 @@ namespace Host
             {"Adward", new[] {"=ShowDialog"}}, {"Lamp", new[] {"=OnClick"}},
             {"PhotographerView", new[] {"TakeAwayButton=PickPrize"}}, {"AdwardPhotographer", new[] {"=ShowDescription"}},
             {"SocialButtonProgress", new[] {"LoginIn"}}, {"InviteFriends", new[] {"ReturnCurrentButton=InviteOnClick"}}, {"InviteFriend", new[] {"InviteButton=InviteOnClick"}},
+            {"BuyButton", new[] {"=OnClickBuy"}}, {"VideoAdvertisingDialog", new[] {"ShowVideo"}}, {"UniversalDialog", new[] {"Okey"}},
+            {"LanguageDialog", Enumerable.Range(0, 6).Select(i => $"Language{i}=OnClickLanguage:{i}").ToArray()}, {"DailyBonusDialog", new[] {"TakeButton=TakeOnClick"}},
         };
 
         /// <summary>The main scene's objects that Initialized runs on, in the order the scripts need.</summary>
