@@ -49,6 +49,7 @@ namespace Tests
             var second = host.Run("screen", "click BackOnClick", "click BackButton", "click SettingOnClick", "screen",
                 "click LanguageOnClick", "click Language0", "wait 2", "click OnClickClose", "click OnClickPlay", "wait 2", "screen");
             Assert.Contains("NameTownText: \"Rom\n1/3\"", second);
+            Assert.Contains("Table: ___ ____ ____ _____", second); // TON NEST NOTE OSTEN
             Assert.Contains("MusicImage <OffSprite>", second);
             Assert.Contains("NameTownText: \"Rome\n2/3\"", second);
             Assert.DoesNotContain("[error]", first + second);
