@@ -89,16 +89,6 @@ namespace Tests
         }
 
         [Fact]
-        public void TheLampIsDescribedWhenAdsAreOff()
-        {
-            using var host = new HostRun();
-            Directory.CreateDirectory(host.Data);
-            File.WriteAllText(Path.Combine(host.Data, "PlayerPrefs.json"), "{\"_ads\":\"i:0\"}");
-            var output = host.Run("click BackOnClick", "click BackButton", "click Lamp", "screen");
-            Assert.Contains("BodyText: \"A gift for turning off the ads. Thank you!\"", output);
-        }
-
-        [Fact]
         public void BackKeyClosesTheTopDialogElseGoesBackAScreen()
         {
             using var host = new HostRun();

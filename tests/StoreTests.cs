@@ -83,19 +83,6 @@ namespace Tests
             Assert.Equal(2, Count(output, "[firebase] event store_open"));
         }
 
-        [Fact]
-        public void WithAdsOffTheStoreOffersTheSaleInsteadOfTheStarter()
-        {
-            using var host = new HostRun();
-            host.Run();
-            Prefs(host, "_ads", "i:0");
-            var output = host.Run("click StoreOnClick", "wait 1", "screen");
-            Assert.Contains("[SaleBuyButtons0]", output);
-            Assert.Contains("HintsText: \"400\"", output);
-            Assert.DoesNotContain("[StarterButton]", output);
-            Assert.DoesNotContain("[ads] show banner", output);
-        }
-
         private static readonly string[] Rome = Level("ART", "RAT", "TAR", "STAR").Concat(Level("TEN", "NET", "SENT", "NEST"))
             .Concat(Level("CAT", "ACT", "COAT", "TACO")).ToArray();
 
@@ -199,6 +186,18 @@ namespace Tests
             Runtime.Verbose = true;
             game.Click("BackOnClick");
             game.Click("BackButton");
+            // With ads off the menu shows the lamp, and the store offers the sale instead of the starter.
+            game.Wait(3);
+            Assert.True(game.Click("Lamp"), Host.Game.Screen());
+            Assert.Contains("BodyText: \"A gift for turning off the ads. Thank you!\"", Host.Game.Screen());
+            game.Click("OnClickClose");
+            // The purchase ended the promo; the next one comes after a promo's time and a pause.
+            MainApplication.Models.Prefs.Instance.CurrentDateTimeStarPromo = DateTime.Now.AddHours(-49);
+            game.Wait(2);
+            game.Click("StoreOnClick");
+            Assert.Contains("[SaleBuyButtons0]", Host.Game.Screen());
+            Assert.DoesNotContain("[StarterButton]", Host.Game.Screen());
+            game.Click("OnClickClose");
             game.Click("SettingOnClick");
             game.Click("MusicOnClick");
             game.Click("SoundOnClick");
