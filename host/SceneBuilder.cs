@@ -122,9 +122,9 @@ namespace Host
                 var value = field.FieldType == typeof(float) && field.Name.Contains("Duration") ? 0.3f : Value(field.FieldType, parent, field.Name, component);
                 if (value != null)
                     field.SetValue(component, value);
-                // A screen's views live on its panel, so hiding the panel hides them.
-                if (value is Component panel && field.FieldType.Name == "ScreenView")
-                    parent = panel.transform;
+                // A screen's views live on its panel (and the panel inside it, if any), so hiding the panel hides them.
+                if (value is Component panel && field.FieldType.Name == "ScreenView" || value is GameObject && field.Name.EndsWith("Panel") && parent != component.transform)
+                    parent = (value as GameObject)?.transform ?? ((Component) value).transform;
             }
             var buttons = _buttons.Where(b => b.Key == type.Name).SelectMany(b => b.Value).ToList();
             foreach (var method in buttons.Concat(type.GetMethods().Where(m => m.GetParameters().Length == 0 && m.ReturnType == typeof(void)

@@ -167,7 +167,6 @@ namespace Host
             {"Stiker", (Action<Component>) (c => c.gameObject.AddComponent<Image>().sprite = Blank.Sprite("Sticker"))},
             {"CountryView.Stiker", SceneBuilder.Hidden}, {"CountryView.SocialButtonProgress", SceneBuilder.Hidden}, {"TownView.StateRectTransform", SceneBuilder.Hidden},
             {"TownView.InviteFriends", SceneBuilder.Hidden}, {"InviteFriends.ReturnCurrentButton", SceneBuilder.Hidden},
-            {"MainController.MapView", SceneBuilder.Hidden}, {"GameController.MapView", SceneBuilder.Hidden}, {"GameController.PhotographerView", SceneBuilder.Hidden},
         };
 
         /// <summary>Store rows, each with its own texts and pictures; only the regular ones start shown.</summary>
@@ -242,6 +241,9 @@ namespace Host
             var canvas = Canvas();
             Scene = new SceneBuilder(Settings, Buttons, Prefabs()) {Root = canvas};
             var application = Scene.Get<ApplicationController>(canvas);
+            // The map and the photographer cover the screens; they start hidden.
+            foreach (var view in new[] {typeof(MapView), typeof(MainApplication.Views.Photographer.PhotographerView)})
+                Scene.Get(view, canvas, view.Name).gameObject.SetActive(false);
             foreach (var type in new[] {typeof(GameController), typeof(ProgressController), typeof(MainController)}.Concat(SceneBuilder.GameAssembly.GetTypes()
                          .Where(t => SceneBuilder.IsSingleton(t) && !t.IsAbstract && !t.IsGenericType)))
                 Scene.Get(type, canvas, type.Name);
@@ -251,7 +253,7 @@ namespace Host
             screens.ScreenViews = new[] {Scene.Get<MainController>(canvas).ScreenViewMainPanel, Scene.Get<ProgressController>(canvas).ScreenProgressPanel,
                 Scene.Get<GameController>(canvas).ScreenViewGamePanel};
             var game = Scene.Get<GameController>(canvas);
-            game.ButtonsActivity = new[] {"HintOnClick", "MixOnClick", "Skip"}.Select(b => game.ScreenViewGamePanel.transform.Find(b).GetComponent<Button>()).ToList();
+            game.ButtonsActivity = new[] {"HintOnClick", "MixOnClick", "Skip"}.Select(b => game.GamePanel.transform.Find(b).GetComponent<Button>()).ToList();
             foreach (var view in screens.ScreenViews)
                 view.gameObject.SetActive(false);
         }
