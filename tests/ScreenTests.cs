@@ -8,15 +8,11 @@ namespace Tests
     /// <summary>Leaving and resuming, the progress screen, the map, the award, the main menu and the back key (jobs 7-11, 20).</summary>
     public class ScreenTests
     {
-        /// <summary>Swipes a level's words, continues and takes the final-level dialog's button.</summary>
-        private static string[] Level(params string[] words) => words.Select(w => "swipe " + w)
-            .Concat(new[] {"wait 3", "click ContinueSkipButton", "wait 5", "click FatherButton", "wait 4"}).ToArray();
+        private static string[] Level(params string[] words) => HostRun.Win(words);
 
-        private static readonly string[] Rome = Level("ART", "RAT", "TAR", "STAR").Concat(Level("TEN", "NET", "SENT", "NEST"))
-            .Concat(Level("CAT", "ACT", "COAT", "TACO")).ToArray();
+        private static readonly string[] Rome = HostRun.Rome;
 
-        private static readonly string[] Venice = new[] {"click venice", "wait 3"}.Concat(Level("PAN", "NAP", "SPAN", "SNAP"))
-            .Concat(Level("DOG", "GOD", "GOLD")).ToArray();
+        private static readonly string[] Venice = new[] {"click venice", "wait 3"}.Concat(HostRun.Venice).ToArray();
 
         /// <summary>The letters, pizza parts and spices of a screen.</summary>
         private static string Level(string screen) =>

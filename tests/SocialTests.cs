@@ -11,14 +11,9 @@ namespace Tests
     /// </summary>
     public class SocialTests
     {
-        /// <summary>Swipes a level's words, continues, and starts the next level from the final-level dialog.</summary>
-        private static string[] Win(params string[] words)
-        {
-            return words.Select(w => "swipe " + w).Concat(new[] {"wait 3", "click ContinueSkipButton", "wait 5", "click FatherButton", "wait 3"}).ToArray();
-        }
+        private static string[] Win(params string[] words) => HostRun.Win(words);
 
-        private static readonly string[] Rome = Win("ART", "RAT", "TAR", "STAR").Concat(Win("TEN", "NET", "SENT", "NEST"))
-            .Concat(Win("CAT", "ACT", "COAT", "TACO")).Append("wait 20").ToArray();
+        private static readonly string[] Rome = HostRun.Rome.Append("wait 20").ToArray();
 
         [Fact]
         public void LoginRewardsOnceBindsTheAccountAndShowsPlayingFriendsOnTheirTowns()

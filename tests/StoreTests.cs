@@ -55,8 +55,7 @@ namespace Tests
             Assert.DoesNotContain("[error]", first + second);
         }
 
-        private static IEnumerable<string> Level(params string[] words) =>
-            words.Select(w => "swipe " + w).Concat(new[] {"wait 3", "click ContinueSkipButton", "wait 5", "click FatherButton", "wait 6"});
+        private static IEnumerable<string> Level(params string[] words) => HostRun.Win(words);
 
         [Fact]
         public void StoreListsPacksABuyEndsUnpaidAndTheVideoOfferedOnCloseGrantsHints()
@@ -83,10 +82,9 @@ namespace Tests
             Assert.Equal(2, Count(output, "[firebase] event store_open"));
         }
 
-        private static readonly string[] Rome = Level("ART", "RAT", "TAR", "STAR").Concat(Level("TEN", "NET", "SENT", "NEST"))
-            .Concat(Level("CAT", "ACT", "COAT", "TACO")).ToArray();
+        private static readonly string[] Rome = HostRun.Rome;
 
-        private static readonly string[] Venice = Level("PAN", "NAP", "SPAN", "SNAP").Concat(Level("DOG", "GOD", "GOLD")).ToArray();
+        private static readonly string[] Venice = HostRun.Venice;
 
         [Fact]
         public void AnInterstitialFollowsALevelOnceMoreThanStartLevelShowInterstitialAreWonAndNotAgainWithinCountMinutesNotInterstitial()
