@@ -149,7 +149,7 @@ namespace Tests
         public void APaidPurchaseAddsHintsAndTurnsAdsOffAnUnfinishedVideoGrantsNothingAndTheTogglesSilenceTheGame()
         {
             var log = new StringBuilder();
-            Runtime.Log = line => log.AppendLine(line);
+            Runtime.Log = line => { lock (log) log.AppendLine(line); }; // The server stand-in logs from its own thread.
             Runtime.PersistentDataPath = Path.Combine(Path.GetTempPath(), "pizza-test-" + Guid.NewGuid().ToString("N"));
             // Other in-process tests of this assembly may have left objects and texts of another language behind.
             Runtime.Reset();
