@@ -5,6 +5,7 @@ using MainApplication.Controllers;
 using MainApplication.Views;
 using MainApplication.Views.Dialogs;
 using MainApplication.Views.Game;
+using MainApplication.Views.Game.PizzaCooking;
 using MainApplication.Views.Map;
 using MainApplication.Views.Photographer;
 using MainApplication.Views.Progress;
@@ -74,6 +75,8 @@ namespace Host
             {"ComponentPizza.ComponentRectTransform", (Func<Component, object>) (c => c.transform)}, {"ComponentPizza.ComponentImage", Own<Image>("ComponentImage")},
             {"ComponentPizza.CanvasGroup", (Func<Component, object>) (c => { var group = c.gameObject.AddComponent<CanvasGroup>(); group.alpha = 0f; return group; })},
             {"PizzaView.Basic", "under PizzaRectTransform"}, {"PizzaView.Sauce", "under PizzaRectTransform"}, {"PizzaView.ElementsRectTransform", "under PizzaRectTransform"},
+            {"PizzaShare.SharePanel", SceneBuilder.Hidden},
+            {"PizzaShare", (Action<Component>) (c => ((PizzaShare) c).BackgroundImageRectTransform.SetParent(((PizzaShare) c).SharePanel.transform, false))},
             {"BoardWithRope.ListLocalizedsKeys", new List<string> {"board_not_word", "board_found", "board_extra", "board_length"}},
             {"BoardWithRope.Text", Own<TMPro.TextMeshProUGUI>("BoardText")}, {"BoardWithRope.TimePause", 2f}, {"BoardWithRope.LongerLetters", 2}, {"BoardWithRope.LongerTutorialLevel", 2},
             {"Podnos.PepperView", SceneBuilder.Hidden}, {"PepperView.ParticleSystems.Count", 3},
@@ -86,7 +89,7 @@ namespace Host
             {"Podnos.InscriptionsEpicPauseSeconds", 10}, {"Podnos.InscriptionsSimplePauseSeconds", 10},
             {"CountriesView.Step", 1f}, {"Notebook.CountStep", 5}, {"Notebook.CountHints", 25},
             {"Settings.LevelStartBeggar", 3}, {"Settings.RepeartBeggar", 5}, {"Settings.ProgressArcMaxFriendsCount", 3}, {"Settings.AchievementManyCoins", 1000},
-            {"Settings.GooglePlay", "https://play.google.com/store/apps/details?id=com.example.game"}, {"Settings.TargetFrameRate", 30}, {"StateController.LeaderboardId", "leaderboard_levels"},
+            {"Settings.GooglePlay", "https://play.google.com/store/apps/details?id="}, {"Settings.TargetFrameRate", 30}, {"StateController.LeaderboardId", "leaderboard_levels"},
             {"Advertising.StartLevelShowInterstitial", 2}, {"Advertising.PropabilityShowInterstitial", 100}, {"Advertising.CountMinutesNotInterstitial", 3},
             {"FinalLevelDialog.IncreaseFoto", 5}, {"FinalLevelDialog.IncreaseVideo", 5}, {"FinalLevelDialog.AddFoto", 5}, {"FinalLevelDialog.AddVideo", 10},
             {"FinalLevelDialog.Scale", Vector3.one}, {"InviteFriendsDialog.CountAddFrineds", 5}, {"BoxLetter.Size", 1f}, {"BoxLetter.Percent", 0.5f}, {"MapView.LengthStep", 50f}, {"MapView.StepTime", 0.05f}, {"MapView.MinTime", 1f}, {"MapView.StepScale", 0.1f},
@@ -164,6 +167,7 @@ namespace Host
                 ((TownView) c).GrayscaleCanvasGroup.gameObject.AddComponent<Image>().sprite = Blank.Sprite("Closed");
                 ((TownView) c).StateRectTransform.gameObject.AddComponent<Image>().sprite = Blank.Sprite("Done");
             })},
+            {"CountryView", (Action<Component>) (c => ((CountryView) c).TitleGraysScale.transform.SetParent(((CountryView) c).PlushkaCanvasGroup.transform, false))},
             {"Stiker", (Action<Component>) (c => c.gameObject.AddComponent<Image>().sprite = Blank.Sprite("Sticker"))},
             {"CountryView.Stiker", SceneBuilder.Hidden}, {"CountryView.SocialButtonProgress", SceneBuilder.Hidden}, {"TownView.StateRectTransform", SceneBuilder.Hidden},
             {"TownView.InviteFriends", SceneBuilder.Hidden}, {"InviteFriends.ReturnCurrentButton", SceneBuilder.Hidden},

@@ -37,6 +37,7 @@ namespace Tests
             using var host = new HostRun();
             var output = host.Run("click BackOnClick", "screen", "click venice", "click rome", "wait 3", "screen", "click BackOnClick", "click BackButton", "screen");
             Assert.Contains("Title: \"France\"", output);
+            Assert.DoesNotContain("TitleGraysScale: \"Italy\"", output);
             Assert.Contains("[rome]", output);
             Assert.Contains("[venice (disabled)]\n                  GrayscaleCanvasGroup <Closed>", output);
             Assert.Contains("[host] no active button venice", output);

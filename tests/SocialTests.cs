@@ -73,8 +73,10 @@ namespace Tests
         {
             using var host = new HostRun();
             var output = host.Run("swipe ART", "swipe RAT", "swipe TAR", "swipe STAR", "wait 3", "click ContinueSkipButton", "wait 5",
-                "screen", "click PhotoButton", "wait 3", "screen", "click PhotoButton", "wait 3", "screen");
-            Assert.Equal(2, Regex.Matches(output, @"\[share\] pizza.png 1080x1920 ""https://play.google.com/").Count);
+                "screen", "click PhotoButton", "wait 3", "screen", "click PhotoButton", "wait 3", "screen", "click FatherButton", "wait 6", "screen");
+            Assert.Equal(2, Regex.Matches(output, @"\[share\] pizza.png 1080x1920 ""https://play.google.com/store/apps/details\?id=com.example.game""\n").Count);
+            // The shared picture leaves no pizza behind on the next level.
+            Assert.DoesNotContain("_cooked", output.Split("[screen]").Last());
             Assert.Contains("[firebase] event double_final_dialog_share", output);
             Assert.Equal(new[] {"10", "50", "50"}, Regex.Matches(output, @"GratuityText: ""(\d+)""").Select(m => m.Groups[1].Value));
         }

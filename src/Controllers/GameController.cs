@@ -352,7 +352,7 @@ namespace MainApplication.Controllers
                                     _advertising.HideBanner();
                                     DialogController.ShowBeggarDialog(() =>
                                     {
-                                        Application.OpenURL(Settings.GooglePlay);
+                                        Application.OpenURL(Settings.UrlGooglePlayGame);
                                     }, () =>
                                     {
                                         _prefs.BeggarDialogShow = true;
