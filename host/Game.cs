@@ -88,8 +88,10 @@ namespace Host
         /// <summary>Presses the active, enabled button of that name; a disabled one does nothing.</summary>
         public bool Click(string name)
         {
-            var button = Visible().Select(go => go.GetComponent<Button>())
-                .FirstOrDefault(b => b != null && b.name == name && b.enabled && b.interactable);
+            var buttons = Visible().Select(go => go.GetComponent<Button>()).Where(b => b != null && b.name == name && b.enabled && b.interactable).ToList();
+            // A dialog covers what is drawn before it: the press lands in the last-drawn dialog that has such a button.
+            var top = buttons.LastOrDefault()?.GetComponentInParent<MainApplication.Views.Dialogs.Dialog>();
+            var button = buttons.FirstOrDefault(b => b.GetComponentInParent<MainApplication.Views.Dialogs.Dialog>() == top);
             if (button == null)
                 return false;
             foreach (var wire in button.GetComponents<Wire>().Where(w => w.Source == null))

@@ -47,11 +47,14 @@ namespace Tests
             Assert.Contains("LanguageText: \"Deutsch\"", first);
             // German has its own progress and levels; back in English, Rome's second level is waiting.
             var second = host.Run("screen", "click BackOnClick", "click BackButton", "click SettingOnClick", "screen",
-                "click LanguageOnClick", "click Language0", "wait 2", "click OnClickClose", "click OnClickPlay", "wait 2", "screen");
+                "click LanguageOnClick", "click OnClickClose", "screen", "click LanguageOnClick", "click Language0", "wait 2", "click OnClickClose", "click OnClickPlay", "wait 2", "screen");
             Assert.Contains("NameTownText: \"Rom\n1/3\"", second);
             Assert.Contains("Table: ___ ____ ____ _____", second); // TON NEST NOTE OSTEN
             Assert.Contains("MusicImage <OffSprite>", second);
             Assert.Contains("NameTownText: \"Rome\n2/3\"", second);
+            // The language dialog's close closes it, not the settings beneath.
+            Assert.Contains("[MusicOnClick]", second.Split("[screen]")[^2]);
+            Assert.DoesNotContain("[Language0]", second.Split("[screen]")[^2]);
             Assert.DoesNotContain("[error]", first + second);
         }
 
