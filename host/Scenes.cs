@@ -73,6 +73,8 @@ namespace Host
             })},
             {"ComponentPizza.ComponentRectTransform", (Func<Component, object>) (c => c.transform)}, {"ComponentPizza.ComponentImage", Own<Image>("ComponentImage")},
             {"ComponentPizza.CanvasGroup", (Func<Component, object>) (c => { var group = c.gameObject.AddComponent<CanvasGroup>(); group.alpha = 0f; return group; })},
+            // The pizza is its view's own object, on the game's platter: the final-level dialog's copy of it goes away whole.
+            {"PizzaView.PizzaRectTransform", (Func<Component, object>) (c => c.transform)}, {"PizzaView.GamePlatterRectTransform", (Func<Component, object>) (c => c.transform.parent)},
             {"PizzaView.Basic", "under PizzaRectTransform"}, {"PizzaView.Sauce", "under PizzaRectTransform"}, {"PizzaView.ElementsRectTransform", "under PizzaRectTransform"},
             {"BoardWithRope.ListLocalizedsKeys", new List<string> {"board_not_word", "board_found", "board_extra", "board_length"}},
             {"BoardWithRope.Text", Own<TMPro.TextMeshProUGUI>("BoardText")}, {"BoardWithRope.TimePause", 2f}, {"BoardWithRope.LongerLetters", 2}, {"BoardWithRope.LongerTutorialLevel", 2},
@@ -120,6 +122,8 @@ namespace Host
             {
                 foreach (var (adward, i) in ((Adwards) c).AdwardsChef.Select((a, i) => (a, i)))
                     adward.name = (adward.AdwardType = (Adwards.AdwardType) i).ToString();
+                // OnClick shows every award in turn, won or not: a developer's check of the shelf, no button of the player's.
+                c.transform.Find("OnClick").gameObject.SetActive(false);
             })},
             {"PhotographerAdwards", (Action<Component>) (c =>
             {
@@ -164,6 +168,8 @@ namespace Host
                 ((TownView) c).GrayscaleCanvasGroup.gameObject.AddComponent<Image>().sprite = Blank.Sprite("Closed");
                 ((TownView) c).StateRectTransform.gameObject.AddComponent<Image>().sprite = Blank.Sprite("Done");
             })},
+            // The grey title is part of the closed country's cover, which fades out once a town opens.
+            {"CountryView", (Action<Component>) (c => ((CountryView) c).TitleGraysScale.transform.SetParent(((CountryView) c).PopupCanvasGroup.transform, false))},
             {"Stiker", (Action<Component>) (c => c.gameObject.AddComponent<Image>().sprite = Blank.Sprite("Sticker"))},
             {"CountryView.Stiker", SceneBuilder.Hidden}, {"CountryView.SocialButtonProgress", SceneBuilder.Hidden}, {"TownView.StateRectTransform", SceneBuilder.Hidden},
             {"TownView.InviteFriends", SceneBuilder.Hidden}, {"InviteFriends.ReturnCurrentButton", SceneBuilder.Hidden},
@@ -190,7 +196,7 @@ namespace Host
         /// <summary>Buttons that the scene wires to a method, by class: "Method", "Method:argument" or "Name=Method:argument".</summary>
         private static readonly Dictionary<string, string[]> Buttons = new Dictionary<string, string[]>
         {
-            {"GameController", new[] {"Skip", "ContinueSkipButton=OnClickContinueSkip"}},
+            {"GameController", new[] {"Skip", "ContinueSkipButton=OnClickContinueSkip", "OnClickNotebook=NoteBookOnclick"}},
             {"FinalLevelDialog", new[] {"VideoButton=Video", "PhotoButton=Photo", "FatherButton=Father"}},
             {"NotebookDialog", new[] {"TakeButton=TakeOnClick"}},
             {"TownView", new[] {"PlayButton=PlayOnClick"}},

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Tests
@@ -37,6 +38,7 @@ namespace Tests
             using var host = new HostRun();
             var output = host.Run("click BackOnClick", "screen", "click venice", "click rome", "wait 3", "screen", "click BackOnClick", "click BackButton", "screen");
             Assert.Contains("Title: \"France\"", output);
+            Assert.DoesNotContain("TitleGraysScale: \"Italy\"", output);
             Assert.Contains("[rome]", output);
             Assert.Contains("[venice (disabled)]\n                  GrayscaleCanvasGroup <Closed>", output);
             Assert.Contains("[host] no active button venice", output);
@@ -48,7 +50,9 @@ namespace Tests
         public void FinishingATownFliesToTheNextAndOpensIt()
         {
             using var host = new HostRun();
-            var output = host.Run(Rome.Append("screen").ToArray());
+            var output = host.Run(Rome[..^2].Append("screen").Concat(Rome[^2..]).Append("screen").ToArray());
+            // The last level's dialog shows its own copy of the pizza beside the game's, none left from the earlier levels.
+            Assert.Equal(2, Regex.Matches(output.Split("[screen]")[^2], "<Sauces_\\w+_cooked>").Count);
             var map = output.IndexOf("event map_screen", StringComparison.Ordinal);
             Assert.True(map > 0 && output.IndexOf("event select_pack_screen", map, StringComparison.Ordinal) > map);
             Assert.Contains("CountLetterText: \"3/3\"\n                  [rome]\n                  StateRectTransform <Done>", output);
