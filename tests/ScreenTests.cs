@@ -60,6 +60,20 @@ namespace Tests
         }
 
         [Fact]
+        public void ReplayingTheLastTownOfAllFliesBackIntoItsLevel()
+        {
+            using var host = new HostRun();
+            // Every town played once and every award taken: the last town of all stays current.
+            Directory.CreateDirectory(host.Data);
+            File.WriteAllText(Path.Combine(host.Data, "PlayerPrefs.json"), "{\"_hint\":\"i:1000\",\"_adwardsLastIdEn\":\"i:14\","
+                + string.Join(",", Enumerable.Range(0, 30).Select(i => $"\"{i / 2}_countryFirstGame{i % 2}En\":\"i:0\"")) + "}");
+            var skip = new[] {"click Skip", "click SkipOnClick", "wait 5", "click ContinueSkipButton", "wait 5", "click FatherButton", "wait 6"};
+            var output = host.Run(new[] {"click OnClickPlay", "wait 3", "click rio", "wait 3"}.Concat(skip).Concat(skip).Append("wait 3").Append("screen").ToArray());
+            Assert.Contains("event map_screen", output);
+            Assert.Contains("NameTownText: \"Rio de Janeiro\n1/2\"", output.Split("[screen]").Last());
+        }
+
+        [Fact]
         public void FinishingACountryGivesItsAwardForTheShelfThenPlayFliesOn()
         {
             using var host = new HostRun();

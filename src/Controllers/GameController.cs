@@ -577,7 +577,12 @@ namespace MainApplication.Controllers
                                                                                 _soundsController
                                                                                     .MusicGameDoFadeKitchen();
                                                                             },
-                                                                            () => StartGame(true));
+                                                                            () =>
+                                                                            {
+                                                                                MapView.HideActive();
+                                                                                GamePanel.SetActive(true);
+                                                                                StartGame(true);
+                                                                            });
                                                                 }
                                                                 else
                                                                 {
