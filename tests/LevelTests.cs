@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -74,6 +75,19 @@ namespace Tests
             Assert.Contains("HintsText: \"0\"", screens[2]);
             Assert.Contains("Table: A__ R__ T__ S___", screens[3]);
             Assert.Contains("[BuyButtons0]", screens[3]);
+        }
+
+        [Fact]
+        public void AHintWithNoLetterLeftToOpenCostsNothing()
+        {
+            using var host = new HostRun();
+            Directory.CreateDirectory(host.Data);
+            File.WriteAllText(Path.Combine(host.Data, "PlayerPrefs.json"), "{\"_hint\":\"i:1000\"}");
+            // Five hints open all of TAR and S, T of STAR; finding STAR leaves TAR to swipe and nothing to open.
+            var screens = Screens(host.Run("swipe ART", "swipe RAT", "click HintOnClick", "click HintOnClick", "click HintOnClick", "click HintOnClick",
+                "click HintOnClick", "swipe STAR", "click HintOnClick", "screen"));
+            Assert.Contains("HintsText: \"750\"", screens[1]);
+            Assert.Contains("[HintOnClick (disabled)]", screens[1]);
         }
 
         [Fact]

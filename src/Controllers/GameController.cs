@@ -756,8 +756,8 @@ namespace MainApplication.Controllers
             Action actionHint = () =>
             {
                 // Checked again inside the action because it may run later, after a store purchase
-                // that may not have bought enough hints.
-                if (_prefs.Hints - Store.HintHelp >= 0)
+                // that may not have bought enough hints; found words may have left no letter to open.
+                if (_prefs.Hints - Store.HintHelp >= 0 && Podnos.StateButtonHint())
                 {
                     _prefs.Hints -= Store.HintHelp;
                     Podnos.Hint();
