@@ -33,6 +33,16 @@ namespace Tests
         }
 
         [Fact]
+        public void AResumedLevelWithHintsInAFoundWordStillOffersTheSkip()
+        {
+            using var host = new HostRun();
+            host.Run("click HintOnClick", "click HintOnClick", "click HintOnClick", "click HintOnClick", "swipe STAR", "wait 2");
+            var resumed = host.Run("screen", "click Skip", "screen").Split("[screen]");
+            Assert.Contains("Table: A__ R__ T__ STAR", resumed[^2]);
+            Assert.Contains("[SkipOnClick]", resumed[^1]);
+        }
+
+        [Fact]
         public void ProgressShowsTheTownsAndStartsAnOpenOne()
         {
             using var host = new HostRun();

@@ -223,16 +223,10 @@ namespace MainApplication.Views.Game
                         _inscriptionTaskOne = false;
                     }
 
-                    if (letter.Hint)
-                    {
-                        BlockHintAndSkip = false;
-                    }
-
                     if (HintOpens.Count > hintIndex && HintOpens[hintIndex] == globalLetterIndex)
                     {
                         hintIndex++;
                         letter.ShowHint(false);
-                        BlockHintAndSkip = true;
                     }
 
                     _tableWrapLettersView.Add(letter);
@@ -240,6 +234,8 @@ namespace MainApplication.Views.Game
                 }
             }
 
+            // As after a hint: blocked only when no letter is left to open.
+            BlockHintAndSkip = !StateButtonHint();
             TablePanel.ShowPanel(ClearPrevious);
         }
 
