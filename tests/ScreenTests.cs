@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Tests
@@ -32,6 +33,16 @@ namespace Tests
         }
 
         [Fact]
+        public void AResumedLevelWithHintsInAFoundWordStillOffersTheSkip()
+        {
+            using var host = new HostRun();
+            host.Run("click HintOnClick", "click HintOnClick", "click HintOnClick", "click HintOnClick", "swipe STAR", "wait 2");
+            var resumed = host.Run("screen", "click Skip", "screen").Split("[screen]");
+            Assert.Contains("Table: A__ R__ T__ STAR", resumed[^2]);
+            Assert.Contains("[SkipOnClick]", resumed[^1]);
+        }
+
+        [Fact]
         public void ProgressShowsTheTownsAndStartsAnOpenOne()
         {
             using var host = new HostRun();
@@ -49,11 +60,27 @@ namespace Tests
         public void FinishingATownFliesToTheNextAndOpensIt()
         {
             using var host = new HostRun();
-            var output = host.Run(Rome.Append("screen").ToArray());
+            var output = host.Run(Rome[..^2].Append("screen").Concat(Rome[^2..]).Append("screen").ToArray());
+            // The last level's dialog shows its own copy of the pizza beside the game's, none left from the earlier levels.
+            Assert.Equal(2, Regex.Matches(output.Split("[screen]")[^2], "<Sauces_\\w+_cooked>").Count);
             var map = output.IndexOf("event map_screen", StringComparison.Ordinal);
             Assert.True(map > 0 && output.IndexOf("event select_pack_screen", map, StringComparison.Ordinal) > map);
             Assert.Contains("CountLetterText: \"3/3\"\n                  [rome]\n                  StateRectTransform <Done>", output);
             Assert.Contains("[venice]", output.Split("[screen]").Last());
+        }
+
+        [Fact]
+        public void ReplayingTheLastTownOfAllFliesBackIntoItsLevel()
+        {
+            using var host = new HostRun();
+            // Every town played once and every award taken: the last town of all stays current.
+            Directory.CreateDirectory(host.Data);
+            File.WriteAllText(Path.Combine(host.Data, "PlayerPrefs.json"), "{\"_hint\":\"i:1000\",\"_adwardsLastIdEn\":\"i:14\","
+                + string.Join(",", Enumerable.Range(0, 30).Select(i => $"\"{i / 2}_countryFirstGame{i % 2}En\":\"i:0\"")) + "}");
+            var skip = new[] {"click Skip", "click SkipOnClick", "wait 5", "click ContinueSkipButton", "wait 5", "click FatherButton", "wait 6"};
+            var output = host.Run(new[] {"click OnClickPlay", "wait 3", "click rio", "wait 3"}.Concat(skip).Concat(skip).Append("wait 3").Append("screen").ToArray());
+            Assert.Contains("event map_screen", output);
+            Assert.Contains("NameTownText: \"Rio de Janeiro\n1/2\"", output.Split("[screen]").Last());
         }
 
         [Fact]
