@@ -35,7 +35,7 @@ namespace SimpleJSON
 				// An out-of-range read returns a placeholder tied to this array instead of
 				// throwing.
 				if (aIndex < 0 || aIndex >= m_List.Count)
-					return new JSONLazyCreator(this);
+					return new JSONLazyCreator();
 				return m_List[aIndex];
 			}
 			set
@@ -54,7 +54,7 @@ namespace SimpleJSON
 		/// </summary>
 		public override JSONNode this[string aKey]
 		{
-			get { return new JSONLazyCreator(this); }
+			get { return new JSONLazyCreator(); }
 			set { m_List.Add(value); }
 		}
 
@@ -166,13 +166,13 @@ namespace SimpleJSON
 	{
 		public virtual JSONNode this[int aIndex]
 		{
-			get { return new JSONLazyCreator(this); }
+			get { return new JSONLazyCreator(); }
 			set { }
 		}
 
 		public virtual JSONNode this[string aKey]
 		{
-			get { return new JSONLazyCreator(this); }
+			get { return new JSONLazyCreator(); }
 			set { }
 		}
 
@@ -234,14 +234,6 @@ namespace SimpleJSON
 
 		public virtual void Serialize(BinaryWriter aWriter)
 		{
-			aWriter.Write((byte)JSONBinaryTag.Value);
-			aWriter.Write(Value);
-		}
-
-		protected static string Escape(string aText)
-		{
-			return aText.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\n", "\\n").Replace("\r", "\\r")
-				.Replace("\t", "\\t");
 		}
 	}
 
@@ -257,14 +249,8 @@ namespace SimpleJSON
 			get
 			{
 				JSONNode node;
-				return m_Dict.TryGetValue(aKey, out node) ? node : new JSONLazyCreator(this);
+				return m_Dict.TryGetValue(aKey, out node) ? node : new JSONLazyCreator();
 			}
-			set { m_Dict[aKey] = value; }
-		}
-
-		public override int Count
-		{
-			get { return m_Dict.Count; }
 		}
 
 		public override void Add(string aKey, JSONNode aItem)
@@ -272,26 +258,6 @@ namespace SimpleJSON
 			m_Dict[aKey] = aItem;
 		}
 
-		public override IEnumerable<JSONNode> Children
-		{
-			get { return m_Dict.Values; }
-		}
-
-		public override string ToString()
-		{
-			return "{" + string.Join(", ", m_Dict.Select(p => "\"" + Escape(p.Key) + "\" : " + p.Value)) + "}";
-		}
-
-		public override void Serialize(BinaryWriter aWriter)
-		{
-			aWriter.Write((byte)JSONBinaryTag.Class);
-			aWriter.Write(m_Dict.Count);
-			foreach (var pair in m_Dict)
-			{
-				aWriter.Write(pair.Key);
-				pair.Value.Serialize(aWriter);
-			}
-		}
 	}
 
 	/// <summary>
@@ -310,11 +276,6 @@ namespace SimpleJSON
 		{
 			get { return m_Data; }
 		}
-
-		public override string ToString()
-		{
-			return "\"" + Escape(m_Data) + "\"";
-		}
 	}
 
 	/// <summary>
@@ -322,18 +283,9 @@ namespace SimpleJSON
 	/// </summary>
 	public class JSONLazyCreator : JSONNode
 	{
-		public JSONLazyCreator(JSONNode aNode)
-		{
-		}
-
 		public override JSONArray AsArray
 		{
 			get { return new JSONArray(); }
-		}
-
-		public override string ToString()
-		{
-			return string.Empty;
 		}
 	}
 
