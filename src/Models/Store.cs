@@ -5,21 +5,18 @@ using MainApplication.Models.Singletons;
 namespace MainApplication.Models
 {
     /// <summary>
-    /// Prices and rewards of the coin (hint) economy, and the packs sold in the store. Each pack's
-    /// ProductId is the product id of the store button that sells it.
+    /// Prices and rewards of the coin (hint) economy, and the packs sold in the store.
     /// </summary>
     public class Store : UnitySingleton<Store>
     {
         [Serializable]
         public class Buy
         {
-            public string ProductId;
             public float Price;
             public int Hints;
 
-            public Buy(string productId, float price, int hints)
+            public Buy(float price, int hints)
             {
-                ProductId = productId;
                 Price = price;
                 Hints = hints;
             }
@@ -41,8 +38,7 @@ namespace MainApplication.Models
         /// </summary>
         public List<Buy> BuyList = new List<Buy>
         {
-            new Buy("hints_1", 0.99f, 200), new Buy("hints_2", 1.99f, 600),
-            new Buy("hints_3", 4.99f, 2000), new Buy("hints_4", 9.99f, 5000)
+            new Buy(0.99f, 200), new Buy(1.99f, 600), new Buy(4.99f, 2000), new Buy(9.99f, 5000)
         };
 
         /// <summary>
@@ -50,13 +46,13 @@ namespace MainApplication.Models
         /// </summary>
         public List<Buy> ShareBuys = new List<Buy>
         {
-            new Buy("sale_1", 0.99f, 400), new Buy("sale_2", 1.99f, 1200), new Buy("sale_3", 4.99f, 4000)
+            new Buy(0.99f, 400), new Buy(1.99f, 1200), new Buy(4.99f, 4000)
         };
 
         /// <summary>
         /// The starter pack, offered while ads are on.
         /// </summary>
-        public Buy FirstBuy = new Buy("starter", 0.99f, 500);
+        public Buy FirstBuy = new Buy(0.99f, 500);
 
         public Buy GetBuyFirstBuy
         {
