@@ -38,7 +38,7 @@ namespace MainApplication.Views.Dialogs.Bonus
 
         /// <summary>
         /// Flies the hints from "from" to "point" in coins of up to 5 each. land(n) runs as each
-        /// coin arrives, finish after the last one (at once when there are none).
+        /// coin arrives, finish after the last one.
         /// </summary>
         public static void Fly(RectTransform parent, RectTransform from, RectTransform point, int hints,
             Action<int> land, Action finish)
@@ -46,8 +46,6 @@ namespace MainApplication.Views.Dialogs.Bonus
             var pool = UnitySingleton<PoolController>.Instance.HintsPool;
             var sounds = UnitySingleton<SoundsController>.Instance;
             var count = (hints + 4) / 5;
-            if (count == 0)
-                finish();
             for (var i = 0; i < count; i++)
             {
                 var add = Math.Min(5, hints - i * 5);
