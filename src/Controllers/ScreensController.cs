@@ -25,8 +25,7 @@ namespace MainApplication.Controllers
         public CanvasGroup CurtainCanvasGroup;
         public float DurationCurtain = 0.2f;
 
-        public ScreensState State { get; private set; }
-
+        private ScreensState _state;
         private ScreenView _current;
         private bool _busy;
 
@@ -100,15 +99,15 @@ namespace MainApplication.Controllers
         /// </summary>
         public void Back()
         {
-            if (_busy || State == ScreensState.Main || !_current.Interface.LetHide())
+            if (_busy || _state == ScreensState.Main || !_current.Interface.LetHide())
                 return;
-            SetState(State == ScreensState.Game ? ScreensState.Progress : ScreensState.Main);
+            SetState(_state == ScreensState.Game ? ScreensState.Progress : ScreensState.Main);
         }
 
         private void Swap(ScreensState state)
         {
             var old = _current;
-            State = state;
+            _state = state;
             _current = ScreenViews[(int)state];
             foreach (var screenView in ScreenViews)
                 screenView.gameObject.SetActive(screenView == _current);
