@@ -78,11 +78,7 @@ namespace MainApplication.Controllers
             CurtainCanvasGroup.gameObject.SetActive(true);
             DOTween.Sequence()
                 .Append(CurtainCanvasGroup.DOFade(1f, DurationCurtain))
-                .AppendCallback(() =>
-                {
-                    if (middle != null)
-                        middle();
-                })
+                .AppendCallback(() => middle())
                 .Append(CurtainCanvasGroup.DOFade(0f, DurationCurtain))
                 .AppendCallback(() =>
                 {
