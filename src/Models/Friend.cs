@@ -40,11 +40,7 @@ namespace MainApplication.Models
         /// </summary>
         public void Deleted()
         {
-            if (FriendView == null)
-                return;
-
             FriendView.ReturnPool();
-            FriendView = null;
         }
     }
 }
