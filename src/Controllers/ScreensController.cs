@@ -95,7 +95,7 @@ namespace MainApplication.Controllers
         /// </summary>
         public void Back()
         {
-            if (_busy || _state == ScreensState.Main || !_current.Interface.LetHide())
+            if (_state == ScreensState.Main || !_current.Interface.LetHide())
                 return;
             SetState(_state == ScreensState.Game ? ScreensState.Progress : ScreensState.Main);
         }

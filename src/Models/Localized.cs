@@ -34,7 +34,7 @@ namespace MainApplication.Models
             {
                 var line = raw.TrimEnd('\r');
                 var index = line.IndexOf('=');
-                if (line.Length > 0 && line[0] != '#' && index > 0)
+                if (index > 0 && line[0] != '#')
                     _texts[line.Substring(0, index)] = line.Substring(index + 1);
             }
         }
