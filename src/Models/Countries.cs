@@ -20,7 +20,6 @@ namespace MainApplication.Models
 
         public Town CurrentTown { get; private set; }
 
-        private readonly List<Town> _towns = new List<Town>();
         private Prefs _prefs;
 
         private Countries()
@@ -36,7 +35,7 @@ namespace MainApplication.Models
             _prefs = Singleton<Prefs>.Instance;
             CountriesGame.Clear();
             Achievements.Clear();
-            _towns.Clear();
+            Town previous = null;
             foreach (var line in Resources.Load<TextAsset>("Countries").text.Split('\n'))
             {
                 var parts = line.Split(new[] { ' ', '\r' }, System.StringSplitOptions.RemoveEmptyEntries);
@@ -46,10 +45,9 @@ namespace MainApplication.Models
                 foreach (var part in parts.Skip(1))
                 {
                     var town = part.Split(':');
-                    var previous = _towns.LastOrDefault();
-                    _towns.Add(new Town(country, country.Towns.Count, town[0], int.Parse(town[1]),
-                        previous == null ? 0 : previous.MaxGlobalLevel + 1, previous));
-                    country.Towns.Add(_towns[_towns.Count - 1]);
+                    previous = new Town(country, country.Towns.Count, town[0], int.Parse(town[1]),
+                        previous == null ? 0 : previous.MaxGlobalLevel + 1, previous);
+                    country.Towns.Add(previous);
                 }
                 CountriesGame.Add(country);
                 Achievements.Add("achievement_" + country.Code);
@@ -109,7 +107,8 @@ namespace MainApplication.Models
 
         private Town FurthestTown()
         {
-            return _towns.FirstOrDefault(town => town.FirstGame) ?? _towns[_towns.Count - 1];
+            var towns = CountriesGame.SelectMany(country => country.Towns);
+            return towns.FirstOrDefault(town => town.FirstGame) ?? towns.Last();
         }
     }
 }
