@@ -40,9 +40,6 @@ namespace MainApplication.Controllers
 
         public void SetStateMoment(ScreensState state)
         {
-            var old = _current;
-            if (old != null)
-                old.Interface.HideStartScreen();
             Swap(state);
             _current.Interface.ShowFinishScreen();
             _current.Interface.ShowDialogsActivity();
