@@ -13,7 +13,6 @@ namespace MainApplication.Models
     public class GameWords : Singleton<GameWords>
     {
         private readonly List<string> _words = new List<string>();
-        private readonly Dictionary<string, int> _indexes = new Dictionary<string, int>();
 
         private GameWords()
         {
@@ -22,13 +21,8 @@ namespace MainApplication.Models
         public void LoadWords()
         {
             _words.Clear();
-            _indexes.Clear();
             var text = Resources.Load<TextAsset>("Words/" + Singleton<Prefs>.Instance.CurrentLanguage).text;
-            foreach (var word in text.Split(new[] { ' ', '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries))
-            {
-                _indexes[word] = _words.Count;
-                _words.Add(word);
-            }
+            _words.AddRange(text.Split(new[] { ' ', '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries));
         }
 
         public List<string> GetWords(List<int> ids)
@@ -41,8 +35,7 @@ namespace MainApplication.Models
         /// </summary>
         public int IndexWord(string word)
         {
-            int index;
-            return _indexes.TryGetValue(word, out index) ? index : -1;
+            return _words.IndexOf(word);
         }
 
         /// <summary>
