@@ -18,13 +18,11 @@ namespace MainApplication.Views
         [Required] public TextMeshProUGUI NameText;
         [Required] public Button InviteButton;
 
-        private RectTransform _inviteFriendRectTransform;
         private BaseSocialPlatform _platform;
         private SocialUserInfo _user;
         private Action<bool> _result;
 
-        public RectTransform InviteFriendRectTransform =>
-            _inviteFriendRectTransform ?? (_inviteFriendRectTransform = GetComponent<RectTransform>());
+        public RectTransform InviteFriendRectTransform => (RectTransform) transform;
 
         public void Set(BaseSocialPlatform platform, SocialUserInfo user, Action<bool> result)
         {

@@ -11,14 +11,10 @@ namespace MainApplication.Views
     [RequireComponent(typeof(AudioSource))]
     public class Sound : MonoBehaviour
     {
-        private AudioSource _audioSource;
         private Action _finish;
         private Sequence _sequence;
 
-        private AudioSource AudioSource
-        {
-            get { return _audioSource != null ? _audioSource : (_audioSource = GetComponent<AudioSource>()); }
-        }
+        private AudioSource AudioSource => GetComponent<AudioSource>();
 
         public void Play(AudioClip clip, bool loop, Action finish)
         {

@@ -19,13 +19,9 @@ namespace MainApplication.Views.Dialogs.Bonus
         public static readonly List<SoundType> SoundsHintFinish =
             new List<SoundType> {SoundType.WpSfxCoins2X, SoundType.SfxProgressBarClick};
 
-        private RectTransform _hintRectTransform;
-        private CanvasGroup _hintCanvasGroup;
+        public RectTransform HintRectTransform => (RectTransform) transform;
 
-        public RectTransform HintRectTransform =>
-            _hintRectTransform ?? (_hintRectTransform = GetComponent<RectTransform>());
-
-        public CanvasGroup HintCanvasGroup => _hintCanvasGroup ?? (_hintCanvasGroup = GetComponent<CanvasGroup>());
+        public CanvasGroup HintCanvasGroup => GetComponent<CanvasGroup>();
 
         /// <summary>
         /// A popped coin starts invisible; the flight fades and scales it in.

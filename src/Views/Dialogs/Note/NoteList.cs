@@ -12,10 +12,7 @@ namespace MainApplication.Views.Dialogs.Note
     {
         [Required] public TextMeshProUGUI Text;
 
-        private RectTransform _noteListRectTransform;
-
-        public RectTransform NoteListRectTransform =>
-            _noteListRectTransform ?? (_noteListRectTransform = GetComponent<RectTransform>());
+        public RectTransform NoteListRectTransform => (RectTransform) transform;
 
         public void Set(string word)
         {
