@@ -55,10 +55,9 @@ namespace MainApplication.Controllers
             _secondLeft = 1;
             Prefs prefs = Singleton<Prefs>.Instance;
             UpdatePromo();
-            if (_viewMethod != null)
-                _viewMethod(prefs.PromoActivity
-                    ? (int) (prefs.CurrentDateTimeStarPromo.AddHours(HoursActivityPromo) - DateTime.Now).TotalSeconds
-                    : -1);
+            _viewMethod?.Invoke(prefs.PromoActivity
+                ? (int) (prefs.CurrentDateTimeStarPromo.AddHours(HoursActivityPromo) - DateTime.Now).TotalSeconds
+                : -1);
         }
 
         private void UpdatePromo()

@@ -53,14 +53,12 @@ namespace MainApplication.Controllers
             PlayTransitionBetweenScreens(start, () =>
             {
                 Swap(state);
-                if (middle != null)
-                    middle();
+                middle?.Invoke();
             }, () =>
             {
                 _current.Interface.ShowFinishScreen();
                 _current.Interface.ShowDialogsActivity();
-                if (finish != null)
-                    finish();
+                finish?.Invoke();
             });
         }
 
@@ -69,8 +67,7 @@ namespace MainApplication.Controllers
             if (_busy)
                 return;
             _busy = true;
-            if (start != null)
-                start();
+            start?.Invoke();
             CurtainCanvasGroup.alpha = 0f;
             CurtainCanvasGroup.gameObject.SetActive(true);
             DOTween.Sequence()
@@ -81,8 +78,7 @@ namespace MainApplication.Controllers
                 {
                     CurtainCanvasGroup.gameObject.SetActive(false);
                     _busy = false;
-                    if (finish != null)
-                        finish();
+                    finish?.Invoke();
                 });
         }
 

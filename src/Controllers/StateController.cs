@@ -58,11 +58,7 @@ namespace MainApplication.Controllers
         /// </summary>
         private void Report(Action<Action<bool>> report, Action<bool> callback)
         {
-            Action<bool> done = success =>
-            {
-                if (callback != null)
-                    callback(success);
-            };
+            Action<bool> done = success => callback?.Invoke(success);
 
             if (Social.localUser.authenticated)
                 report(done);

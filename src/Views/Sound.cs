@@ -30,8 +30,7 @@ namespace MainApplication.Views
         {
             var finish = _finish;
             _finish = null;
-            if (finish != null)
-                finish();
+            finish?.Invoke();
         }
 
         public void Clear()
