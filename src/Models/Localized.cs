@@ -19,8 +19,7 @@ namespace MainApplication.Models
 
         public string GetLanguageText(string key)
         {
-            string text;
-            return _texts.TryGetValue(key, out text) ? text : key;
+            return _texts.GetValueOrDefault(key, key);
         }
 
         /// <summary>

@@ -22,8 +22,7 @@ namespace MainApplication.Models.Data
 
         public int Get(string name, int defaultValue)
         {
-            int value;
-            return Parameters.TryGetValue(name, out value) ? value : defaultValue;
+            return Parameters.GetValueOrDefault(name, defaultValue);
         }
 
         public string GetParametersString()
