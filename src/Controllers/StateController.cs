@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using MainApplication.Models;
 using MainApplication.Models.Data;
 using MainApplication.Models.Server;
@@ -78,14 +79,11 @@ namespace MainApplication.Controllers
             string language = prefs.CurrentLanguage.ToString();
             _gameState.Parameters[language + "Level"] = prefs.CurrentLevel;
             _gameState.Parameters[language + "Adwards"] = prefs.AdwardsLastId;
-            foreach (Country country in Singleton<Countries>.Instance.CountriesGame)
+            foreach (Town town in Singleton<Countries>.Instance.CountriesGame.SelectMany(c => c.Towns))
             {
-                foreach (Town town in country.Towns)
-                {
-                    string key = language + country.Id + "_" + town.Id;
-                    _gameState.Parameters[key] = prefs.GetCurrentLevelTown(country.Id, town.Id);
-                    _gameState.Parameters[key + "First"] = prefs.GetTownLevelFirstGame(country.Id, town.Id) ? 1 : 0;
-                }
+                string key = language + town.CurrentCountry.Id + "_" + town.Id;
+                _gameState.Parameters[key] = town.LocalCurrentLevel;
+                _gameState.Parameters[key + "First"] = town.FirstGame ? 1 : 0;
             }
         }
 
@@ -102,14 +100,11 @@ namespace MainApplication.Controllers
 
             prefs.CurrentLevel = gameState.Get(language + "Level", 0);
             prefs.AdwardsLastId = gameState.Get(language + "Adwards", -1);
-            foreach (Country country in Singleton<Countries>.Instance.CountriesGame)
+            foreach (Town town in Singleton<Countries>.Instance.CountriesGame.SelectMany(c => c.Towns))
             {
-                foreach (Town town in country.Towns)
-                {
-                    string key = language + country.Id + "_" + town.Id;
-                    prefs.SetCurrentLevelTown(country.Id, town.Id, gameState.Get(key, 0));
-                    prefs.SetTownLevelFirstGame(country.Id, town.Id, gameState.Get(key + "First", 1) == 1);
-                }
+                string key = language + town.CurrentCountry.Id + "_" + town.Id;
+                prefs.SetCurrentLevelTown(town.CurrentCountry.Id, town.Id, gameState.Get(key, 0));
+                prefs.SetTownLevelFirstGame(town.CurrentCountry.Id, town.Id, gameState.Get(key + "First", 1) == 1);
             }
 
             UnitySingleton<MainController>.Instance.UpdateStateGame();
