@@ -29,12 +29,12 @@ namespace MainApplication.Models
             if (_language != language)
                 Load(language);
 
-            var countries = Singleton<Countries>.Instance.CountriesGame;
-            if (idCountry >= countries.Count || idTown >= countries[idCountry].Towns.Count ||
-                idLevel >= countries[idCountry].Towns[idTown].CountLevel)
+            var town = Singleton<Countries>.Instance.CountriesGame.ElementAtOrDefault(idCountry)
+                ?.Towns.ElementAtOrDefault(idTown);
+            if (town == null || idLevel >= town.CountLevel)
                 return new List<int>();
 
-            return new List<int>(_levels[(countries[idCountry].Towns[idTown].MinGlobalLevel + idLevel) % _levels.Count]);
+            return new List<int>(_levels[(town.MinGlobalLevel + idLevel) % _levels.Count]);
         }
 
         private void Load(Prefs.Language language)
