@@ -54,10 +54,7 @@ namespace MainApplication.Models
         /// </summary>
         public Buy FirstBuy = new Buy(0.99f, 500);
 
-        public Buy GetBuyFirstBuy
-        {
-            get { return FirstBuy; }
-        }
+        public Buy GetBuyFirstBuy => FirstBuy;
 
         public List<Buy> GetBuyList()
         {

@@ -38,43 +38,25 @@ namespace MainApplication.Models
             _previous = previous;
         }
 
-        public int MaxGlobalLevel
-        {
-            get { return MinGlobalLevel + CountLevel - 1; }
-        }
+        public int MaxGlobalLevel => MinGlobalLevel + CountLevel - 1;
 
-        public int LocalCurrentLevel
-        {
-            get { return Singleton<Prefs>.Instance.GetCurrentLevelTown(CurrentCountry.Id, Id); }
-        }
+        public int LocalCurrentLevel => Singleton<Prefs>.Instance.GetCurrentLevelTown(CurrentCountry.Id, Id);
 
-        public bool LastLevel
-        {
-            get { return LocalCurrentLevel >= CountLevel - 1; }
-        }
+        public bool LastLevel => LocalCurrentLevel >= CountLevel - 1;
 
         /// <summary>
         /// True until the town's first playthrough ends.
         /// </summary>
-        public bool FirstGame
-        {
-            get { return Singleton<Prefs>.Instance.GetTownLevelFirstGame(CurrentCountry.Id, Id); }
-        }
+        public bool FirstGame => Singleton<Prefs>.Instance.GetTownLevelFirstGame(CurrentCountry.Id, Id);
 
         /// <summary>
         /// Open to play: the very first town, or the town after one already played through.
         /// </summary>
-        public bool ActivityTown
-        {
-            get { return _previous == null || !_previous.FirstGame; }
-        }
+        public bool ActivityTown => _previous == null || !_previous.FirstGame;
 
         /// <summary>
         /// The level's label for analytics: country, town and level, counted from 1.
         /// </summary>
-        public string DescriptionLevel
-        {
-            get { return string.Format("{0}-{1}-{2}", CurrentCountry.Id + 1, Id + 1, LocalCurrentLevel + 1); }
-        }
+        public string DescriptionLevel => $"{CurrentCountry.Id + 1}-{Id + 1}-{LocalCurrentLevel + 1}";
     }
 }

@@ -10,9 +10,6 @@ namespace MainApplication.Models.Singletons
     {
         private static T _instance;
 
-        public static T Instance
-        {
-            get { return _instance ?? (_instance = (T)Activator.CreateInstance(typeof(T), true)); }
-        }
+        public static T Instance => _instance ?? (_instance = (T)Activator.CreateInstance(typeof(T), true));
     }
 }

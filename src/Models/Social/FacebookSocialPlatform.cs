@@ -9,30 +9,15 @@ namespace MainApplication.Models.Social
 {
     public class FacebookSocialPlatform : BaseSocialPlatform
     {
-        public override SocialPlatform SocialPlatform
-        {
-            get { return SocialPlatform.Facebook; }
-        }
+        public override SocialPlatform SocialPlatform => SocialPlatform.Facebook;
 
-        public override bool IsInitialized
-        {
-            get { return FB.IsInitialized; }
-        }
+        public override bool IsInitialized => FB.IsInitialized;
 
-        public override bool IsLoggedIn
-        {
-            get { return FB.IsLoggedIn; }
-        }
+        public override bool IsLoggedIn => FB.IsLoggedIn;
 
-        public override string UserId
-        {
-            get { return AccessToken.CurrentAccessToken.UserId; }
-        }
+        public override string UserId => AccessToken.CurrentAccessToken.UserId;
 
-        public override string Token
-        {
-            get { return AccessToken.CurrentAccessToken.TokenString; }
-        }
+        public override string Token => AccessToken.CurrentAccessToken.TokenString;
 
         public override void Init(Action onInitialized)
         {

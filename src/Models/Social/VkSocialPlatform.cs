@@ -9,30 +9,15 @@ namespace MainApplication.Models.Social
 {
     public class VkSocialPlatform : BaseSocialPlatform
     {
-        public override SocialPlatform SocialPlatform
-        {
-            get { return SocialPlatform.Vk; }
-        }
+        public override SocialPlatform SocialPlatform => SocialPlatform.Vk;
 
-        public override bool IsInitialized
-        {
-            get { return VKSdk.IsInitialized; }
-        }
+        public override bool IsInitialized => VKSdk.IsInitialized;
 
-        public override bool IsLoggedIn
-        {
-            get { return VKSdk.IsLoggedIn; }
-        }
+        public override bool IsLoggedIn => VKSdk.IsLoggedIn;
 
-        public override string UserId
-        {
-            get { return VKSdk.UserId; }
-        }
+        public override string UserId => VKSdk.UserId;
 
-        public override string Token
-        {
-            get { return VKSdk.AccessToken; }
-        }
+        public override string Token => VKSdk.AccessToken;
 
         public override void Init(Action onInitialized)
         {
