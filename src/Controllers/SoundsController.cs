@@ -22,10 +22,7 @@ namespace MainApplication.Controllers
 
         private Sequence _fade;
 
-        public void Play(SoundType type)
-        {
-            PlaySound(type, false);
-        }
+        public void Play(SoundType type) => PlaySound(type, false);
 
         /// <summary>
         /// Null while sounds are off. The Sound goes back to the pool when it ends or is stopped.
@@ -40,15 +37,9 @@ namespace MainApplication.Controllers
             return sound;
         }
 
-        public void MusicGameDoFadeKitchen()
-        {
-            Fade(MusicGame, MusicKitchen);
-        }
+        public void MusicGameDoFadeKitchen() => Fade(MusicGame, MusicKitchen);
 
-        public void MusicKitchenDoFadeGame()
-        {
-            Fade(MusicKitchen, MusicGame);
-        }
+        public void MusicKitchenDoFadeGame() => Fade(MusicKitchen, MusicGame);
 
         public void MusicStop()
         {

@@ -66,10 +66,7 @@ namespace MainApplication.Models
                 CurrentTown = FurthestTown();
         }
 
-        public void CurrentPositionTown(Town town)
-        {
-            CurrentTown = town;
-        }
+        public void CurrentPositionTown(Town town) => CurrentTown = town;
 
         /// <summary>
         /// The pending flight of the last country award: from that country's last town to the next

@@ -22,9 +22,6 @@ namespace MainApplication.Models
             Code = code;
         }
 
-        public bool LastTown(Town town)
-        {
-            return Towns[Towns.Count - 1] == town;
-        }
+        public bool LastTown(Town town) => Towns[Towns.Count - 1] == town;
     }
 }

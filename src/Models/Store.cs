@@ -56,14 +56,8 @@ namespace MainApplication.Models
 
         public Buy GetBuyFirstBuy => FirstBuy;
 
-        public List<Buy> GetBuyList()
-        {
-            return BuyList;
-        }
+        public List<Buy> GetBuyList() => BuyList;
 
-        public Buy GetShareBuy()
-        {
-            return ShareBuys[Singleton<Prefs>.Instance.ShareCurrentStep];
-        }
+        public Buy GetShareBuy() => ShareBuys[Singleton<Prefs>.Instance.ShareCurrentStep];
     }
 }

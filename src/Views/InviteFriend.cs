@@ -50,9 +50,6 @@ namespace MainApplication.Views
             });
         }
 
-        public void Clear()
-        {
-            NameText.text = string.Empty;
-        }
+        public void Clear() => NameText.text = string.Empty;
     }
 }

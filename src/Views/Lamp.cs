@@ -29,9 +29,6 @@ namespace MainApplication.Views
                 .AppendCallback(() => finish());
         }
 
-        public void OnClick()
-        {
-            UnitySingleton<DialogController>.Instance.ShowDescriptionLampDialog();
-        }
+        public void OnClick() => UnitySingleton<DialogController>.Instance.ShowDescriptionLampDialog();
     }
 }

@@ -20,10 +20,7 @@ namespace MainApplication.Models.Data
             }
         }
 
-        public int Get(string name, int defaultValue)
-        {
-            return Parameters.GetValueOrDefault(name, defaultValue);
-        }
+        public int Get(string name, int defaultValue) => Parameters.GetValueOrDefault(name, defaultValue);
 
         public string GetParametersString()
         {

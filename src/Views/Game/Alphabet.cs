@@ -8,9 +8,6 @@ namespace MainApplication.Views.Game
     /// </summary>
     public class Alphabet : MonoBehaviour
     {
-        public Sprite ReturnSpriteRus(char c)
-        {
-            return BlankSprites.Get(c.ToString());
-        }
+        public Sprite ReturnSpriteRus(char c) => BlankSprites.Get(c.ToString());
     }
 }
