@@ -19,10 +19,8 @@ namespace MainApplication.Controllers
         /// <summary>
         /// The screens' root panels, in ScreensState order.
         /// </summary>
-        [Required, SceneObjectsOnly]
-        public ScreenView[] ScreenViews;
-        [Required, SceneObjectsOnly]
-        public CanvasGroup CurtainCanvasGroup;
+        [Required, SceneObjectsOnly] public ScreenView[] ScreenViews;
+        [Required, SceneObjectsOnly] public CanvasGroup CurtainCanvasGroup;
         public float DurationCurtain = 0.2f;
 
         private ScreensState _state;

@@ -14,10 +14,8 @@ namespace MainApplication.Controllers
     /// </summary>
     public class SoundsController : UnitySingleton<SoundsController>
     {
-        [Required, SceneObjectsOnly]
-        public AudioSource MusicKitchen;
-        [Required, SceneObjectsOnly]
-        public AudioSource MusicGame;
+        [Required, SceneObjectsOnly] public AudioSource MusicKitchen;
+        [Required, SceneObjectsOnly] public AudioSource MusicGame;
         public float DurationFade = 1f;
 
         private Sequence _fade;

@@ -11,8 +11,7 @@ namespace MainApplication.Views
     /// </summary>
     public class HintText : MonoBehaviour
     {
-        [Required]
-        public TextMeshProUGUI Text;
+        [Required] public TextMeshProUGUI Text;
 
         void OnEnable()
         {

@@ -10,12 +10,9 @@ namespace MainApplication.Views
     /// </summary>
     public class LoadView : MonoBehaviour
     {
-        [Required]
-        public TextMeshProUGUI TitleText;
-        [Required]
-        public Image ProgressImage;
-        [Required]
-        public TextMeshProUGUI ProgressText;
+        [Required] public TextMeshProUGUI TitleText;
+        [Required] public Image ProgressImage;
+        [Required] public TextMeshProUGUI ProgressText;
 
         public void SetTitle(string title) => TitleText.text = title;
 

@@ -16,10 +16,8 @@ namespace MainApplication.Views.Dialogs
     /// </summary>
     public class Dialog : MonoBehaviour, IInitialized
     {
-        [Required]
-        public RectTransform PanelRt;
-        [Required]
-        public RectTransform BackgroundRt;
+        [Required] public RectTransform PanelRt;
+        [Required] public RectTransform BackgroundRt;
         public float Duration = 0.2f;
 
         /// <summary>
