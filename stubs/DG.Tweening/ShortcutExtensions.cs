@@ -19,11 +19,11 @@ namespace DG.Tweening
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
             => V3(target, () => target.localScale, v => target.localScale = v, endValue, duration);
 
-        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
-            => Rotate(target, false, endValue, duration, mode);
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration)
+            => Rotate(target, false, endValue, duration);
 
         public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
-            => Rotate(target, true, endValue, duration, mode);
+            => Rotate(target, true, endValue, duration);
 
         public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1)
             => Wave(target, false, punch, duration, vibrato, elasticity, true);
@@ -52,7 +52,7 @@ namespace DG.Tweening
         }
 
         // Fast turns each axis the short way (under 180 degrees); relative or FastBeyond360 turn by the full amount.
-        static Tweener Rotate(Transform target, bool local, Vector3 endValue, float duration, RotateMode mode)
+        static Tweener Rotate(Transform target, bool local, Vector3 endValue, float duration)
         {
             Vector3 from = new Vector3(), change = new Vector3();
             Tweener tw = null;
@@ -60,7 +60,7 @@ namespace DG.Tweening
             {
                 from = local ? target.localEulerAngles : target.eulerAngles;
                 change = tw._relative ? endValue : new Vector3(endValue.x - from.x, endValue.y - from.y, endValue.z - from.z);
-                if (!tw._relative && mode == RotateMode.Fast)
+                if (!tw._relative)
                     change = new Vector3(Short(change.x), Short(change.y), Short(change.z));
             }, e =>
             {

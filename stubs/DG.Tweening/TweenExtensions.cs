@@ -58,12 +58,6 @@ namespace DG.Tweening
 
         public static Sequence InsertCallback(this Sequence s, float atPosition, TweenCallback callback)
             => s.Add(atPosition, null, callback);
-
-        public static Sequence AppendInterval(this Sequence s, float interval)
-        {
-            s._duration += interval;
-            return s;
-        }
     }
 
     public static class TweenExtensions
@@ -95,11 +89,7 @@ namespace DG.Tweening
         }
 
         // Like DOTween, a killed tween (top-level tweens die when they complete) is invalid: false / 0.
-        public static bool IsActive(this Tween t) => t._active;
-
         public static bool IsComplete(this Tween t) => t._active && t._complete;
-
-        public static bool IsPlaying(this Tween t) => t._active && t._playing && !t._complete;
 
         public static float Duration(this Tween t, bool includeLoops = true)
             => !t._active ? 0 : includeLoops ? t.FullDuration : t.LoopDuration;
