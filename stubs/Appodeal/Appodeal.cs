@@ -6,19 +6,10 @@ using AppodealAds.Unity.Common;
 
 namespace AppodealAds.Unity.Common
 {
-    public interface INonSkippableVideoAdListener
-    {
-        void onNonSkippableVideoLoaded();
-        void onNonSkippableVideoFailedToLoad();
-        void onNonSkippableVideoShown();
-        void onNonSkippableVideoFinished();
-        void onNonSkippableVideoClosed(bool finished);
-    }
+    public interface INonSkippableVideoAdListener { }
 
     public interface IRewardedVideoAdListener
     {
-        void onRewardedVideoLoaded();
-        void onRewardedVideoFailedToLoad();
         void onRewardedVideoShown();
         void onRewardedVideoFinished(int amount, string name);
         void onRewardedVideoClosed(bool finished);

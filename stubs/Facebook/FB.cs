@@ -12,7 +12,7 @@ namespace Facebook.Unity
     public delegate void HideUnityDelegate(bool isUnityShown);
     public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
-    public enum HttpMethod { GET, POST, DELETE }
+    public enum HttpMethod { GET }
 
     public interface IResult
     {
@@ -21,10 +21,7 @@ namespace Facebook.Unity
         bool Cancelled { get; }
     }
 
-    public interface ILoginResult : IResult
-    {
-        AccessToken AccessToken { get; }
-    }
+    public interface ILoginResult : IResult { }
 
     public interface IGraphResult : IResult
     {
@@ -46,7 +43,6 @@ namespace Facebook.Unity
         public string Error { get; set; }
         public string RawResult { get; set; }
         public bool Cancelled { get; set; }
-        public AccessToken AccessToken { get; set; }
     }
 
     public static class FB
@@ -77,7 +73,7 @@ namespace Facebook.Unity
             // The token is the user id: the game's server stand-in reads the id from it.
             if (success)
                 AccessToken.CurrentAccessToken = new AccessToken {UserId = FacebookStandIn.UserId, TokenString = FacebookStandIn.UserId};
-            callback?.Invoke(new Result {Error = success ? null : "login failed", AccessToken = AccessToken.CurrentAccessToken});
+            callback?.Invoke(new Result {Error = success ? null : "login failed"});
         }
 
         /// <summary>

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace GameAnalyticsSDK
 {
-    public enum GAResourceFlowType { Undefined, Source, Sink }
+    public enum GAResourceFlowType { Source, Sink }
 
     public static class GameAnalytics
     {

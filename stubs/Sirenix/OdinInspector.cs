@@ -4,7 +4,7 @@ using System;
 
 namespace Sirenix.OdinInspector
 {
-    public enum ButtonSizes { Small, Medium, Large, Gigantic }
+    public enum ButtonSizes { Small }
 
     public class RequiredAttribute : Attribute { }
     public class SceneObjectsOnlyAttribute : Attribute { }
