@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI controls (Selectable, Button, Toggle): clicks arrive as pointer events from the host.
+// Stand-in for Unity's UnityEngine.UI controls (Selectable, Button): clicks arrive as pointer events from the host.
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -36,35 +36,7 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable()) m_OnClick.Invoke();
-        }
-    }
-
-    public class Toggle : Selectable, IPointerClickHandler
-    {
-        [System.Serializable]
-        public class ToggleEvent : UnityEvent<bool> { }
-
-        private bool m_IsOn;
-
-        public ToggleEvent onValueChanged = new ToggleEvent();
-
-        public bool isOn
-        {
-            get => m_IsOn;
-            set
-            {
-                if (m_IsOn == value) return;
-                m_IsOn = value;
-                onValueChanged.Invoke(value);
-            }
-        }
-
-        public void SetIsOnWithoutNotify(bool value) => m_IsOn = value;
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable()) isOn = !isOn;
+            if (IsActive() && IsInteractable()) m_OnClick.Invoke();
         }
     }
 }
