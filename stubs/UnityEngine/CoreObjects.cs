@@ -18,47 +18,20 @@ namespace UnityEngine
         // A destroyed object equals null, as in Unity.
         public static bool operator ==(Object a, Object b) => Alive(a) ? ReferenceEquals(a, b) : !Alive(b);
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => Alive(o);
         public override bool Equals(object other) => other is Object o ? this == o : other is null && _destroyed;
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => $"{name} ({GetType().FullName})";
 
         internal Object ShallowCopy() => (Object)MemberwiseClone();
 
-        public static Object Instantiate(Object original) => Runtime.Clone(original, null, false);
-        public static Object Instantiate(Object original, Transform parent) => Runtime.Clone(original, parent, false);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Runtime.Clone(original, parent, instantiateInWorldSpace);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Instantiate(original, position, rotation, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            var copy = Runtime.Clone(original, parent, false);
-            var t = (copy as GameObject)?.transform ?? (copy as Component)?.transform;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return copy;
-        }
+        public static Object Instantiate(Object original) => Runtime.Clone(original);
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
 
         /// <summary>Destroyed at the end of the frame (or after t seconds).</summary>
         public static void Destroy(Object obj, float t = 0f) { if (!(obj is null)) Runtime._toDestroy.Add((obj, Time.time + t)); }
         public static void DestroyImmediate(Object obj) => Runtime.DestroyNow(obj);
 
-        public static void DontDestroyOnLoad(Object target)
-        {
-            var go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go == null) return;
-            if (go.transform.parent != null) Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
-            else go._dontDestroy = true;
-        }
-
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T), false);
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)FindObjectOfType(typeof(T), includeInactive);
-        public static Object FindObjectOfType(Type type) => FindObjectOfType(type, false);
         public static Object FindObjectOfType(Type type, bool includeInactive) => Runtime.Find(type, includeInactive).FirstOrDefault();
-        public static T[] FindObjectsOfType<T>() where T : Object => Runtime.Find(typeof(T), false).Cast<T>().ToArray();
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => Runtime.Find(typeof(T), includeInactive).Cast<T>().ToArray();
         public static Object[] FindObjectsOfType(Type type) => FindObjectsOfType(type, false);
         // The array has the requested element type, so `as Derived[]` works as in Unity.
@@ -74,9 +47,8 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         [NonSerialized] internal readonly List<Component> _components = new List<Component>();
-        [NonSerialized] internal bool _active = true, _asset, _dontDestroy;
+        [NonSerialized] internal bool _active = true, _asset;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, Type.EmptyTypes) { }
         public GameObject(string name, params Type[] components)
         {
@@ -135,7 +107,6 @@ namespace UnityEngine
         public T GetComponent<T>() { foreach (var c in _components) if (c is T t) return t; return default; }
         public T[] GetComponents<T>() => _components.OfType<T>().ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false) => InChildren<T>(includeInactive).FirstOrDefault();
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) => InChildren<Component>(includeInactive).FirstOrDefault(type.IsInstanceOfType);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => InChildren<T>(includeInactive).ToArray();
         public T GetComponentInParent<T>(bool includeInactive = false)
         {
@@ -143,13 +114,6 @@ namespace UnityEngine
                 if (includeInactive || t.gameObject.activeInHierarchy)
                     foreach (var c in t.gameObject._components) if (c is T r) return r;
             return default;
-        }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (var t = transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject._components.OfType<T>());
-            return list.ToArray();
         }
 
         IEnumerable<T> InChildren<T>(bool includeInactive)
@@ -172,10 +136,8 @@ namespace UnityEngine
         public Component GetComponent(Type type) => _go.GetComponent(type);
         public T GetComponent<T>() => _go.GetComponent<T>();
         public T[] GetComponents<T>() => _go.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => _go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>(bool includeInactive = false) => _go.GetComponentInParent<T>(includeInactive);
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => _go.GetComponentsInParent<T>(includeInactive);
     }
 
     public class Behaviour : Component
@@ -209,13 +171,6 @@ namespace UnityEngine
             Runtime.Step(co);
             return co;
         }
-
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine._done = true; }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var co in Runtime._coroutines) if (co._owner == this && co._stack.Contains(routine)) co._done = true;
-        }
-        public void StopAllCoroutines() => Runtime.StopCoroutines(this);
     }
 
     public class Transform : Component, IEnumerable
@@ -256,7 +211,6 @@ namespace UnityEngine
         static Vector3 Mul(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 
         public Transform parent { get => _parent; set => SetParent(value, true); }
-        public Transform root => _parent is null ? this : _parent.root;
         public int childCount => _children.Count;
         public Transform GetChild(int index) => _children[index];
         public IEnumerator GetEnumerator() => _children.ToList().GetEnumerator();
@@ -316,12 +270,6 @@ namespace UnityEngine
         public Vector2 anchoredPosition { get; set; }
         private float _z;
 
-        public Vector3 anchoredPosition3D
-        {
-            get => new Vector3(anchoredPosition.x, anchoredPosition.y, _z);
-            set { anchoredPosition = value; _z = value.z; }
-        }
-
         public override Vector3 localPosition
         {
             get { var a = AnchorReference(); return new Vector3(a.x + anchoredPosition.x, a.y + anchoredPosition.y, _z); }
@@ -346,31 +294,6 @@ namespace UnityEngine
         public Rect rect
         {
             get { var s = Size(); return new Rect(-pivot.x * s.x, -pivot.y * s.y, s.x, s.y); }
-        }
-
-        public Vector2 offsetMin
-        {
-            get => anchoredPosition - Vector2.Scale(sizeDelta, pivot);
-            set { var d = value - offsetMin; sizeDelta -= d; anchoredPosition += Vector2.Scale(d, Vector2.one - pivot); }
-        }
-        public Vector2 offsetMax
-        {
-            get => anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot);
-            set { var d = value - offsetMax; sizeDelta += d; anchoredPosition += Vector2.Scale(d, pivot); }
-        }
-
-        public void GetLocalCorners(Vector3[] corners)
-        {
-            var r = rect;
-            corners[0] = new Vector3(r.xMin, r.yMin, 0);
-            corners[1] = new Vector3(r.xMin, r.yMax, 0);
-            corners[2] = new Vector3(r.xMax, r.yMax, 0);
-            corners[3] = new Vector3(r.xMax, r.yMin, 0);
-        }
-        public void GetWorldCorners(Vector3[] corners)
-        {
-            GetLocalCorners(corners);
-            for (var i = 0; i < 4; i++) corners[i] = TransformPoint(corners[i]);
         }
     }
 }

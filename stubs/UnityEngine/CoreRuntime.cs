@@ -29,12 +29,8 @@ namespace UnityEngine
         public static bool Verbose;
         /// <summary>Every Debug.LogError/LogException line (also exceptions thrown by messages, coroutines, handlers).</summary>
         public static readonly List<string> Errors = new List<string>();
-        /// <summary>Application.systemLanguage. Default English.</summary>
-        public static SystemLanguage Language = SystemLanguage.English;
         /// <summary>Application.identifier.</summary>
         public static string Identifier = "com.example.game";
-        /// <summary>Set by Application.Quit().</summary>
-        public static bool QuitRequested;
 
         static string _persistentDataPath = Path.Combine(Path.GetTempPath(), "unity-persistent-data");
         /// <summary>Application.persistentDataPath (PlayerPrefs.json lives there). Setting it makes PlayerPrefs reload from the new folder.</summary>
@@ -165,7 +161,6 @@ namespace UnityEngine
             Input.Reset();
             PlayerPrefs._data = null;
             Errors.Clear();
-            QuitRequested = false;
         }
 
         // ---- scenes ----
@@ -184,7 +179,7 @@ namespace UnityEngine
                 Debug.LogError($"Scene '{name}' couldn't be loaded because it has not been added to the build settings");
                 return;
             }
-            foreach (var t in _roots.ToArray()) if (!t.gameObject._dontDestroy) DestroyNow(t.gameObject);
+            foreach (var t in _roots.ToArray()) DestroyNow(t.gameObject);
             _activeScene = name;
             _deferDepth++;
             try { build(); }
@@ -347,7 +342,7 @@ namespace UnityEngine
 
         // ---- Instantiate ----
 
-        internal static Object Clone(Object original, Transform parent, bool worldPositionStays)
+        internal static Object Clone(Object original)
         {
             var src = original as GameObject ?? (original as Component)?._go;
             if (src == null)
@@ -365,8 +360,7 @@ namespace UnityEngine
                 copy = CopyTree(src, map, pairs);
                 foreach (var (a, b) in pairs) CopyFields(a, b, map);
                 copy.name = src.name + "(Clone)";
-                if (parent != null) copy.transform.SetParent(parent, false);
-                if (parent == null ? src.transform.parent != null : worldPositionStays)
+                if (src.transform.parent != null)
                 {
                     copy.transform.position = src.transform.position;
                     copy.transform.rotation = src.transform.rotation;

@@ -17,7 +17,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
 
@@ -38,13 +37,12 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Menu = 319, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325 }
+    public enum KeyCode { Escape = 27, Mouse0 = 323 }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Stationary, Ended }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
@@ -60,8 +58,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; private set; }
         public static bool multiTouchEnabled { get; set; } = true;
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         public static bool GetKey(KeyCode key) => _held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => _down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => _up.Contains(key);
@@ -126,8 +122,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) => Set(key, 'i', value.ToString(CultureInfo.InvariantCulture));
         public static void SetFloat(string key, float value) => Set(key, 'f', value.ToString("R", CultureInfo.InvariantCulture));
         public static void SetString(string key, string value) => Set(key, 's', value);
-        public static bool HasKey(string key) => Data.ContainsKey(key);
-        public static void DeleteKey(string key) { Data.Remove(key); Save(); }
         public static void DeleteAll() { Data.Clear(); Save(); }
 
         public static void Save()
@@ -141,11 +135,8 @@ namespace UnityEngine
     {
         readonly byte[] _bytes;
 
-        public TextAsset() : this("") { }
-        public TextAsset(string text) => _bytes = Encoding.UTF8.GetBytes(text);
         internal TextAsset(byte[] bytes) => _bytes = bytes;
 
-        public byte[] bytes => _bytes;
         public string text => new StreamReader(new MemoryStream(_bytes), Encoding.UTF8, true).ReadToEnd();
         public override string ToString() => text;
     }
@@ -159,7 +150,6 @@ namespace UnityEngine
         static readonly string[] _textExtensions = { ".txt", ".json", ".csv", ".bytes", ".xml" };
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static Object Load(string path, Type systemTypeInstance)
         {
             var name = Path.GetFileName(path);
@@ -176,26 +166,18 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+    public enum RuntimePlatform { Android = 11 }
 
-    public enum SystemLanguage
-    {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
-        Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian,
-        Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish,
-        Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
-    }
+    public enum SystemLanguage { English, French, German, Italian, Portuguese, Russian, Spanish }
 
     public static class Application
     {
         public static string persistentDataPath => Runtime.PersistentDataPath;
         public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static SystemLanguage systemLanguage => Runtime.Language;
+        public static SystemLanguage systemLanguage => SystemLanguage.English;
         public static string identifier => Runtime.Identifier;
-        public static bool isPlaying => true;
         public static int targetFrameRate { get; set; } = -1;
         public static void OpenURL(string url) => Runtime.Log("[application] open URL " + url);
-        public static void Quit() { Runtime.Log("[application] quit"); Runtime.QuitRequested = true; }
     }
 
     public static class SleepTimeout
@@ -211,22 +193,16 @@ namespace UnityEngine
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
 
-    /// <summary>Log and LogWarning print only when Runtime.Verbose; errors always print and go to Runtime.Errors.</summary>
+    /// <summary>Log prints only when Runtime.Verbose; errors always print and go to Runtime.Errors.</summary>
     public static class Debug
     {
         public static void Log(object message) { if (Runtime.Verbose) Runtime.Log("[debug] " + message); }
-        public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void LogWarning(object message) { if (Runtime.Verbose) Runtime.Log("[warning] " + message); }
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message)
         {
             var line = "[error] " + message;
             Runtime.Errors.Add(line);
             Runtime.Log(line);
         }
-        public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception exception) => LogError(exception);
     }
 
@@ -249,27 +225,6 @@ namespace UnityEngine
         public virtual void Reset() { }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> _predicate;
-        public WaitUntil(Func<bool> predicate) => _predicate = predicate;
-        public override bool keepWaiting => !_predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> _predicate;
-        public WaitWhile(Func<bool> predicate) => _predicate = predicate;
-        public override bool keepWaiting => _predicate();
-    }
-
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float _until;
-        public WaitForSecondsRealtime(float time) => _until = Time.realtimeSinceStartup + time;
-        public override bool keepWaiting => Time.realtimeSinceStartup < _until;
-    }
-
     /// <summary>What StartCoroutine returns; yield it to wait for that coroutine to finish.</summary>
     public sealed class Coroutine : YieldInstruction
     {
@@ -290,7 +245,6 @@ namespace UnityEngine
         public virtual bool isDone => _done;
         public float progress => isDone ? 1f : _progress;
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
 
         internal virtual void Tick() { }
@@ -313,13 +267,9 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
-
     public struct Scene
     {
         public string name { get; internal set; }
-        public bool isLoaded => true;
-        public GameObject[] GetRootGameObjects() => Runtime._roots.Where(t => !t.gameObject._dontDestroy).Select(t => t.gameObject).ToArray();
     }
 
     /// <summary>Scenes are the builders registered with Runtime.RegisterScene; a load activates at the next frame's start.</summary>
@@ -331,11 +281,8 @@ namespace UnityEngine.SceneManagement
     }
 }
 
+// Only named by a using directive in the scripts.
 namespace UnityEngine.Profiling
 {
-    public static class Profiler
-    {
-        public static void BeginSample(string name) { }
-        public static void EndSample() { }
-    }
+    public static class Profiler { }
 }
