@@ -27,7 +27,6 @@ namespace UnityEngine.Networking
     public class UnityWebRequest : IDisposable
     {
         static HttpClient _client;
-        readonly Dictionary<string, string> _headers = new Dictionary<string, string>();
         HttpContent _content;
         Task _task;
 
@@ -40,7 +39,6 @@ namespace UnityEngine.Networking
         public long responseCode { get; private set; }
         public string error { get; private set; }
         public bool isNetworkError { get; private set; }
-        public bool isHttpError => responseCode >= 400;
         /// <summary>Waits (up to 10 s) for the answer, so that a run does not hang on how fast the machine is: the frame
         /// that first asks gets it.</summary>
         public bool isDone => _task != null && _task.Wait(10000);
@@ -49,8 +47,6 @@ namespace UnityEngine.Networking
         /// <summary>POST with the fields as an application/x-www-form-urlencoded body.</summary>
         public static UnityWebRequest Post(string uri, Dictionary<string, string> formFields) =>
             new UnityWebRequest(uri, "POST") { _content = new FormUrlEncodedContent(formFields) };
-
-        public void SetRequestHeader(string name, string value) => _headers[name] = value;
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -65,7 +61,6 @@ namespace UnityEngine.Networking
             {
                 _client ??= new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
                 var message = new HttpRequestMessage(new HttpMethod(method), url) { Content = _content };
-                foreach (var h in _headers) message.Headers.TryAddWithoutValidation(h.Key, h.Value);
                 using var cancel = new CancellationTokenSource(timeout > 0 ? TimeSpan.FromSeconds(timeout) : Timeout.InfiniteTimeSpan);
                 using var response = await _client.SendAsync(message, cancel.Token);
                 downloadHandler._data = await response.Content.ReadAsByteArrayAsync();
@@ -96,12 +91,9 @@ namespace UnityEngine
             _request.SendWebRequest();
         }
 
-        public string url => _request.url;
         public bool isDone => _request.isDone;
         public override bool keepWaiting => !isDone;
-        public string error => _request.error;
         public byte[] bytes => _request.downloadHandler.data ?? Array.Empty<byte>();
-        public string text => _request.downloadHandler.text ?? "";
         public Texture2D texture
         {
             get { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; }
