@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         private static System.Random _random = new System.Random();
 
-        public static void InitState(int seed) => _random = new System.Random(seed);
-
         // Inclusive of both ends for floats.
         public static float Range(float minInclusive, float maxInclusive) =>
             minInclusive + (float)_random.NextDouble() * (maxInclusive - minInclusive);
@@ -16,6 +14,5 @@ namespace UnityEngine
             maxExclusive > minInclusive ? _random.Next(minInclusive, maxExclusive)
             : maxExclusive < minInclusive ? _random.Next(maxExclusive + 1, minInclusive + 1) : minInclusive;
 
-        public static float value => (float)_random.NextDouble();
     }
 }
