@@ -68,12 +68,10 @@ namespace Facebook.Unity
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
         {
-            bool success = FacebookStandIn.LogInSucceeds;
-            Runtime.Log("[facebook] log in (" + string.Join(",", permissions ?? new string[0]) + "): " + (success ? FacebookStandIn.UserId : "failed"));
+            Runtime.Log("[facebook] log in (" + string.Join(",", permissions ?? new string[0]) + "): " + FacebookStandIn.UserId);
             // The token is the user id: the game's server stand-in reads the id from it.
-            if (success)
-                AccessToken.CurrentAccessToken = new AccessToken {UserId = FacebookStandIn.UserId, TokenString = FacebookStandIn.UserId};
-            callback?.Invoke(new Result {Error = success ? null : "login failed"});
+            AccessToken.CurrentAccessToken = new AccessToken {UserId = FacebookStandIn.UserId, TokenString = FacebookStandIn.UserId};
+            callback?.Invoke(new Result());
         }
 
         /// <summary>
@@ -121,8 +119,7 @@ namespace Facebook.Unity
     }
 
     /// <summary>
-    /// For the host and tests (not part of the SDK): who signs in, whether login succeeds, and the
-    /// player's friends.
+    /// For the host and tests (not part of the SDK): who signs in, and the player's friends.
     /// </summary>
     public static class FacebookStandIn
     {
@@ -134,7 +131,6 @@ namespace Facebook.Unity
         }
 
         public static string UserId = "100001";
-        public static bool LogInSucceeds = true;
         public static readonly List<Friend> Friends = new List<Friend>();
 
         /// <summary>
