@@ -43,7 +43,6 @@ namespace UnityEngine.UI
         public virtual void OnDrag(PointerEventData eventData)
         {
             if (!_dragging || !IsActive() || m_Content == null) return;
-            m_Content.anchoredPosition += eventData.delta;
             for (int axis = 0; axis < 2; axis++)
                 if (Hidden(axis) > 0f) Move(Mathf.Clamp01(GetNormalizedPosition(axis)), axis);
             onValueChanged.Invoke(new Vector2(GetNormalizedPosition(0), GetNormalizedPosition(1)));

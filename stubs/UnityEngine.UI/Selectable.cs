@@ -4,25 +4,10 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
+    // Nothing in the game turns a control off.
     public class Selectable : UIBehaviour
     {
-        private bool m_Interactable = true;
-
-        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-
-        // Off when this control or an enclosing CanvasGroup is not interactable.
-        public virtual bool IsInteractable()
-        {
-            if (!m_Interactable) return false;
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                CanvasGroup group = t.GetComponent<CanvasGroup>();
-                if (group == null || !group.enabled) continue;
-                if (!group.interactable) return false;
-                if (group.ignoreParentGroups) break;
-            }
-            return true;
-        }
+        public bool interactable => true;
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -36,7 +21,7 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (IsActive() && IsInteractable()) m_OnClick.Invoke();
+            if (IsActive()) m_OnClick.Invoke();
         }
     }
 }

@@ -1,10 +1,8 @@
-// Stand-in for Unity's UnityEngine.CanvasGroup (UIModule): group alpha and interactivity for a UI subtree.
+// Stand-in for Unity's UnityEngine.CanvasGroup (UIModule): group alpha for a UI subtree.
 namespace UnityEngine
 {
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
-        public bool interactable = true;
-        public bool ignoreParentGroups;
     }
 }

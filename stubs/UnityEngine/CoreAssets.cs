@@ -7,22 +7,15 @@ namespace UnityEngine
 {
     public sealed class Sprite : Object
     {
-        internal Sprite(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+        internal Sprite(Rect rect)
         {
-            this.texture = texture;
             this.rect = rect;
-            this.pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
-            this.pixelsPerUnit = pixelsPerUnit;
             name = "";
         }
 
-        public Texture2D texture { get; }
         public Rect rect { get; }
-        public Vector2 pivot { get; }
-        public float pixelsPerUnit { get; }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) =>
-            new Sprite(texture, rect, pivot, pixelsPerUnit);
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => new Sprite(rect);
     }
 
     public class Texture : Object
@@ -64,24 +57,20 @@ namespace UnityEngine
         AudioClip() { }
 
         public float length { get; private set; }
-        public int samples { get; private set; }
-        public int channels { get; private set; }
-        public int frequency { get; private set; }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = (float)lengthSamples / frequency };
+            new AudioClip { name = name, length = (float)lengthSamples / frequency };
     }
 
-    /// <summary>Plays nothing: isPlaying and time follow the clock from Play() to the clip's end (or forever when looping).</summary>
+    /// <summary>Plays nothing: isPlaying follows the clock from Play() to the clip's end (or forever when looping).</summary>
     public class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         float _start = -1f;
 
-        public bool isPlaying => _start >= 0 && clip != null && (loop || (Time.unscaledTime - _start) * pitch < clip.length);
+        public bool isPlaying => _start >= 0 && clip != null && (loop || Time.unscaledTime - _start < clip.length);
 
         public void Play()
         {
@@ -120,16 +109,14 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        Vector3[] _positions = new Vector3[0];
-
         public bool useWorldSpace { get; set; } = true;
         public Color startColor { get; set; } = Color.white;
         public Color endColor { get; set; } = Color.white;
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
-        public int positionCount { get => _positions.Length; set => Array.Resize(ref _positions, value); }
+        public int positionCount { get; set; }
 
-        public void SetPositions(Vector3[] positions) => Array.Copy(positions, _positions, Math.Min(positions.Length, _positions.Length));
+        public void SetPositions(Vector3[] positions) { }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

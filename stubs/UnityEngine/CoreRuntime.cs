@@ -114,10 +114,10 @@ namespace UnityEngine
         /// event system does: to the active and enabled handlers on target, or on its nearest ancestor that has one.
         /// Returns false when no handler was found.
         /// </summary>
-        public static bool Pointer(GameObject target, string kind, Vector2 position = default)
+        public static bool Pointer(GameObject target, string kind)
         {
             var (type, call) = _pointerKinds[kind];
-            var data = new PointerEventData(null) { position = position, pointerEnter = target, pointerPress = target };
+            var data = new PointerEventData(null);
             for (var t = target.transform; t != null; t = t.parent)
             {
                 var handlers = t.gameObject._components.Where(c => type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.isActiveAndEnabled)).ToList();
@@ -141,7 +141,7 @@ namespace UnityEngine
 
         /// <summary>A blank sprite with a name (width x height pixels), as art placeholders.</summary>
         public static Sprite Sprite(string name, float width = 100f, float height = 100f) =>
-            new Sprite(new Texture2D((int)width, (int)height) { name = name }, new Rect(0, 0, width, height), new Vector2(0.5f, 0.5f), 100f) { name = name };
+            new Sprite(new Rect(0, 0, width, height)) { name = name };
 
         /// <summary>A silent audio clip with a name and a length in seconds.</summary>
         public static AudioClip Clip(string name, float length) => AudioClip.Create(name, (int)(length * 44100), 1, 44100, false);

@@ -44,7 +44,6 @@ namespace UnityEngine
     public struct Touch
     {
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -75,7 +74,7 @@ namespace UnityEngine
             if (pressed || held)
                 _touches.Add(new Touch
                 {
-                    position = position, deltaPosition = delta,
+                    position = position,
                     phase = !held ? TouchPhase.Began : !pressed ? TouchPhase.Ended : delta != Vector2.zero ? TouchPhase.Moved : TouchPhase.Stationary
                 });
         }
