@@ -41,12 +41,10 @@ namespace DG.Tweening
                 if (t._active && t._playing && t._parent == null) t.Goto(t._elapsed + deltaTime);
         }
 
-        public static int KillAll(bool complete = false)
+        internal static void KillAll()
         {
-            var all = _tweens.ToArray();
-            foreach (var t in all) t.Kill(complete);
+            foreach (var t in _tweens.ToArray()) t.Kill();
             _tweens.Clear();
-            return all.Length;
         }
 
         // Kills the top-level tweens whose target is the given object (as DOKill does).

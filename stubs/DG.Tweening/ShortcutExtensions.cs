@@ -13,8 +13,8 @@ namespace DG.Tweening
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
             => V3(target, () => target.position, v => target.position = Snap(v, snapping), endValue, duration);
 
-        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
-            => V3(target, () => target.localPosition, v => target.localPosition = Snap(v, snapping), endValue, duration);
+        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
+            => V3(target, () => target.localPosition, v => target.localPosition = v, endValue, duration);
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
             => V3(target, () => target.localScale, v => target.localScale = v, endValue, duration);
@@ -31,20 +31,18 @@ namespace DG.Tweening
         public static Tweener DOPunchRotation(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1)
             => Wave(target, true, punch, duration, vibrato, elasticity, true);
 
-        public static Tweener DOShakeScale(this Transform target, float duration, Vector3 strength, int vibrato = 10,
-            float randomness = 90, bool fadeOut = true)
-            => Wave(target, false, strength, duration, vibrato, 1, fadeOut);
+        public static Tweener DOShakeScale(this Transform target, float duration, Vector3 strength, int vibrato = 10)
+            => Wave(target, false, strength, duration, vibrato, 1, true);
 
         // Moves in a straight line to endValue while making numJumps arcs of height jumpPower on world Y.
-        public static Sequence DOJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration,
-            bool snapping = false)
+        public static Sequence DOJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration)
         {
             var from = new Vector3();
             var move = DOTween.Custom(target, duration, () => from = target.position, e =>
             {
                 float f = numJumps > 0 ? e * numJumps % 1f : 0;
                 var p = Lerp(from, endValue, e);
-                target.position = Snap(new Vector3(p.x, p.y + jumpPower * 4 * f * (1 - f), p.z), snapping);
+                target.position = new Vector3(p.x, p.y + jumpPower * 4 * f * (1 - f), p.z);
             });
             var s = DOTween.Sequence().Append(move);
             s._target = target;
@@ -101,12 +99,11 @@ namespace DG.Tweening
 
     public static class DOTweenModuleUI
     {
-        public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
-            => V2(target, () => target.anchoredPosition, v => target.anchoredPosition = Snap(v, snapping), endValue, duration);
+        public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration)
+            => V2(target, () => target.anchoredPosition, v => target.anchoredPosition = v, endValue, duration);
 
-        public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration, bool snapping = false)
-            => F(target, () => target.anchoredPosition.y, y =>
-                target.anchoredPosition = new Vector2(target.anchoredPosition.x, snapping ? MathF.Round(y) : y), endValue, duration);
+        public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration)
+            => F(target, () => target.anchoredPosition.y, y => target.anchoredPosition = new Vector2(target.anchoredPosition.x, y), endValue, duration);
 
         public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
             => V2(target, () => target.sizeDelta, v => target.sizeDelta = Snap(v, snapping), endValue, duration);

@@ -29,9 +29,9 @@ namespace DG.Tweening
         }
 
         // The end value becomes an offset from the value read when the tween starts.
-        public static T SetRelative<T>(this T t, bool isRelative = true) where T : Tween
+        public static T SetRelative<T>(this T t) where T : Tween
         {
-            t._relative = isRelative;
+            t._relative = true;
             return t;
         }
 
