@@ -9,7 +9,6 @@ using UnityEngine;
 namespace Facebook.Unity
 {
     public delegate void InitDelegate();
-    public delegate void HideUnityDelegate(bool isUnityShown);
     public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
     public enum HttpMethod { GET }
@@ -54,11 +53,11 @@ namespace Facebook.Unity
             get { return AccessToken.CurrentAccessToken != null; }
         }
 
-        public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
+        public static void Init(InitDelegate onInitComplete)
         {
             Runtime.Log("[facebook] init");
             IsInitialized = true;
-            onInitComplete?.Invoke();
+            onInitComplete();
         }
 
         public static void ActivateApp()
@@ -77,14 +76,12 @@ namespace Facebook.Unity
         /// <summary>
         /// The invitation reaches friends of the signed-in player; others fail.
         /// </summary>
-        public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null,
-            IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "",
-            FacebookDelegate<IAppRequestResult> callback = null)
+        public static void AppRequest(string message, IEnumerable<string> to, FacebookDelegate<IAppRequestResult> callback)
         {
-            List<string> ids = (to ?? new string[0]).ToList();
+            List<string> ids = to.ToList();
             Runtime.Log("[facebook] app request to " + string.Join(",", ids) + ": " + message);
             bool sent = IsLoggedIn && ids.Count > 0 && ids.All(id => FacebookStandIn.Friends.Exists(f => f.Id == id));
-            callback?.Invoke(sent
+            callback(sent
                 ? new Result {RawResult = JsonSerializer.Serialize(new {request = "request" + ids.Count, to = ids})}
                 : new Result {Error = "not sent"});
         }
@@ -92,7 +89,7 @@ namespace Facebook.Unity
         /// <summary>
         /// Answers /me/friends (friends who play), /me/invitable_friends (limit, offset) and /{id}/picture.
         /// </summary>
-        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
+        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
         {
             Runtime.Log("[facebook] API " + method + " " + query);
             string[] parts = query.Split('?');
@@ -112,7 +109,7 @@ namespace Facebook.Unity
             else if (path.EndsWith("/picture"))
                 data = new {url = FacebookStandIn.PictureUrl(path.Split('/')[0])};
 
-            callback?.Invoke(data == null
+            callback(data == null
                 ? new Result {Error = "unsupported request"}
                 : new Result {RawResult = JsonSerializer.Serialize(new {data})});
         }
