@@ -27,8 +27,8 @@ namespace UnityEngine
         public static Object Instantiate(Object original) => Runtime.Clone(original);
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
 
-        /// <summary>Destroyed at the end of the frame (or after t seconds).</summary>
-        public static void Destroy(Object obj, float t = 0f) { if (!(obj is null)) Runtime._toDestroy.Add((obj, Time.time + t)); }
+        /// <summary>Destroyed at the end of the frame.</summary>
+        public static void Destroy(Object obj) { if (!(obj is null)) Runtime._toDestroy.Add(obj); }
         public static void DestroyImmediate(Object obj) => Runtime.DestroyNow(obj);
 
         public static Object FindObjectOfType(Type type, bool includeInactive) => Runtime.Find(type, includeInactive).FirstOrDefault();
@@ -106,7 +106,7 @@ namespace UnityEngine
         public Component GetComponent(Type type) => _components.FirstOrDefault(type.IsInstanceOfType);
         public T GetComponent<T>() { foreach (var c in _components) if (c is T t) return t; return default; }
         public T[] GetComponents<T>() => _components.OfType<T>().ToArray();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => InChildren<T>(includeInactive).FirstOrDefault();
+        public T GetComponentInChildren<T>() => InChildren<T>(false).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => InChildren<T>(includeInactive).ToArray();
         public T GetComponentInParent<T>(bool includeInactive = false)
         {
@@ -137,7 +137,7 @@ namespace UnityEngine
         public T GetComponent<T>() => _go.GetComponent<T>();
         public T[] GetComponents<T>() => _go.GetComponents<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _go.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>(bool includeInactive = false) => _go.GetComponentInParent<T>(includeInactive);
+        public T GetComponentInParent<T>() => _go.GetComponentInParent<T>();
     }
 
     public class Behaviour : Component

@@ -43,7 +43,7 @@ namespace UnityEngine
         internal static readonly List<Transform> _roots = new List<Transform>();
         internal static readonly List<MonoBehaviour> _behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> _coroutines = new List<Coroutine>();
-        internal static readonly List<(Object obj, float time)> _toDestroy = new List<(Object, float)>();
+        internal static readonly List<Object> _toDestroy = new List<Object>();
         internal static readonly List<AsyncOperation> _operations = new List<AsyncOperation>();
         static readonly Dictionary<string, Action> _scenes = new Dictionary<string, Action>();
         static readonly Dictionary<(Type, string), MethodInfo> _methods = new Dictionary<(Type, string), MethodInfo>();
@@ -84,9 +84,9 @@ namespace UnityEngine
             catch (Exception e) { Debug.LogException(e); }
             foreach (var b in _behaviours.ToArray()) if (b._live && b._started) Send(b, "LateUpdate");
             RunCoroutines(true);
-            var due = _toDestroy.Where(d => d.time <= Time.time).ToList();
-            _toDestroy.RemoveAll(d => d.time <= Time.time);
-            foreach (var d in due) DestroyNow(d.obj);
+            var due = _toDestroy.ToList();
+            _toDestroy.Clear();
+            foreach (var o in due) DestroyNow(o);
             Input.EndFrame();
         }
 
@@ -138,10 +138,6 @@ namespace UnityEngine
 
         /// <summary>The live root objects (active scene and DontDestroyOnLoad), in sibling order.</summary>
         public static List<GameObject> Roots() => _roots.Select(t => t.gameObject).ToList();
-
-        /// <summary>A blank sprite with a name (width x height pixels), as art placeholders.</summary>
-        public static Sprite Sprite(string name, float width = 100f, float height = 100f) =>
-            new Sprite(new Rect(0, 0, width, height)) { name = name };
 
         /// <summary>A silent audio clip with a name and a length in seconds.</summary>
         public static AudioClip Clip(string name, float length) => AudioClip.Create(name, (int)(length * 44100), 1, 44100, false);

@@ -158,7 +158,7 @@ namespace UnityEngine
                     var file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ext);
                     if (File.Exists(file)) return new TextAsset(File.ReadAllBytes(file)) { name = name };
                 }
-            if (systemTypeInstance == typeof(Sprite)) return Runtime.Sprite(name);
+            if (systemTypeInstance == typeof(Sprite)) return new Sprite(new Rect(0, 0, 100, 100)) { name = name };
             if (systemTypeInstance == typeof(Texture2D) || systemTypeInstance == typeof(Texture)) return new Texture2D(100, 100) { name = name };
             if (systemTypeInstance == typeof(AudioClip)) return Runtime.Clip(name, 1f);
             return null;
