@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI controls (Selectable, Button): clicks arrive as pointer events from the host.
+// Stand-in for Unity's UnityEngine.UI controls (Selectable, Button): the host presses a button by invoking its onClick.
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -10,18 +10,11 @@ namespace UnityEngine.UI
         public bool interactable => true;
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
         [System.Serializable]
         public class ButtonClickedEvent : UnityEvent { }
 
-        private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-
-        public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (IsActive()) m_OnClick.Invoke();
-        }
+        public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
     }
 }

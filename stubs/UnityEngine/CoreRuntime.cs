@@ -29,8 +29,6 @@ namespace UnityEngine
         public static bool Verbose;
         /// <summary>Every Debug.LogError/LogException line (also exceptions thrown by messages, coroutines, handlers).</summary>
         public static readonly List<string> Errors = new List<string>();
-        /// <summary>Application.identifier.</summary>
-        public static string Identifier = "com.example.game";
 
         static string _persistentDataPath = Path.Combine(Path.GetTempPath(), "unity-persistent-data");
         /// <summary>Application.persistentDataPath (PlayerPrefs.json lives there). Setting it makes PlayerPrefs reload from the new folder.</summary>
@@ -101,20 +99,16 @@ namespace UnityEngine
             {
                 ["enter"] = (typeof(IPointerEnterHandler), (h, e) => ((IPointerEnterHandler)h).OnPointerEnter(e)),
                 ["exit"] = (typeof(IPointerExitHandler), (h, e) => ((IPointerExitHandler)h).OnPointerExit(e)),
-                ["down"] = (typeof(IPointerDownHandler), (h, e) => ((IPointerDownHandler)h).OnPointerDown(e)),
-                ["up"] = (typeof(IPointerUpHandler), (h, e) => ((IPointerUpHandler)h).OnPointerUp(e)),
-                ["click"] = (typeof(IPointerClickHandler), (h, e) => ((IPointerClickHandler)h).OnPointerClick(e)),
                 ["beginDrag"] = (typeof(IBeginDragHandler), (h, e) => ((IBeginDragHandler)h).OnBeginDrag(e)),
                 ["drag"] = (typeof(IDragHandler), (h, e) => ((IDragHandler)h).OnDrag(e)),
                 ["endDrag"] = (typeof(IEndDragHandler), (h, e) => ((IEndDragHandler)h).OnEndDrag(e)),
             };
 
         /// <summary>
-        /// Delivers a pointer event ("enter", "exit", "down", "up", "click", "beginDrag", "drag", "endDrag") as Unity's
+        /// Delivers a pointer event ("enter", "exit", "beginDrag", "drag", "endDrag") as Unity's
         /// event system does: to the active and enabled handlers on target, or on its nearest ancestor that has one.
-        /// Returns false when no handler was found.
         /// </summary>
-        public static bool Pointer(GameObject target, string kind)
+        public static void Pointer(GameObject target, string kind)
         {
             var (type, call) = _pointerKinds[kind];
             var data = new PointerEventData(null);
@@ -125,9 +119,8 @@ namespace UnityEngine
                 foreach (var h in handlers)
                     try { call(h, data); }
                     catch (Exception e) { Debug.LogException(e); }
-                return true;
+                return;
             }
-            return false;
         }
 
         /// <summary>Sends OnApplicationPause(paused) to every active and enabled behaviour.</summary>

@@ -174,7 +174,7 @@ namespace UnityEngine
         public static string persistentDataPath => Runtime.PersistentDataPath;
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static SystemLanguage systemLanguage => SystemLanguage.English;
-        public static string identifier => Runtime.Identifier;
+        public static string identifier => "com.example.game";
         public static int targetFrameRate { get; set; } = -1;
         public static void OpenURL(string url) => Runtime.Log("[application] open URL " + url);
     }
