@@ -1,5 +1,5 @@
 // Stand-in for the Appodeal ads plug-in (AppodealAds.Unity.Api / .Common): a plain ad stand-in. It prints what it is asked
-// as "[ads] ..." and records the ads it shows in Shown (for tests). Initialized ad types count as loaded; a rewarded video
+// as "[ads] ...". Initialized ad types count as loaded; a rewarded video
 // plays through at once (shown, finished, closed) unless a test sets TestCloseBeforeEnd.
 using System.Collections.Generic;
 using AppodealAds.Unity.Common;
@@ -24,9 +24,6 @@ namespace AppodealAds.Unity.Api
         public const int BANNER_BOTTOM = 2;
         public const int REWARDED_VIDEO = 4;
         public const int NON_SKIPPABLE_VIDEO = 8;
-
-        /// <summary>Names of the ads shown, in order (for tests).</summary>
-        public static readonly List<string> Shown = new List<string>();
 
         /// <summary>Test switch: a rewarded video is closed before its end (no reward).</summary>
         public static bool TestCloseBeforeEnd;
@@ -65,9 +62,7 @@ namespace AppodealAds.Unity.Api
         public static bool show(int adTypes)
         {
             if (!isLoaded(adTypes)) return false;
-            var name = Name(adTypes);
-            Shown.Add(name);
-            Log("show " + name);
+            Log("show " + Name(adTypes));
             if (adTypes == REWARDED_VIDEO && _rewardedListener != null)
             {
                 _rewardedListener.onRewardedVideoShown();

@@ -1,6 +1,5 @@
 // Stand-in for Firebase Analytics (Firebase.Analytics): a plain analytics stand-in that prints each call as
-// "[firebase] ..." and records it in Events (for tests).
-using System.Collections.Generic;
+// "[firebase] ...".
 using System.Linq;
 
 namespace Firebase.Analytics
@@ -17,14 +16,7 @@ namespace Firebase.Analytics
     {
         public const string ParameterLevel = "level";
 
-        /// <summary>Every call, as printed without the prefix (for tests).</summary>
-        public static readonly List<string> Events = new List<string>();
-
-        private static void Record(string text)
-        {
-            Events.Add(text);
-            UnityEngine.Runtime.Log("[firebase] " + text);
-        }
+        private static void Record(string text) => UnityEngine.Runtime.Log("[firebase] " + text);
 
         public static void LogEvent(string name) => Record("event " + name);
 

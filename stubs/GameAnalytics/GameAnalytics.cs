@@ -1,6 +1,5 @@
 // Stand-in for the GameAnalytics SDK (GameAnalyticsSDK): a plain analytics stand-in that prints each call as
-// "[gameanalytics] ..." and records it in Events (for tests).
-using System.Collections.Generic;
+// "[gameanalytics] ...".
 
 namespace GameAnalyticsSDK
 {
@@ -8,14 +7,7 @@ namespace GameAnalyticsSDK
 
     public static class GameAnalytics
     {
-        /// <summary>Every call, as printed without the prefix (for tests).</summary>
-        public static readonly List<string> Events = new List<string>();
-
-        private static void Record(string text)
-        {
-            Events.Add(text);
-            UnityEngine.Runtime.Log("[gameanalytics] " + text);
-        }
+        private static void Record(string text) => UnityEngine.Runtime.Log("[gameanalytics] " + text);
 
         public static void NewBusinessEventGooglePlay(string currency, int amount, string itemType, string itemId, string cartType, string receipt, string signature) =>
             Record($"business {currency} {amount} {itemType} {itemId} {cartType}");

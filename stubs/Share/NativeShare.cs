@@ -1,16 +1,11 @@
 // Stand-in for the device's share sheet (the NativeShare plug-in's API): nothing leaves the machine; each share is
-// printed as [share] and recorded in NativeShare.Shared for the host and tests.
+// printed as [share].
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
 public class NativeShare
 {
-    /// <summary>
-    /// For the host and tests (not part of the plug-in): every share so far, oldest first.
-    /// </summary>
-    public static readonly List<NativeShare> Shared = new List<NativeShare>();
-
     public readonly Dictionary<string, Texture2D> Files = new Dictionary<string, Texture2D>();
     public string Text;
 
@@ -28,7 +23,6 @@ public class NativeShare
 
     public void Share()
     {
-        Shared.Add(this);
         Runtime.Log("[share] " + string.Join(", ", Files.Select(f => f.Key + " " + f.Value.width + "x" + f.Value.height)) + " \"" + Text + "\"");
     }
 }
