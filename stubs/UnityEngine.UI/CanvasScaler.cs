@@ -5,8 +5,6 @@ namespace UnityEngine.UI
 {
     public class CanvasScaler : UIBehaviour
     {
-        private Vector2 m_ReferenceResolution = new Vector2(800f, 600f);
-
-        public Vector2 referenceResolution { get => m_ReferenceResolution; set => m_ReferenceResolution = value; }
+        public Vector2 referenceResolution => new Vector2(800f, 600f);
     }
 }
