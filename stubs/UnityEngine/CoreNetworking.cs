@@ -27,16 +27,13 @@ namespace UnityEngine.Networking
     public class UnityWebRequest : IDisposable
     {
         static HttpClient _client;
+        readonly string _url, _method;
         HttpContent _content;
         Task _task;
 
-        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
+        UnityWebRequest(string url, string method) { _url = url; _method = method; }
 
-        public string url { get; set; }
-        public string method { get; set; }
-        public int timeout { get; set; }
-        public DownloadHandler downloadHandler { get; set; } = new DownloadHandler();
-        public long responseCode { get; private set; }
+        public DownloadHandler downloadHandler { get; } = new DownloadHandler();
         public string error { get; private set; }
         public bool isNetworkError { get; private set; }
         /// <summary>Waits (up to 10 s) for the answer, so that a run does not hang on how fast the machine is: the frame
@@ -48,24 +45,20 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Post(string uri, Dictionary<string, string> formFields) =>
             new UnityWebRequest(uri, "POST") { _content = new FormUrlEncodedContent(formFields) };
 
-        public UnityWebRequestAsyncOperation SendWebRequest()
+        public AsyncOperation Send()
         {
             _task ??= Task.Run(Run);
             return new UnityWebRequestAsyncOperation { webRequest = this };
         }
-        public AsyncOperation Send() => SendWebRequest();
 
         async Task Run()
         {
             try
             {
                 _client ??= new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
-                var message = new HttpRequestMessage(new HttpMethod(method), url) { Content = _content };
-                using var cancel = new CancellationTokenSource(timeout > 0 ? TimeSpan.FromSeconds(timeout) : Timeout.InfiniteTimeSpan);
-                using var response = await _client.SendAsync(message, cancel.Token);
+                var message = new HttpRequestMessage(new HttpMethod(_method), _url) { Content = _content };
+                using var response = await _client.SendAsync(message);
                 downloadHandler._data = await response.Content.ReadAsByteArrayAsync();
-                responseCode = (long)response.StatusCode;
-                if (responseCode >= 400) error = $"HTTP/1.1 {responseCode} {response.ReasonPhrase}";
             }
             catch (Exception e)
             {
@@ -88,7 +81,7 @@ namespace UnityEngine
         public WWW(string url)
         {
             _request = UnityWebRequest.Get(url);
-            _request.SendWebRequest();
+            _request.Send();
         }
 
         public bool isDone => _request.isDone;
