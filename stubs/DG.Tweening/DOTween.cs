@@ -11,7 +11,8 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Linear, InSine, OutSine, InOutSine,
+        Linear, InOutSine,
+        // In, Out, InOut of the powers 2, 3 and 4, in that order (Evaluate counts on it).
         InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic, InQuart, OutQuart, InOutQuart
     }
 
@@ -90,14 +91,8 @@ namespace DG.Tweening
         {
             if (t <= 0) return 0;
             if (t >= 1) return 1;
-            switch (ease)
-            {
-                case Ease.Linear: return t;
-                case Ease.InSine: return 1 - MathF.Cos(t * MathF.PI / 2);
-                case Ease.OutSine: return MathF.Sin(t * MathF.PI / 2);
-                case Ease.InOutSine: return (1 - MathF.Cos(t * MathF.PI)) / 2;
-            }
-            if (ease < Ease.InQuad) ease = Ease.OutQuad;
+            if (ease == Ease.Linear) return t;
+            if (ease == Ease.InOutSine) return (1 - MathF.Cos(t * MathF.PI)) / 2;
             int k = ease - Ease.InQuad, n = k / 3 + 2;
             switch (k % 3)
             {
