@@ -26,13 +26,13 @@ namespace DG.Tweening
             => Rotate(target, true, endValue, duration);
 
         public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1)
-            => Wave(target, false, punch, duration, vibrato, elasticity, true);
+            => Wave(target, false, punch, duration, vibrato, elasticity);
 
         public static Tweener DOPunchRotation(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1)
-            => Wave(target, true, punch, duration, vibrato, elasticity, true);
+            => Wave(target, true, punch, duration, vibrato, elasticity);
 
         public static Tweener DOShakeScale(this Transform target, float duration, Vector3 strength, int vibrato = 10)
-            => Wave(target, false, strength, duration, vibrato, 1, true);
+            => Wave(target, false, strength, duration, vibrato, 1);
 
         // Moves in a straight line to endValue while making numJumps arcs of height jumpPower on world Y.
         public static Sequence DOJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration)
@@ -57,28 +57,27 @@ namespace DG.Tweening
             tw = DOTween.Custom(target, duration, () =>
             {
                 from = local ? target.localEulerAngles : target.eulerAngles;
-                change = tw._relative ? endValue : new Vector3(endValue.x - from.x, endValue.y - from.y, endValue.z - from.z);
+                change = tw._relative ? endValue : endValue - from;
                 if (!tw._relative)
                     change = new Vector3(Short(change.x), Short(change.y), Short(change.z));
             }, e =>
             {
-                var v = new Vector3(from.x + change.x * e, from.y + change.y * e, from.z + change.z * e);
+                var v = from + change * e;
                 if (local) target.localEulerAngles = v;
                 else target.eulerAngles = v;
             });
             return tw;
         }
 
-        // Punch and shake: a deterministic oscillation around the start value that returns to it at the end.
-        static Tweener Wave(Transform target, bool rotation, Vector3 amount, float duration, int vibrato, float elasticity, bool fade)
+        // Punch and shake: a deterministic oscillation around the start value that fades back to it at the end.
+        static Tweener Wave(Transform target, bool rotation, Vector3 amount, float duration, int vibrato, float elasticity)
         {
             var from = new Vector3();
             return DOTween.Custom(target, duration, () => from = rotation ? target.localEulerAngles : target.localScale, e =>
             {
                 float w = e >= 1 ? 0 : MathF.Sin(e * MathF.PI * Math.Max(1, vibrato));
                 if (w < 0) w *= elasticity;
-                if (fade) w *= 1 - e;
-                var v = new Vector3(from.x + amount.x * w, from.y + amount.y * w, from.z + amount.z * w);
+                var v = from + amount * (w * (1 - e));
                 if (rotation) target.localEulerAngles = v;
                 else target.localScale = v;
             });
@@ -87,11 +86,9 @@ namespace DG.Tweening
         static float Short(float angle) => angle - 360 * MathF.Round(angle / 360);
 
         static Tweener V3(object target, Func<Vector3> get, Action<Vector3> set, Vector3 endValue, float duration)
-            => DOTween.Make(target, get, set, endValue, duration, Lerp,
-                (a, b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z));
+            => DOTween.Make(target, get, set, endValue, duration, Lerp, (a, b) => a + b);
 
-        static Vector3 Lerp(Vector3 a, Vector3 b, float t)
-            => new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
+        static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
 
         static Vector3 Snap(Vector3 v, bool snapping)
             => snapping ? new Vector3(MathF.Round(v.x), MathF.Round(v.y), MathF.Round(v.z)) : v;
@@ -123,8 +120,7 @@ namespace DG.Tweening
             => DOTween.Make(target, get, set, endValue, duration, (a, b, t) => a + (b - a) * t, (a, b) => a + b);
 
         static Tweener V2(object target, Func<Vector2> get, Action<Vector2> set, Vector2 endValue, float duration)
-            => DOTween.Make(target, get, set, endValue, duration,
-                (a, b, t) => new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t), (a, b) => new Vector2(a.x + b.x, a.y + b.y));
+            => DOTween.Make(target, get, set, endValue, duration, (a, b, t) => a + (b - a) * t, (a, b) => a + b);
 
         static Vector2 Snap(Vector2 v, bool snapping) => snapping ? new Vector2(MathF.Round(v.x), MathF.Round(v.y)) : v;
     }
