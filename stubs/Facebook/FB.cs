@@ -22,13 +22,9 @@ namespace Facebook.Unity
 
     public interface ILoginResult : IResult { }
 
-    public interface IGraphResult : IResult
-    {
-    }
+    public interface IGraphResult : IResult { }
 
-    public interface IAppRequestResult : IResult
-    {
-    }
+    public interface IAppRequestResult : IResult { }
 
     public class AccessToken
     {
