@@ -25,7 +25,7 @@ namespace UnityEngine
     {
         /// <summary>Where stand-ins print their "[name] ..." lines. Default Console.WriteLine.</summary>
         public static Action<string> Log = Console.WriteLine;
-        /// <summary>When true, Debug.Log/LogWarning and audio plays are printed too (errors always are).</summary>
+        /// <summary>When true, Debug.Log and audio plays are printed too (errors always are).</summary>
         public static bool Verbose;
         /// <summary>Every Debug.LogError/LogException line (also exceptions thrown by messages, coroutines, handlers).</summary>
         public static readonly List<string> Errors = new List<string>();
@@ -47,7 +47,6 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> _methods = new Dictionary<(Type, string), MethodInfo>();
         internal static string _activeScene = "";
         internal static int _deferDepth, _assetDepth;
-        static bool _endOfFrame;
 
         /// <summary>Registers the code that builds a scene; SceneManager.LoadScene(Async)(name) runs it.</summary>
         public static void RegisterScene(string name, Action build) => _scenes[name] = build;
@@ -66,7 +65,7 @@ namespace UnityEngine
         /// <summary>
         /// One frame: time advances by deltaTime; scene loads progress; OnApplicationPause(false) and Start (new
         /// behaviours); Update; coroutines;
-        /// DOTween.ManualUpdate; LateUpdate; end-of-frame coroutines; Destroy()ed objects go; one-frame input is cleared.
+        /// DOTween.ManualUpdate; LateUpdate; Destroy()ed objects go; one-frame input is cleared.
         /// </summary>
         public static void Frame(float deltaTime)
         {
@@ -77,11 +76,10 @@ namespace UnityEngine
             foreach (var b in _behaviours.ToArray())
                 if (b._live && !b._started) { b._started = true; Send(b, "OnApplicationPause", false); Send(b, "Start"); }
             foreach (var b in _behaviours.ToArray()) if (b._live && b._started) Send(b, "Update");
-            RunCoroutines(false);
+            RunCoroutines();
             try { DG.Tweening.DOTween.ManualUpdate(Time.deltaTime, Time.unscaledDeltaTime); }
             catch (Exception e) { Debug.LogException(e); }
             foreach (var b in _behaviours.ToArray()) if (b._live && b._started) Send(b, "LateUpdate");
-            RunCoroutines(true);
             var due = _toDestroy.ToList();
             _toDestroy.Clear();
             foreach (var o in due) DestroyNow(o);
@@ -129,7 +127,7 @@ namespace UnityEngine
             foreach (var b in _behaviours.ToArray()) if (b._live) Send(b, "OnApplicationPause", paused);
         }
 
-        /// <summary>The live root objects (active scene and DontDestroyOnLoad), in sibling order.</summary>
+        /// <summary>The live root objects of the active scene, in sibling order.</summary>
         public static List<GameObject> Roots() => _roots.Select(t => t.gameObject).ToList();
 
         /// <summary>A silent audio clip with a name and a length in seconds.</summary>
@@ -283,12 +281,10 @@ namespace UnityEngine
             foreach (var co in _coroutines) if (co._owner == (object)b) co._done = true;
         }
 
-        static void RunCoroutines(bool endOfFrame)
+        static void RunCoroutines()
         {
-            _endOfFrame = endOfFrame;
             foreach (var co in _coroutines.ToArray())
-                if (!co._done && co._wait is WaitForEndOfFrame == endOfFrame && Ready(co)) Step(co);
-            _endOfFrame = false;
+                if (!co._done && Ready(co)) Step(co);
             _coroutines.RemoveAll(c => c._done);
         }
 
@@ -297,9 +293,7 @@ namespace UnityEngine
             switch (co._wait)
             {
                 case WaitForSeconds _: return Time.time >= co._until;
-                case WaitForEndOfFrame _: return co._frame < Time.frameCount || !co._atEnd;
                 case AsyncOperation op: return op.isDone;
-                case Coroutine other: return other._done;
                 default: return co._frame < Time.frameCount;
             }
         }
@@ -323,7 +317,6 @@ namespace UnityEngine
                 if (e.Current is IEnumerator inner) { co._stack.Push(inner); continue; }
                 co._wait = e.Current;
                 co._frame = Time.frameCount;
-                co._atEnd = _endOfFrame;
                 if (co._wait is WaitForSeconds w) co._until = Time.time + w.m_Seconds;
                 return;
             }

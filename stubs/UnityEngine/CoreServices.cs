@@ -213,8 +213,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) => m_Seconds = seconds;
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-
     /// <summary>Yielded like a nested enumerator: the coroutine waits while keepWaiting is true.</summary>
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -232,7 +230,7 @@ namespace UnityEngine
         internal object _wait;
         internal int _frame;
         internal float _until;
-        internal bool _done, _atEnd;
+        internal bool _done;
         internal Coroutine() { }
     }
 
