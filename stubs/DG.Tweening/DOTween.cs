@@ -36,7 +36,7 @@ namespace DG.Tweening
             => Custom(null, duration, null, e => setter(startValue + (endValue - startValue) * e));
 
         // Advances every live, playing, top-level tween; tweens made during this update wait for the next one.
-        public static void ManualUpdate(float deltaTime, float unscaledDeltaTime)
+        public static void ManualUpdate(float deltaTime)
         {
             foreach (var t in _tweens.ToArray())
                 if (t._active && t._playing && t._parent == null) t.Goto(t._elapsed + deltaTime);

@@ -1,5 +1,5 @@
 // Stand-in for Unity's assets and engine components (Sprite, Texture, Texture2D, RenderTexture, AudioClip, AudioSource,
-// ParticleSystem, Camera, Canvas, Renderer, LineRenderer) and the scripting attributes: plain C# replacement for the
+// ParticleSystem, Camera, Canvas, LineRenderer) and the scripting attributes: plain C# replacement for the
 // engine. Nothing is drawn or heard: each keeps the state the scripts set and read (names, sizes, an audio source's play state by time).
 using System;
 
@@ -36,8 +36,7 @@ namespace UnityEngine
     public static class ImageConversion
     {
         /// <summary>Takes the size from a PNG header; other data fails and gives Unity's 8x8 error texture size.</summary>
-        public static bool LoadImage(this Texture2D tex, byte[] data) => LoadImage(tex, data, false);
-        public static bool LoadImage(this Texture2D tex, byte[] data, bool markNonReadable)
+        public static bool LoadImage(this Texture2D tex, byte[] data)
         {
             var png = data != null && data.Length >= 24 && data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G';
             tex.width = png ? data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19] : 8;
@@ -70,12 +69,12 @@ namespace UnityEngine
         public bool loop { get; set; }
         float _start = -1f;
 
-        public bool isPlaying => _start >= 0 && clip != null && (loop || Time.unscaledTime - _start < clip.length);
+        public bool isPlaying => _start >= 0 && clip != null && (loop || Time.time - _start < clip.length);
 
         public void Play()
         {
             if (clip == null) return;
-            _start = Time.unscaledTime;
+            _start = Time.time;
             if (Runtime.Verbose) Runtime.Log("[audio] play " + clip.name);
         }
         public void Stop() { _start = -1f; }
@@ -105,9 +104,7 @@ namespace UnityEngine
 
     public class Canvas : Behaviour { }
 
-    public class Renderer : Component { }
-
-    public class LineRenderer : Renderer
+    public class LineRenderer : Component
     {
         public bool useWorldSpace { get; set; } = true;
         public Color startColor { get; set; } = Color.white;

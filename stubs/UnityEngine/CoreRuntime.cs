@@ -77,7 +77,7 @@ namespace UnityEngine
                 if (b._live && !b._started) { b._started = true; Send(b, "OnApplicationPause", false); Send(b, "Start"); }
             foreach (var b in _behaviours.ToArray()) if (b._live && b._started) Send(b, "Update");
             RunCoroutines();
-            try { DG.Tweening.DOTween.ManualUpdate(Time.deltaTime, Time.unscaledDeltaTime); }
+            try { DG.Tweening.DOTween.ManualUpdate(Time.deltaTime); }
             catch (Exception e) { Debug.LogException(e); }
             foreach (var b in _behaviours.ToArray()) if (b._live && b._started) Send(b, "LateUpdate");
             var due = _toDestroy.ToList();
@@ -109,7 +109,7 @@ namespace UnityEngine
         public static void Pointer(GameObject target, string kind)
         {
             var (type, call) = _pointerKinds[kind];
-            var data = new PointerEventData(null);
+            var data = new PointerEventData();
             for (var t = target.transform; t != null; t = t.parent)
             {
                 var handlers = t.gameObject._components.Where(c => type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.isActiveAndEnabled)).ToList();

@@ -15,25 +15,19 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static int frameCount { get; private set; }
-        public static float timeScale { get; set; } = 1f;
 
         internal static void Advance(float dt)
         {
-            unscaledDeltaTime = dt;
-            unscaledTime += dt;
-            deltaTime = dt * timeScale;
-            time += deltaTime;
+            deltaTime = dt;
+            time += dt;
             frameCount++;
         }
 
         internal static void Reset()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
+            time = deltaTime = 0f;
             frameCount = 0;
-            timeScale = 1f;
         }
     }
 
@@ -182,14 +176,13 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class Screen
     {
         public static int width => 1080;
         public static int height => 1920;
-        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+        public static int sleepTimeout { get; set; }
     }
 
     /// <summary>Log prints only when Runtime.Verbose; errors always print and go to Runtime.Errors.</summary>
@@ -242,10 +235,9 @@ namespace UnityEngine
         public virtual bool isDone => _done;
         public float progress => isDone ? 1f : _progress;
         public bool allowSceneActivation { get; set; } = true;
-        public event Action<AsyncOperation> completed;
 
         internal virtual void Tick() { }
-        internal void Complete() { _done = true; completed?.Invoke(this); }
+        internal void Complete() => _done = true;
     }
 
     // A scene load: progress climbs to 0.9 over three frames, then the scene activates on the first frame that
