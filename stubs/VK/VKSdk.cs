@@ -1,4 +1,4 @@
-// Stand-in for a VK (VKontakte) sign-in SDK: a plain sign-in (always VKStandIn.UserId) and the API methods the game calls,
+// Stand-in for a VK (VKontakte) sign-in SDK: a plain sign-in (always the user 200001) and the API methods the game calls,
 // answered as VK's API would for a player with no friends. Prints [vk].
 using System;
 using System.Collections.Generic;
@@ -28,9 +28,9 @@ namespace VK
 
         public static void Login(string[] scope, Action<bool> onResult)
         {
-            Runtime.Log("[vk] login (" + string.Join(",", scope) + "): " + VKStandIn.UserId);
+            Runtime.Log("[vk] login (" + string.Join(",", scope) + "): 200001");
             // The token is the user id: the game's server stand-in reads the id from it.
-            UserId = AccessToken = VKStandIn.UserId;
+            UserId = AccessToken = "200001";
             onResult?.Invoke(true);
         }
 
@@ -47,22 +47,11 @@ namespace VK
             else if (IsLoggedIn && method == "apps.getFriendsList")
                 response = new {count = 0, items = new object[0]};
             else if (method == "users.get")
-                response = parameters["user_ids"].Split(',').Select(id => new {id, photo_100 = VKStandIn.Photo(id)});
+                response = parameters["user_ids"].Split(',').Select(id => new {id, photo_100 = "http://pictures.example/vk/" + id + ".png"});
 
             onResponse?.Invoke(JsonSerializer.Serialize(response == null
                 ? (object) new {error = new {error_code = 15, error_msg = "Access denied"}}
                 : new {response}));
-        }
-    }
-
-    /// <summary>For the host and tests (not part of the SDK): who signs in.</summary>
-    public static class VKStandIn
-    {
-        public static string UserId = "200001";
-
-        public static string Photo(string id)
-        {
-            return "http://pictures.example/vk/" + id + ".png";
         }
     }
 }
