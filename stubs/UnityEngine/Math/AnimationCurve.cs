@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.AnimationCurve and Keyframe (CoreModule): keyed curve with Hermite segments.
+// Stand-in for Unity's UnityEngine.AnimationCurve and Keyframe (CoreModule): keyed curve with smooth segments (Hermite with flat tangents: no key sets any).
 using System;
 
 namespace UnityEngine
@@ -8,15 +8,8 @@ namespace UnityEngine
     {
         public float time;
         public float value;
-        public float inTangent;
-        public float outTangent;
 
-        public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
-
-        public Keyframe(float time, float value, float inTangent, float outTangent)
-        {
-            this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
-        }
+        public Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 
     [Serializable]
@@ -41,8 +34,7 @@ namespace UnityEngine
             float dt = k1.time - k0.time;
             if (dt <= 0f) return k1.value;
             float s = (time - k0.time) / dt, s2 = s * s, s3 = s2 * s;
-            return (2f * s3 - 3f * s2 + 1f) * k0.value + (s3 - 2f * s2 + s) * dt * k0.outTangent
-                   + (-2f * s3 + 3f * s2) * k1.value + (s3 - s2) * dt * k1.inTangent;
+            return (2f * s3 - 3f * s2 + 1f) * k0.value + (-2f * s3 + 3f * s2) * k1.value;
         }
     }
 }
