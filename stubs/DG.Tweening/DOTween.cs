@@ -11,13 +11,14 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Unset, Linear, InSine, OutSine, InOutSine,
+        Linear, InOutSine,
+        // In, Out, InOut of the powers 2, 3 and 4, in that order (Evaluate counts on it).
         InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic, InQuart, OutQuart, InOutQuart
     }
 
     public enum LoopType { Restart, Yoyo }
 
-    public enum RotateMode { Fast, FastBeyond360 }
+    public enum RotateMode { Fast }
 
     public static class DOTween
     {
@@ -35,18 +36,16 @@ namespace DG.Tweening
             => Custom(null, duration, null, e => setter(startValue + (endValue - startValue) * e));
 
         // Advances every live, playing, top-level tween; tweens made during this update wait for the next one.
-        public static void ManualUpdate(float deltaTime, float unscaledDeltaTime)
+        public static void ManualUpdate(float deltaTime)
         {
             foreach (var t in _tweens.ToArray())
                 if (t._active && t._playing && t._parent == null) t.Goto(t._elapsed + deltaTime);
         }
 
-        public static int KillAll(bool complete = false)
+        internal static void KillAll()
         {
-            var all = _tweens.ToArray();
-            foreach (var t in all) t.Kill(complete);
+            foreach (var t in _tweens.ToArray()) t.Kill();
             _tweens.Clear();
-            return all.Length;
         }
 
         // Kills the top-level tweens whose target is the given object (as DOKill does).
@@ -92,14 +91,8 @@ namespace DG.Tweening
         {
             if (t <= 0) return 0;
             if (t >= 1) return 1;
-            switch (ease)
-            {
-                case Ease.Linear: return t;
-                case Ease.InSine: return 1 - MathF.Cos(t * MathF.PI / 2);
-                case Ease.OutSine: return MathF.Sin(t * MathF.PI / 2);
-                case Ease.InOutSine: return (1 - MathF.Cos(t * MathF.PI)) / 2;
-            }
-            if (ease < Ease.InQuad) ease = Ease.OutQuad;
+            if (ease == Ease.Linear) return t;
+            if (ease == Ease.InOutSine) return (1 - MathF.Cos(t * MathF.PI)) / 2;
             int k = ease - Ease.InQuad, n = k / 3 + 2;
             switch (k % 3)
             {

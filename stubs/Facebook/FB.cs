@@ -9,10 +9,9 @@ using UnityEngine;
 namespace Facebook.Unity
 {
     public delegate void InitDelegate();
-    public delegate void HideUnityDelegate(bool isUnityShown);
     public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
-    public enum HttpMethod { GET, POST, DELETE }
+    public enum HttpMethod { GET }
 
     public interface IResult
     {
@@ -21,18 +20,11 @@ namespace Facebook.Unity
         bool Cancelled { get; }
     }
 
-    public interface ILoginResult : IResult
-    {
-        AccessToken AccessToken { get; }
-    }
+    public interface ILoginResult : IResult { }
 
-    public interface IGraphResult : IResult
-    {
-    }
+    public interface IGraphResult : IResult { }
 
-    public interface IAppRequestResult : IResult
-    {
-    }
+    public interface IAppRequestResult : IResult { }
 
     public class AccessToken
     {
@@ -46,7 +38,6 @@ namespace Facebook.Unity
         public string Error { get; set; }
         public string RawResult { get; set; }
         public bool Cancelled { get; set; }
-        public AccessToken AccessToken { get; set; }
     }
 
     public static class FB
@@ -58,11 +49,11 @@ namespace Facebook.Unity
             get { return AccessToken.CurrentAccessToken != null; }
         }
 
-        public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
+        public static void Init(InitDelegate onInitComplete)
         {
             Runtime.Log("[facebook] init");
             IsInitialized = true;
-            onInitComplete?.Invoke();
+            onInitComplete();
         }
 
         public static void ActivateApp()
@@ -72,25 +63,21 @@ namespace Facebook.Unity
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
         {
-            bool success = FacebookStandIn.LogInSucceeds;
-            Runtime.Log("[facebook] log in (" + string.Join(",", permissions ?? new string[0]) + "): " + (success ? FacebookStandIn.UserId : "failed"));
+            Runtime.Log("[facebook] log in (" + string.Join(",", permissions ?? new string[0]) + "): " + FacebookStandIn.UserId);
             // The token is the user id: the game's server stand-in reads the id from it.
-            if (success)
-                AccessToken.CurrentAccessToken = new AccessToken {UserId = FacebookStandIn.UserId, TokenString = FacebookStandIn.UserId};
-            callback?.Invoke(new Result {Error = success ? null : "login failed", AccessToken = AccessToken.CurrentAccessToken});
+            AccessToken.CurrentAccessToken = new AccessToken {UserId = FacebookStandIn.UserId, TokenString = FacebookStandIn.UserId};
+            callback?.Invoke(new Result());
         }
 
         /// <summary>
         /// The invitation reaches friends of the signed-in player; others fail.
         /// </summary>
-        public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null,
-            IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "",
-            FacebookDelegate<IAppRequestResult> callback = null)
+        public static void AppRequest(string message, IEnumerable<string> to, FacebookDelegate<IAppRequestResult> callback)
         {
-            List<string> ids = (to ?? new string[0]).ToList();
+            List<string> ids = to.ToList();
             Runtime.Log("[facebook] app request to " + string.Join(",", ids) + ": " + message);
             bool sent = IsLoggedIn && ids.Count > 0 && ids.All(id => FacebookStandIn.Friends.Exists(f => f.Id == id));
-            callback?.Invoke(sent
+            callback(sent
                 ? new Result {RawResult = JsonSerializer.Serialize(new {request = "request" + ids.Count, to = ids})}
                 : new Result {Error = "not sent"});
         }
@@ -98,7 +85,7 @@ namespace Facebook.Unity
         /// <summary>
         /// Answers /me/friends (friends who play), /me/invitable_friends (limit, offset) and /{id}/picture.
         /// </summary>
-        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
+        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
         {
             Runtime.Log("[facebook] API " + method + " " + query);
             string[] parts = query.Split('?');
@@ -118,15 +105,14 @@ namespace Facebook.Unity
             else if (path.EndsWith("/picture"))
                 data = new {url = FacebookStandIn.PictureUrl(path.Split('/')[0])};
 
-            callback?.Invoke(data == null
+            callback(data == null
                 ? new Result {Error = "unsupported request"}
                 : new Result {RawResult = JsonSerializer.Serialize(new {data})});
         }
     }
 
     /// <summary>
-    /// For the host and tests (not part of the SDK): who signs in, whether login succeeds, and the
-    /// player's friends.
+    /// For the host and tests (not part of the SDK): who signs in, and the player's friends.
     /// </summary>
     public static class FacebookStandIn
     {
@@ -138,7 +124,6 @@ namespace Facebook.Unity
         }
 
         public static string UserId = "100001";
-        public static bool LogInSucceeds = true;
         public static readonly List<Friend> Friends = new List<Friend>();
 
         /// <summary>

@@ -27,20 +27,15 @@ namespace UnityEngine.Networking
     public class UnityWebRequest : IDisposable
     {
         static HttpClient _client;
-        readonly Dictionary<string, string> _headers = new Dictionary<string, string>();
+        readonly string _url, _method;
         HttpContent _content;
         Task _task;
 
-        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
+        UnityWebRequest(string url, string method) { _url = url; _method = method; }
 
-        public string url { get; set; }
-        public string method { get; set; }
-        public int timeout { get; set; }
-        public DownloadHandler downloadHandler { get; set; } = new DownloadHandler();
-        public long responseCode { get; private set; }
+        public DownloadHandler downloadHandler { get; } = new DownloadHandler();
         public string error { get; private set; }
         public bool isNetworkError { get; private set; }
-        public bool isHttpError => responseCode >= 400;
         /// <summary>Waits (up to 10 s) for the answer, so that a run does not hang on how fast the machine is: the frame
         /// that first asks gets it.</summary>
         public bool isDone => _task != null && _task.Wait(10000);
@@ -50,27 +45,20 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Post(string uri, Dictionary<string, string> formFields) =>
             new UnityWebRequest(uri, "POST") { _content = new FormUrlEncodedContent(formFields) };
 
-        public void SetRequestHeader(string name, string value) => _headers[name] = value;
-
-        public UnityWebRequestAsyncOperation SendWebRequest()
+        public AsyncOperation Send()
         {
             _task ??= Task.Run(Run);
             return new UnityWebRequestAsyncOperation { webRequest = this };
         }
-        public AsyncOperation Send() => SendWebRequest();
 
         async Task Run()
         {
             try
             {
                 _client ??= new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
-                var message = new HttpRequestMessage(new HttpMethod(method), url) { Content = _content };
-                foreach (var h in _headers) message.Headers.TryAddWithoutValidation(h.Key, h.Value);
-                using var cancel = new CancellationTokenSource(timeout > 0 ? TimeSpan.FromSeconds(timeout) : Timeout.InfiniteTimeSpan);
-                using var response = await _client.SendAsync(message, cancel.Token);
+                var message = new HttpRequestMessage(new HttpMethod(_method), _url) { Content = _content };
+                using var response = await _client.SendAsync(message);
                 downloadHandler._data = await response.Content.ReadAsByteArrayAsync();
-                responseCode = (long)response.StatusCode;
-                if (responseCode >= 400) error = $"HTTP/1.1 {responseCode} {response.ReasonPhrase}";
             }
             catch (Exception e)
             {
@@ -93,15 +81,12 @@ namespace UnityEngine
         public WWW(string url)
         {
             _request = UnityWebRequest.Get(url);
-            _request.SendWebRequest();
+            _request.Send();
         }
 
-        public string url => _request.url;
         public bool isDone => _request.isDone;
         public override bool keepWaiting => !isDone;
-        public string error => _request.error;
         public byte[] bytes => _request.downloadHandler.data ?? Array.Empty<byte>();
-        public string text => _request.downloadHandler.text ?? "";
         public Texture2D texture
         {
             get { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; }

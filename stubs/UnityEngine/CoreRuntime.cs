@@ -25,16 +25,10 @@ namespace UnityEngine
     {
         /// <summary>Where stand-ins print their "[name] ..." lines. Default Console.WriteLine.</summary>
         public static Action<string> Log = Console.WriteLine;
-        /// <summary>When true, Debug.Log/LogWarning and audio plays are printed too (errors always are).</summary>
+        /// <summary>When true, Debug.Log and audio plays are printed too (errors always are).</summary>
         public static bool Verbose;
         /// <summary>Every Debug.LogError/LogException line (also exceptions thrown by messages, coroutines, handlers).</summary>
         public static readonly List<string> Errors = new List<string>();
-        /// <summary>Application.systemLanguage. Default English.</summary>
-        public static SystemLanguage Language = SystemLanguage.English;
-        /// <summary>Application.identifier.</summary>
-        public static string Identifier = "com.example.game";
-        /// <summary>Set by Application.Quit().</summary>
-        public static bool QuitRequested;
 
         static string _persistentDataPath = Path.Combine(Path.GetTempPath(), "unity-persistent-data");
         /// <summary>Application.persistentDataPath (PlayerPrefs.json lives there). Setting it makes PlayerPrefs reload from the new folder.</summary>
@@ -47,13 +41,12 @@ namespace UnityEngine
         internal static readonly List<Transform> _roots = new List<Transform>();
         internal static readonly List<MonoBehaviour> _behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> _coroutines = new List<Coroutine>();
-        internal static readonly List<(Object obj, float time)> _toDestroy = new List<(Object, float)>();
+        internal static readonly List<Object> _toDestroy = new List<Object>();
         internal static readonly List<AsyncOperation> _operations = new List<AsyncOperation>();
         static readonly Dictionary<string, Action> _scenes = new Dictionary<string, Action>();
         static readonly Dictionary<(Type, string), MethodInfo> _methods = new Dictionary<(Type, string), MethodInfo>();
         internal static string _activeScene = "";
         internal static int _deferDepth, _assetDepth;
-        static bool _endOfFrame;
 
         /// <summary>Registers the code that builds a scene; SceneManager.LoadScene(Async)(name) runs it.</summary>
         public static void RegisterScene(string name, Action build) => _scenes[name] = build;
@@ -72,7 +65,7 @@ namespace UnityEngine
         /// <summary>
         /// One frame: time advances by deltaTime; scene loads progress; OnApplicationPause(false) and Start (new
         /// behaviours); Update; coroutines;
-        /// DOTween.ManualUpdate; LateUpdate; end-of-frame coroutines; Destroy()ed objects go; one-frame input is cleared.
+        /// DOTween.ManualUpdate; LateUpdate; Destroy()ed objects go; one-frame input is cleared.
         /// </summary>
         public static void Frame(float deltaTime)
         {
@@ -83,14 +76,13 @@ namespace UnityEngine
             foreach (var b in _behaviours.ToArray())
                 if (b._live && !b._started) { b._started = true; Send(b, "OnApplicationPause", false); Send(b, "Start"); }
             foreach (var b in _behaviours.ToArray()) if (b._live && b._started) Send(b, "Update");
-            RunCoroutines(false);
-            try { DG.Tweening.DOTween.ManualUpdate(Time.deltaTime, Time.unscaledDeltaTime); }
+            RunCoroutines();
+            try { DG.Tweening.DOTween.ManualUpdate(Time.deltaTime); }
             catch (Exception e) { Debug.LogException(e); }
             foreach (var b in _behaviours.ToArray()) if (b._live && b._started) Send(b, "LateUpdate");
-            RunCoroutines(true);
-            var due = _toDestroy.Where(d => d.time <= Time.time).ToList();
-            _toDestroy.RemoveAll(d => d.time <= Time.time);
-            foreach (var d in due) DestroyNow(d.obj);
+            var due = _toDestroy.ToList();
+            _toDestroy.Clear();
+            foreach (var o in due) DestroyNow(o);
             Input.EndFrame();
         }
 
@@ -105,23 +97,19 @@ namespace UnityEngine
             {
                 ["enter"] = (typeof(IPointerEnterHandler), (h, e) => ((IPointerEnterHandler)h).OnPointerEnter(e)),
                 ["exit"] = (typeof(IPointerExitHandler), (h, e) => ((IPointerExitHandler)h).OnPointerExit(e)),
-                ["down"] = (typeof(IPointerDownHandler), (h, e) => ((IPointerDownHandler)h).OnPointerDown(e)),
-                ["up"] = (typeof(IPointerUpHandler), (h, e) => ((IPointerUpHandler)h).OnPointerUp(e)),
-                ["click"] = (typeof(IPointerClickHandler), (h, e) => ((IPointerClickHandler)h).OnPointerClick(e)),
                 ["beginDrag"] = (typeof(IBeginDragHandler), (h, e) => ((IBeginDragHandler)h).OnBeginDrag(e)),
                 ["drag"] = (typeof(IDragHandler), (h, e) => ((IDragHandler)h).OnDrag(e)),
                 ["endDrag"] = (typeof(IEndDragHandler), (h, e) => ((IEndDragHandler)h).OnEndDrag(e)),
             };
 
         /// <summary>
-        /// Delivers a pointer event ("enter", "exit", "down", "up", "click", "beginDrag", "drag", "endDrag") as Unity's
+        /// Delivers a pointer event ("enter", "exit", "beginDrag", "drag", "endDrag") as Unity's
         /// event system does: to the active and enabled handlers on target, or on its nearest ancestor that has one.
-        /// Returns false when no handler was found.
         /// </summary>
-        public static bool Pointer(GameObject target, string kind, Vector2 position = default)
+        public static void Pointer(GameObject target, string kind)
         {
             var (type, call) = _pointerKinds[kind];
-            var data = new PointerEventData(null) { position = position, pointerEnter = target, pointerPress = target };
+            var data = new PointerEventData();
             for (var t = target.transform; t != null; t = t.parent)
             {
                 var handlers = t.gameObject._components.Where(c => type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.isActiveAndEnabled)).ToList();
@@ -129,9 +117,8 @@ namespace UnityEngine
                 foreach (var h in handlers)
                     try { call(h, data); }
                     catch (Exception e) { Debug.LogException(e); }
-                return true;
+                return;
             }
-            return false;
         }
 
         /// <summary>Sends OnApplicationPause(paused) to every active and enabled behaviour.</summary>
@@ -140,12 +127,8 @@ namespace UnityEngine
             foreach (var b in _behaviours.ToArray()) if (b._live) Send(b, "OnApplicationPause", paused);
         }
 
-        /// <summary>The live root objects (active scene and DontDestroyOnLoad), in sibling order.</summary>
+        /// <summary>The live root objects of the active scene, in sibling order.</summary>
         public static List<GameObject> Roots() => _roots.Select(t => t.gameObject).ToList();
-
-        /// <summary>A blank sprite with a name (width x height pixels), as art placeholders.</summary>
-        public static Sprite Sprite(string name, float width = 100f, float height = 100f) =>
-            new Sprite(new Texture2D((int)width, (int)height) { name = name }, new Rect(0, 0, width, height), new Vector2(0.5f, 0.5f), 100f) { name = name };
 
         /// <summary>A silent audio clip with a name and a length in seconds.</summary>
         public static AudioClip Clip(string name, float length) => AudioClip.Create(name, (int)(length * 44100), 1, 44100, false);
@@ -165,7 +148,6 @@ namespace UnityEngine
             Input.Reset();
             PlayerPrefs._data = null;
             Errors.Clear();
-            QuitRequested = false;
         }
 
         // ---- scenes ----
@@ -184,7 +166,7 @@ namespace UnityEngine
                 Debug.LogError($"Scene '{name}' couldn't be loaded because it has not been added to the build settings");
                 return;
             }
-            foreach (var t in _roots.ToArray()) if (!t.gameObject._dontDestroy) DestroyNow(t.gameObject);
+            foreach (var t in _roots.ToArray()) DestroyNow(t.gameObject);
             _activeScene = name;
             _deferDepth++;
             try { build(); }
@@ -299,12 +281,10 @@ namespace UnityEngine
             foreach (var co in _coroutines) if (co._owner == (object)b) co._done = true;
         }
 
-        static void RunCoroutines(bool endOfFrame)
+        static void RunCoroutines()
         {
-            _endOfFrame = endOfFrame;
             foreach (var co in _coroutines.ToArray())
-                if (!co._done && co._wait is WaitForEndOfFrame == endOfFrame && Ready(co)) Step(co);
-            _endOfFrame = false;
+                if (!co._done && Ready(co)) Step(co);
             _coroutines.RemoveAll(c => c._done);
         }
 
@@ -313,9 +293,7 @@ namespace UnityEngine
             switch (co._wait)
             {
                 case WaitForSeconds _: return Time.time >= co._until;
-                case WaitForEndOfFrame _: return co._frame < Time.frameCount || !co._atEnd;
                 case AsyncOperation op: return op.isDone;
-                case Coroutine other: return other._done;
                 default: return co._frame < Time.frameCount;
             }
         }
@@ -339,7 +317,6 @@ namespace UnityEngine
                 if (e.Current is IEnumerator inner) { co._stack.Push(inner); continue; }
                 co._wait = e.Current;
                 co._frame = Time.frameCount;
-                co._atEnd = _endOfFrame;
                 if (co._wait is WaitForSeconds w) co._until = Time.time + w.m_Seconds;
                 return;
             }
@@ -347,7 +324,7 @@ namespace UnityEngine
 
         // ---- Instantiate ----
 
-        internal static Object Clone(Object original, Transform parent, bool worldPositionStays)
+        internal static Object Clone(Object original)
         {
             var src = original as GameObject ?? (original as Component)?._go;
             if (src == null)
@@ -365,8 +342,7 @@ namespace UnityEngine
                 copy = CopyTree(src, map, pairs);
                 foreach (var (a, b) in pairs) CopyFields(a, b, map);
                 copy.name = src.name + "(Clone)";
-                if (parent != null) copy.transform.SetParent(parent, false);
-                if (parent == null ? src.transform.parent != null : worldPositionStays)
+                if (src.transform.parent != null)
                 {
                     copy.transform.position = src.transform.position;
                     copy.transform.rotation = src.transform.rotation;
