@@ -168,7 +168,7 @@ namespace Host
             if (type == typeof(Sprite))
                 return Blank.Sprite(name);
             if (type == typeof(AudioClip))
-                return Blank.Clip(name, 1f);
+                return Runtime.Clip(name, 1f);
             if (type == typeof(Texture) || type == typeof(Texture2D))
                 return new Texture2D(1, 1) {name = name};
             if (typeof(RectTransform).IsAssignableFrom(type) && (name == "RectTransform" || name.StartsWith(owner.GetType().Name)))
@@ -190,7 +190,7 @@ namespace Host
         }
     }
 
-    /// <summary>Blank art: what the project's sprites, textures and clips are here.</summary>
+    /// <summary>Blank art: what the project's sprites are here.</summary>
     public static class Blank
     {
         public static Sprite Sprite(string name)
@@ -198,11 +198,6 @@ namespace Host
             var sprite = UnityEngine.Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero, 100f);
             sprite.name = name;
             return sprite;
-        }
-
-        public static AudioClip Clip(string name, float length)
-        {
-            return AudioClip.Create(name, (int) (length * 44100), 1, 44100, false);
         }
     }
 }
