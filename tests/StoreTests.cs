@@ -39,22 +39,27 @@ namespace Tests
         public void SettingsStoreTheTogglesAndANewLanguageReloadsTextsLevelsAndItsOwnProgress()
         {
             using var host = new HostRun();
-            var first = host.Run(Level("ART", "RAT", "TAR", "STAR").Concat(new[] {"click BackOnClick", "click BackButton", "click SettingOnClick",
+            var first = host.Run(Level("ARTS", "ART", "RAT", "TAR", "STAR").Concat(new[] {"click BackOnClick", "click BackButton", "click SettingOnClick",
                 "click MusicOnClick", "click SoundOnClick", "click LanguageOnClick", "click Language0", "wait 2", "screen"}).ToArray());
             Assert.Contains("MusicImage <OffSprite>", first);
             Assert.Contains("SoundImage <OffSprite>", first);
             Assert.Contains("TitleText: \"Einstellungen\"", first);
             Assert.Contains("LanguageText: \"Deutsch\"", first);
-            // German has its own progress and levels; back in English, Rome's second level is waiting.
-            var second = host.Run("screen", "click BackOnClick", "click BackButton", "click SettingOnClick", "screen",
-                "click LanguageOnClick", "click OnClickClose", "screen", "click LanguageOnClick", "click Language0", "wait 2", "click OnClickClose", "click OnClickPlay", "wait 2", "screen");
+            // German has its own progress, levels and notebook; back in English, Rome's second level and the extra word are waiting.
+            var second = host.Run("screen", "click OnClickNotebook", "wait 2", "screen", "click OnClickClose", "click BackOnClick", "click BackButton", "click SettingOnClick", "screen",
+                "click LanguageOnClick", "click OnClickClose", "screen", "click LanguageOnClick", "click Language0", "wait 2", "click OnClickClose", "click OnClickPlay", "wait 2", "screen",
+                "click OnClickNotebook", "wait 2", "screen");
+            var screens = second.Split("[screen]");
             Assert.Contains("NameTownText: \"Rom\n1/3\"", second);
             Assert.Contains("Table: ___ ____ ____ _____", second); // TON NEST NOTE OSTEN
             Assert.Contains("MusicImage <OffSprite>", second);
             Assert.Contains("NameTownText: \"Rome\n2/3\"", second);
+            Assert.Contains("CountText: \"0/5\"", screens[^5]);
+            Assert.DoesNotContain("Text: \"ARTS\"", screens[^5]);
+            Assert.Contains("Text: \"ARTS\"", screens[^1]);
             // The language dialog's close closes it, not the settings beneath.
-            Assert.Contains("[MusicOnClick]", second.Split("[screen]")[^2]);
-            Assert.DoesNotContain("[Language0]", second.Split("[screen]")[^2]);
+            Assert.Contains("[MusicOnClick]", screens[^3]);
+            Assert.DoesNotContain("[Language0]", screens[^3]);
             Assert.DoesNotContain("[error]", first + second);
         }
 

@@ -486,11 +486,9 @@ namespace MainApplication.Models
 
         public List<int> NoteBookList
         {
-            // The suffix is the key-name field _currentLanguage, not the language value, so this
-            // one list is shared by all languages.
-            get { return StringToList(PlayerPrefs.GetString(_notebooklist + _currentLanguage)); }
+            get { return StringToList(PlayerPrefs.GetString(_notebooklist + _language)); }
 
-            set { PlayerPrefs.SetString(_notebooklist + _currentLanguage, CommonUtil.ListToString(value)); }
+            set { PlayerPrefs.SetString(_notebooklist + _language, CommonUtil.ListToString(value)); }
         }
 
         public bool IsAuthorized
