@@ -118,10 +118,16 @@ namespace Tests
         public void SkipWithTooFewHintsOpensTheStoreAndOpensNothing()
         {
             using var host = new HostRun();
-            var screens = Screens(host.Run("click HintOnClick", "click HintOnClick", "click HintOnClick", "click Skip", "click SkipOnClick", "wait 3", "screen"));
+            var output = host.Run("click HintOnClick", "click HintOnClick", "click HintOnClick", "click Skip", "click SkipOnClick", "wait 3", "screen",
+                "click OnClickClose", "wait 1", "screen");
+            var screens = Screens(output);
             Assert.Contains("[BuyButtons0]", screens[1]);
             Assert.Contains("Table: A__ R__ T__ ____", screens[1]);
             Assert.DoesNotContain("[ContinueSkipButton]", screens[1]);
+            // The store opened from the skip dialog is on top: its close closes it, and the skip dialog stays.
+            Assert.DoesNotContain("[BuyButtons0]", screens[2]);
+            Assert.Contains("BodyText: \"Skip this level? All its words will open.\"", screens[2]);
+            Assert.DoesNotContain("[ads] show banner", output.Substring(output.IndexOf("store_open")));
         }
     }
 }

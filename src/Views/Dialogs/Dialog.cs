@@ -42,6 +42,7 @@ namespace MainApplication.Views.Dialogs
             _shown = true;
             _tween?.Kill();
             gameObject.SetActive(true);
+            transform.SetAsLastSibling();
             EventShowStart?.Invoke();
             PanelRt.localScale = Vector3.zero;
             _tween = PanelRt.DOScale(Vector3.one, Duration).SetEase(Ease.OutCubic)
