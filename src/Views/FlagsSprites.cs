@@ -11,7 +11,7 @@ namespace MainApplication.Views
     {
         public Sprite GetSprite(int idCountry)
         {
-            return BlankSprites.Get("flag_" + Singleton<Countries>.Instance.CountriesGame[idCountry].Code);
+            return Resources.Load<Sprite>("flag_" + Singleton<Countries>.Instance.CountriesGame[idCountry].Code);
         }
     }
 }

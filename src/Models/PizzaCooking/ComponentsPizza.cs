@@ -45,7 +45,7 @@ namespace MainApplication.Models.PizzaCooking
 
         private static Sprite Look(Enum component, bool cooked)
         {
-            return BlankSprites.Get(component.GetType().Name + "_" + component + (cooked ? "_cooked" : ""));
+            return Resources.Load<Sprite>(component.GetType().Name + "_" + component + (cooked ? "_cooked" : ""));
         }
     }
 }

@@ -1,4 +1,3 @@
-using MainApplication.Models;
 using UnityEngine;
 
 namespace MainApplication.Views.Game
@@ -8,6 +7,9 @@ namespace MainApplication.Views.Game
     /// </summary>
     public class Alphabet : MonoBehaviour
     {
-        public Sprite ReturnSpriteRus(char c) => BlankSprites.Get(c.ToString());
+        public Sprite ReturnSpriteRus(char c)
+        {
+            return Resources.Load<Sprite>(c.ToString());
+        }
     }
 }
