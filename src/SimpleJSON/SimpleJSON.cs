@@ -35,7 +35,7 @@ namespace SimpleJSON
 				// An out-of-range read returns a placeholder tied to this array instead of
 				// throwing.
 				if (aIndex < 0 || aIndex >= m_List.Count)
-					return new JSONLazyCreator();
+					return new JSONLazyCreator(this);
 				return m_List[aIndex];
 			}
 			set
@@ -54,7 +54,7 @@ namespace SimpleJSON
 		/// </summary>
 		public override JSONNode this[string aKey]
 		{
-			get { return new JSONLazyCreator(); }
+			get { return new JSONLazyCreator(this); }
 			set { m_List.Add(value); }
 		}
 
@@ -166,13 +166,13 @@ namespace SimpleJSON
 	{
 		public virtual JSONNode this[int aIndex]
 		{
-			get { return new JSONLazyCreator(); }
+			get { return new JSONLazyCreator(this); }
 			set { }
 		}
 
 		public virtual JSONNode this[string aKey]
 		{
-			get { return new JSONLazyCreator(); }
+			get { return new JSONLazyCreator(this); }
 			set { }
 		}
 
@@ -249,7 +249,7 @@ namespace SimpleJSON
 			get
 			{
 				JSONNode node;
-				return m_Dict.TryGetValue(aKey, out node) ? node : new JSONLazyCreator();
+				return m_Dict.TryGetValue(aKey, out node) ? node : new JSONLazyCreator(this);
 			}
 		}
 
@@ -283,6 +283,13 @@ namespace SimpleJSON
 	/// </summary>
 	public class JSONLazyCreator : JSONNode
 	{
+		/// <summary>
+		/// aNode is the node the missing element was read from.
+		/// </summary>
+		public JSONLazyCreator(JSONNode aNode)
+		{
+		}
+
 		public override JSONArray AsArray
 		{
 			get { return new JSONArray(); }
