@@ -32,7 +32,10 @@ namespace MainApplication.Controllers
         /// <summary>
         /// The view gets the promo's remaining seconds once a second, or -1 while there is none.
         /// </summary>
-        public void SetViewMethod(Action<int> viewMethod) => _viewMethod = viewMethod;
+        public void SetViewMethod(Action<int> viewMethod)
+        {
+            _viewMethod = viewMethod;
+        }
 
         /// <summary>
         /// The first purchase ends the starter offer.

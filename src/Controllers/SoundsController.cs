@@ -20,7 +20,10 @@ namespace MainApplication.Controllers
 
         private Sequence _fade;
 
-        public void Play(SoundType type) => PlaySound(type, false);
+        public void Play(SoundType type)
+        {
+            PlaySound(type, false);
+        }
 
         /// <summary>
         /// Null while sounds are off. The Sound goes back to the pool when it ends or is stopped.
@@ -35,9 +38,15 @@ namespace MainApplication.Controllers
             return sound;
         }
 
-        public void MusicGameDoFadeKitchen() => Fade(MusicGame, MusicKitchen);
+        public void MusicGameDoFadeKitchen()
+        {
+            Fade(MusicGame, MusicKitchen);
+        }
 
-        public void MusicKitchenDoFadeGame() => Fade(MusicKitchen, MusicGame);
+        public void MusicKitchenDoFadeGame()
+        {
+            Fade(MusicKitchen, MusicGame);
+        }
 
         public void MusicStop()
         {

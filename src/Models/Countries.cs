@@ -56,17 +56,18 @@ namespace MainApplication.Models
         }
 
         /// <summary>
-        /// Reads the language first, since it names the progress keys; after a language change
-        /// the current town is that language's furthest town.
+        /// After a language change the current town is that language's furthest town.
         /// </summary>
         public void UpdateLevels(bool languageChanged)
         {
-            var language = _prefs.CurrentLanguage;
             if (languageChanged)
                 CurrentTown = FurthestTown();
         }
 
-        public void CurrentPositionTown(Town town) => CurrentTown = town;
+        public void CurrentPositionTown(Town town)
+        {
+            CurrentTown = town;
+        }
 
         /// <summary>
         /// The pending flight of the last country award: from that country's last town to the next

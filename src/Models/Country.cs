@@ -22,6 +22,9 @@ namespace MainApplication.Models
             Code = code;
         }
 
-        public bool LastTown(Town town) => Towns[Towns.Count - 1] == town;
+        public bool LastTown(Town town)
+        {
+            return Towns[Towns.Count - 1] == town;
+        }
     }
 }

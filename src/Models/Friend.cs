@@ -38,6 +38,9 @@ namespace MainApplication.Models
         /// <summary>
         /// Gives the view back to the friends pool.
         /// </summary>
-        public void Deleted() => FriendView.ReturnPool();
+        public void Deleted()
+        {
+            FriendView.ReturnPool();
+        }
     }
 }

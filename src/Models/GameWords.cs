@@ -25,12 +25,18 @@ namespace MainApplication.Models
             _words.AddRange(text.Split(new[] { ' ', '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries));
         }
 
-        public List<string> GetWords(List<int> ids) => ids.Select(id => _words[id]).ToList();
+        public List<string> GetWords(List<int> ids)
+        {
+            return ids.Select(id => _words[id]).ToList();
+        }
 
         /// <summary>
         /// The word's id, or -1 when the dictionary does not hold it.
         /// </summary>
-        public int IndexWord(string word) => _words.IndexOf(word);
+        public int IndexWord(string word)
+        {
+            return _words.IndexOf(word);
+        }
 
         /// <summary>
         /// The fewest letters that spell every one of the words: each letter as many times as the

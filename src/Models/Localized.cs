@@ -17,7 +17,10 @@ namespace MainApplication.Models
             UpdateLocalized();
         }
 
-        public string GetLanguageText(string key) => _texts.GetValueOrDefault(key, key);
+        public string GetLanguageText(string key)
+        {
+            return _texts.GetValueOrDefault(key, key);
+        }
 
         /// <summary>
         /// Reloads the texts after a language change.

@@ -9,7 +9,10 @@ namespace MainApplication.Models
     /// </summary>
     public class NotificationUtil : Singleton<NotificationUtil>
     {
-        public void CleanNotification(int id) => Notifications.Cancel(id);
+        public void CleanNotification(int id)
+        {
+            Notifications.Cancel(id);
+        }
 
         public void NotificationMessage(int id, string extra, string title, string message, float delaySeconds)
         {

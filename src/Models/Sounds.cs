@@ -32,11 +32,17 @@ namespace MainApplication.Models
 
         public AudioClip[] Clips;
 
-        public AudioClip GetClip(SoundType type) => Clips[(int)type];
+        public AudioClip GetClip(SoundType type)
+        {
+            return Clips[(int)type];
+        }
 
         /// <summary>
         /// The clip's length in seconds.
         /// </summary>
-        public float LengthSounds(SoundType type) => GetClip(type).length;
+        public float LengthSounds(SoundType type)
+        {
+            return GetClip(type).length;
+        }
     }
 }

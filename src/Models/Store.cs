@@ -56,8 +56,14 @@ namespace MainApplication.Models
 
         public Buy GetBuyFirstBuy => FirstBuy;
 
-        public List<Buy> GetBuyList() => BuyList;
+        public List<Buy> GetBuyList()
+        {
+            return BuyList;
+        }
 
-        public Buy GetShareBuy() => ShareBuys[Singleton<Prefs>.Instance.ShareCurrentStep];
+        public Buy GetShareBuy()
+        {
+            return ShareBuys[Singleton<Prefs>.Instance.ShareCurrentStep];
+        }
     }
 }

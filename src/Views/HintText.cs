@@ -18,6 +18,9 @@ namespace MainApplication.Views
             UpdateHint();
         }
 
-        public void UpdateHint() => Text.text = Singleton<Prefs>.Instance.Hints.ToString();
+        public void UpdateHint()
+        {
+            Text.text = Singleton<Prefs>.Instance.Hints.ToString();
+        }
     }
 }

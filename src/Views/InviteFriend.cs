@@ -50,6 +50,9 @@ namespace MainApplication.Views
             });
         }
 
-        public void Clear() => NameText.text = string.Empty;
+        public void Clear()
+        {
+            NameText.text = string.Empty;
+        }
     }
 }

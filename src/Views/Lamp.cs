@@ -29,6 +29,9 @@ namespace MainApplication.Views
                 .AppendCallback(() => finish());
         }
 
-        public void OnClick() => UnitySingleton<DialogController>.Instance.ShowDescriptionLampDialog();
+        public void OnClick()
+        {
+            UnitySingleton<DialogController>.Instance.ShowDescriptionLampDialog();
+        }
     }
 }

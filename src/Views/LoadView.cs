@@ -14,10 +14,19 @@ namespace MainApplication.Views
         [Required] public Image ProgressImage;
         [Required] public TextMeshProUGUI ProgressText;
 
-        public void SetTitle(string title) => TitleText.text = title;
+        public void SetTitle(string title)
+        {
+            TitleText.text = title;
+        }
 
-        public void SetProgressAmout(float amount) => ProgressImage.fillAmount = amount;
+        public void SetProgressAmout(float amount)
+        {
+            ProgressImage.fillAmount = amount;
+        }
 
-        public void SetProgressText(string text) => ProgressText.text = text;
+        public void SetProgressText(string text)
+        {
+            ProgressText.text = text;
+        }
     }
 }

@@ -10,6 +10,9 @@ namespace MainApplication.Views
     {
         public IScreen Interface { get; private set; }
 
-        public void SetInterface(IScreen screen) => Interface = screen;
+        public void SetInterface(IScreen screen)
+        {
+            Interface = screen;
+        }
     }
 }

@@ -15,9 +15,15 @@ namespace MainApplication.Views
         [Required] public ScrollRect ScrollRect;
         public float Duration = 0.5f;
 
-        private void OnEnable() => ScrollRect.enabled = true;
+        private void OnEnable()
+        {
+            ScrollRect.enabled = true;
+        }
 
-        private void OnDisable() => ScrollRect.enabled = false;
+        private void OnDisable()
+        {
+            ScrollRect.enabled = false;
+        }
 
         /// <summary>
         /// Scrolls so that the content's x comes to the middle of the view (as far as the

@@ -16,6 +16,9 @@ namespace MainApplication.Views
             transform.SetParent(parent, worldPositionStays);
         }
 
-        public void ReturnDefaultParent() => transform.SetParent(_defaultParent, false);
+        public void ReturnDefaultParent()
+        {
+            transform.SetParent(_defaultParent, false);
+        }
     }
 }

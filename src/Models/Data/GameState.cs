@@ -20,7 +20,10 @@ namespace MainApplication.Models.Data
             }
         }
 
-        public int Get(string name, int defaultValue) => Parameters.GetValueOrDefault(name, defaultValue);
+        public int Get(string name, int defaultValue)
+        {
+            return Parameters.GetValueOrDefault(name, defaultValue);
+        }
 
         public string GetParametersString()
         {

@@ -19,9 +19,15 @@ namespace MainApplication.Models.Social
 
         public override string Token => AccessToken.CurrentAccessToken.TokenString;
 
-        public override void Init(Action onInitialized) => FB.Init(() => onInitialized());
+        public override void Init(Action onInitialized)
+        {
+            FB.Init(() => onInitialized());
+        }
 
-        public override void ActivateApp() => FB.ActivateApp();
+        public override void ActivateApp()
+        {
+            FB.ActivateApp();
+        }
 
         public override void LogIn(Action finish)
         {

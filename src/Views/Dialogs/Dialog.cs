@@ -35,7 +35,10 @@ namespace MainApplication.Views.Dialogs
         private bool _shown;
         private Tween _tween;
 
-        public virtual void Initialized() => SoundsController = UnitySingleton<SoundsController>.Instance;
+        public virtual void Initialized()
+        {
+            SoundsController = UnitySingleton<SoundsController>.Instance;
+        }
 
         public virtual void Show()
         {
@@ -52,7 +55,10 @@ namespace MainApplication.Views.Dialogs
         /// <summary>
         /// The close (X) button.
         /// </summary>
-        public void OnClickClose() => Close();
+        public void OnClickClose()
+        {
+            Close();
+        }
 
         public virtual void Close(bool fromController = false)
         {

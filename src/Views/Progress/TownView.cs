@@ -38,7 +38,10 @@ namespace MainApplication.Views.Progress
         private Action<Town> _onClick;
         private Localized _localized;
 
-        public void Initialized() => _localized = Singleton<Localized>.Instance;
+        public void Initialized()
+        {
+            _localized = Singleton<Localized>.Instance;
+        }
 
         public void SetTown(Town town, Action<Town> onClick)
         {
@@ -69,7 +72,10 @@ namespace MainApplication.Views.Progress
                 ShowCountLetterOrFriends();
         }
 
-        public void PlayOnClick() => _onClick(Town);
+        public void PlayOnClick()
+        {
+            _onClick(Town);
+        }
 
         /// <summary>
         /// The town opens: the grey cover fades away.
@@ -87,7 +93,10 @@ namespace MainApplication.Views.Progress
             PlayButton.enabled = false;
         }
 
-        public void HideStateActivity() => StateRectTransform.gameObject.SetActive(false);
+        public void HideStateActivity()
+        {
+            StateRectTransform.gameObject.SetActive(false);
+        }
 
         /// <summary>
         /// The "done" mark pops in, then finish.
@@ -110,7 +119,10 @@ namespace MainApplication.Views.Progress
             ShowCountLetterOrFriends();
         }
 
-        public void ShowInviteFriends() => InviteFriends.gameObject.SetActive(InviteFriends.Enable);
+        public void ShowInviteFriends()
+        {
+            InviteFriends.gameObject.SetActive(InviteFriends.Enable);
+        }
 
         /// <summary>
         /// Under the name: the invite reward while it is on this town, else the friends here, else
@@ -127,8 +139,14 @@ namespace MainApplication.Views.Progress
         /// <summary>
         /// After a social login.
         /// </summary>
-        public void Social() => ShowCountLetterOrFriends();
+        public void Social()
+        {
+            ShowCountLetterOrFriends();
+        }
 
-        public void Clear() => PlayButtonBreath.Clear();
+        public void Clear()
+        {
+            PlayButtonBreath.Clear();
+        }
     }
 }

@@ -14,8 +14,14 @@ namespace MainApplication.Views.Dialogs.Note
 
         public RectTransform NoteListRectTransform => (RectTransform) transform;
 
-        public void Set(string word) => Text.text = word;
+        public void Set(string word)
+        {
+            Text.text = word;
+        }
 
-        public void Clear() => Text.text = string.Empty;
+        public void Clear()
+        {
+            Text.text = string.Empty;
+        }
     }
 }
