@@ -24,6 +24,8 @@ namespace Host
             var address = args.Skip(1).FirstOrDefault(a => a.StartsWith("http://"));
             var server = address == null ? GameServer.Server.Start() : null;
             HttpClient.DefaultProxy = new WebProxy(address ?? server.Address.ToString());
+            if (server != null)
+                Runtime.Log("[server] " + server.Address);
             foreach (var friend in args.Skip(1).Select(a => a.Split(':')).Where(a => a[0] == "friend"))
             {
                 FacebookStandIn.AddFriend(friend[1], friend[2], friend.Length > 3);

@@ -125,8 +125,6 @@ namespace Host
             {
                 foreach (var (adward, i) in ((Adwards) c).AdwardsChef.Select((a, i) => (a, i)))
                     adward.name = (adward.AdwardType = (Adwards.AdwardType) i).ToString();
-                // OnClick shows every award in turn, won or not: a developer's check of the shelf, no button of the player's.
-                c.transform.Find("OnClick").gameObject.SetActive(false);
             })},
             {"PhotographerAdwards", (Action<Component>) (c =>
             {
