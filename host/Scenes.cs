@@ -161,6 +161,7 @@ namespace Host
                 .Select(panel => Scene.Get(typeof(RectTransform), panel, "Elements")).Cast<RectTransform>().ToList())},
             {"Inscription.ListImages.Count", 2}, {"Hands.HandsCook.Count", 2}, {"Flingers.FlingersCook.Count", 2}, {"StoreDialog.BuyButtons.Count", 4}, {"StoreDialog.SaleBuyButtons.Count", 3}, {"DescriptionAdwardDialog.AdwardsSprites.Count", 15},
             {"Adwards.AdwardsChef.Count", 15}, {"PhotographerAdwards.Adwards.Count", 15}, {"MainController.Birdies.Count", 2},
+            {"SocialButtonProgress.Buttons.Count", 2}, {"SocialButtonProgress.BodyesTexts.Count", 2},
             {"ScreensController.CurtainCanvasGroup", SceneBuilder.Hidden}, {"TutorialHint.Finger", SceneBuilder.Hidden},
             {"TutorialPlayChef.Finger", SceneBuilder.Hidden}, {"TutorialPizzaLetters.FingerRectTransform", SceneBuilder.Hidden},
             // The progress screen's art that tells a state: a closed town's grey cover, a finished town's mark, a finished country's sticker.

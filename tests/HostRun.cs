@@ -23,6 +23,9 @@ namespace Tests
         /// <summary>The program's further arguments (see host/Program.cs): other players, another run's server.</summary>
         public string Options = "";
 
+        /// <summary>The device's language (the process's locale), which picks the game's language and sign-in platform.</summary>
+        public string Locale = "en_US.UTF-8";
+
         /// <summary>One start of the program with these commands; returns all that it printed.</summary>
         public string Run(params string[] commands)
         {
@@ -30,6 +33,7 @@ namespace Tests
             {
                 RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
             };
+            start.Environment["LC_ALL"] = Locale;
             using var process = Process.Start(start);
             var error = process.StandardError.ReadToEndAsync();
             process.StandardInput.WriteLine(string.Join("\n", commands));

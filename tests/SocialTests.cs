@@ -52,6 +52,23 @@ namespace Tests
         }
 
         [Fact]
+        public void ARussianDeviceLogsInWithVkShowsItsPlayingFriendAndRewardsTheInviteOnce()
+        {
+            using var host = new HostRun {Locale = "ru_RU.UTF-8", Options = "friend:301:Anna:2 friend:401:Ivan"};
+            var output = host.Run(Win("КОТ", "ТОК", "КТО").Concat(Win("СОН", "НОС", "ОСА")).Concat(Win("ПАР", "РАК", "ПАРК")).Concat(new[] {"wait 20",
+                "click LoginIn", "wait 2", "screen", "click OnClickClose", "click ReturnCurrentButton", "wait 2", "screen", "click InviteButton", "click OnClickClose",
+                "wait 2", "screen", "click ReturnCurrentButton"}).ToArray());
+            var screens = output.Split("[screen]");
+            Assert.Contains("BodyText: \"Ты получаешь 100 монет за вход.\"", output);
+            Assert.Matches(@"POST link/vk/ scode=scode\d&token=200001 -> {""response"":1}", output);
+            Assert.Contains("NameText: \"Ivan", screens[^2]);
+            Assert.Contains("[vk] apps.sendRequest user_id=401&type=invite", screens[^2]);
+            Assert.Single(Regex.Matches(output, "монет за приглашение"));
+            Assert.Matches(@"\[rome\]\s+StateRectTransform <Done>\s+Photo <>", screens[^1]);
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
         public void WinsSaveTheScoreAndProgressOnTheServerAndBindingRestoresThemOnAnotherDevice()
         {
             var server = GameServer.Server.Start();

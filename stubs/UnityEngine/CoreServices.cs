@@ -167,7 +167,9 @@ namespace UnityEngine
     {
         public static string persistentDataPath => Runtime.PersistentDataPath;
         public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
+        /// <summary>The device's language: the process's UI culture (LANG), English where it is none of the enum's.</summary>
+        public static SystemLanguage systemLanguage =>
+            Enum.GetValues<SystemLanguage>().FirstOrDefault(l => CultureInfo.CurrentUICulture.EnglishName.StartsWith(l.ToString()));
         public static string identifier => "com.example.game";
         public static int targetFrameRate { get; set; } = -1;
         public static void OpenURL(string url) => Runtime.Log("[application] open URL " + url);
