@@ -31,7 +31,6 @@ namespace Host
             HttpClient.DefaultProxy = new WebProxy(address ?? server.Address.ToString());
             if (server != null)
                 Runtime.Log("[server] " + server.Address);
-            var prefs = Singleton<Prefs>.Instance;
             var platform = Singleton<SocialPlatformFactory>.Instance.CurrentSocialPlatfom().SocialPlatform;
             foreach (var friend in args.Skip(1).Select(a => a.Split(':')).Where(a => a[0] == "friend"))
             {
@@ -40,7 +39,7 @@ namespace Host
                 else
                     FacebookStandIn.AddFriend(friend[1], friend[2], friend.Length > 3);
                 if (friend.Length > 3)
-                    server?.AddPlayer(platform.StringValue(), friend[1], prefs.CurrentLanguage.ToString(), int.Parse(friend[3]));
+                    server?.AddPlayer(platform.StringValue(), friend[1], Singleton<Prefs>.Instance.LanguageApplication.ToString(), int.Parse(friend[3]));
             }
             var game = new Game();
             string line;

@@ -57,7 +57,7 @@ namespace VK
                 {
                     count = invitable.Count,
                     items = invitable.Skip(int.Parse(parameters["offset"])).Take(int.Parse(parameters["count"]))
-                        .Select(f => new {id = f.Id, first_name = f.Name.Split(' ')[0], last_name = f.Name.Substring(f.Name.Split(' ')[0].Length).Trim()})
+                        .Select(f => new {id = f.Id, first_name = f.Name.Split(' ', 2)[0], last_name = f.Name.Split(' ', 2).ElementAtOrDefault(1) ?? ""})
                 };
             else if (IsLoggedIn && method == "apps.sendRequest" && Friends.Exists(f => f.Id == parameters["user_id"]))
                 response = 1;
