@@ -24,7 +24,8 @@ namespace MainApplication.Controllers
 		[BoxGroup("Interstitial Settings")] public int CountMinutesNotInterstitial;
 
 		/// <summary>
-		/// Static, so every instance shares one queue; only Update drains it, on the main thread.
+		/// Static, so every instance shares one queue; only Update drains it, on the main thread. Both
+		/// sides lock it, since the listener may enqueue from another thread.
 		/// </summary>
 		private static readonly Queue<Action> ExecuteOnMainThread = new Queue<Action>();
 
@@ -71,10 +72,13 @@ namespace MainApplication.Controllers
 
 		public virtual void Update()
 		{
-			while (ExecuteOnMainThread.Count > 0)
+			lock (ExecuteOnMainThread)
 			{
-				var action = ExecuteOnMainThread.Dequeue();
-				action.Invoke();
+				while (ExecuteOnMainThread.Count > 0)
+				{
+					var action = ExecuteOnMainThread.Dequeue();
+					action.Invoke();
+				}
 			}
 		}
 
@@ -190,10 +194,13 @@ namespace MainApplication.Controllers
 	    /// </summary>
 	    public void onRewardedVideoFinished(int amount, string name)
 		{
-			ExecuteOnMainThread.Enqueue(() =>
+			lock (ExecuteOnMainThread)
 			{
-				_finishRewardVideo?.Invoke();
-			});
+				ExecuteOnMainThread.Enqueue(() =>
+				{
+					_finishRewardVideo?.Invoke();
+				});
+			}
 	    }
 
 	    public void onRewardedVideoClosed(bool finished)
