@@ -202,6 +202,17 @@ namespace Tests
             // Playing opens word ids up to the word count: base 0, sauce 1, then the toppings' groups.
             formula.NumberInitialization(new System.Random(1), 4, 100);
             Assert.Equal(4, formula.Descriptions.Max(d => d.IdWord));
+
+            // Fewer toppings than words: each topping opens with a word of its own, not all with the first.
+            formula.MaxCountElementType = 1;
+            formula.PercentFlesh = formula.PercentProduce = formula.PercentCheese = formula.PercentFragrant = 0.01f;
+            formula.NumberInitialization(new System.Random(1), 20, 100);
+            Assert.Equal(new[] {2, 3, 4, 5}, formula.Descriptions.Skip(2).Select(d => d.IdWord));
+
+            // More herbs asked for than there are herb types at one each: every type once, and the pizza is made.
+            formula.PercentFragrant = 1;
+            Assert.True(System.Threading.Tasks.Task.Run(() => formula.NumberInitialization(new System.Random(1), 20, 100)).Wait(5000));
+            Assert.Equal(5, formula.Descriptions.Count(d => d.ComponentType == MainApplication.Models.PizzaCooking.ComponentsPizza.Components.FragrantHerb));
             UnityEngine.Object.DestroyImmediate(components);
         }
 

@@ -165,8 +165,8 @@ namespace MainApplication.Models.PizzaCooking
             #region Types
             
             /// <summary>
-            /// Keeps drawing distinct types until countElement is used up, so the total can
-            /// overshoot the request by up to one type's batch.
+            /// Keeps drawing distinct types until countElement is used up or every type is taken, so
+            /// the total can overshoot the request by up to one type's batch.
             /// </summary>
             public static List<Description> CreateElementsType(int countElement,
                                                                      GetSpriteComponent getSpriteComponent,
@@ -183,8 +183,8 @@ namespace MainApplication.Models.PizzaCooking
                 do
                 {
                     int type;
-                    // Redraws until an unused type turns up; if every type is taken while
-                    // countElement is still positive, this loop never ends.
+                    // Redraws until an unused type turns up; the outer loop stops once every
+                    // type is taken.
                     do
                     {
                         type = random.Next(0, length);
@@ -209,7 +209,7 @@ namespace MainApplication.Models.PizzaCooking
                     countElement -= countCreateElement;
                     
                 } 
-                while (countElement > 0);
+                while (countElement > 0 && types.Count < length);
                 
                 return descriptions;
             }
@@ -342,7 +342,8 @@ namespace MainApplication.Models.PizzaCooking
             var tmp    = Descriptions.Count - 2;
             // Splits every element after base and sauce evenly across the words, and del1 holds
             // the remainder. Example: 17 elements over 7 words gives 2 each with 3 left over.
-            var divMod = tmp / countWords;
+            // With fewer elements than words each element takes a word of its own.
+            var divMod = Math.Max(1, tmp / countWords);
             var del1   = tmp - divMod * countWords;
 
             var startCookingComponentsPosition = 0;
