@@ -53,6 +53,11 @@ namespace MainApplication.Views.Dialogs
 		private Prefs _prefs;
 
 		private Sequence _sequence;
+		/// <summary>
+		/// Counts the clears, so a page that arrives or appears after the dialog was cleared is
+		/// dropped.
+		/// </summary>
+		private int _clearCount;
 
 		public override void Initialized()
 		{
@@ -89,8 +94,12 @@ namespace MainApplication.Views.Dialogs
 			HideNodFriends(true);
 			LoadingProgress.StartLoadingProgress();
 
+			var clearCount = _clearCount;
 			_socialPlatform.GetFriendsToInvite(CountAddFrineds, _currentPosition, friendsList =>
 			{
+				if (clearCount != _clearCount)
+					return;
+
 				var timer = 0f;
 
 				foreach (var info in friendsList)
@@ -100,6 +109,9 @@ namespace MainApplication.Views.Dialogs
 					DOTween.Sequence()
 						.InsertCallback(timer ,()=>
 						{
+							if (clearCount != _clearCount)
+								return;
+
 							var friend = _poolController.InvitesFriendsPool.Pop();
 							friend.InviteFriendRectTransform.SetParent(FriendsPanelRectTransform);
 
@@ -145,6 +157,9 @@ namespace MainApplication.Views.Dialogs
 				
 				DOTween.Sequence().InsertCallback(timer, () =>
 				{
+					if (clearCount != _clearCount)
+						return;
+
 					LoadingProgress.StopLoadingProgress(() =>
 					{
 						NotFriends();
@@ -173,6 +188,7 @@ namespace MainApplication.Views.Dialogs
 		{
 			base.Clear();
 			_block = true;
+			_clearCount++;
 
 			foreach (var friend1 in _friends)
 			{
