@@ -55,6 +55,7 @@ namespace MainApplication.Views.Game
         private Sequence _sequenceFailureExtra;
         private Sequence _sequenceSuccesHint;
         private Sequence _sequenceSetBox;
+        private Sequence _sequenceSetBoxTwo;
 
         /// <summary>
         /// The flag is set from a tween callback and acted on here, once per set, on the next
@@ -228,6 +229,11 @@ namespace MainApplication.Views.Game
                 this._sequenceSetBox.Kill();
                 this._sequenceSetBox = null;
             }
+            if (this._sequenceSetBoxTwo != null)
+            {
+                this._sequenceSetBoxTwo.Kill();
+                this._sequenceSetBoxTwo = null;
+            }
             if (this.BoxLetterRecruited != null)
             {
                 // The received tile goes back to the pool along with this cell's reset.
@@ -310,10 +316,12 @@ namespace MainApplication.Views.Game
                 else
                 {
                     // Already filled: both tiles flash the two-success colour, the incoming tile
-                    // fades out and is pooled, and the kept tile pulses back to normal size.
+                    // fades out and is pooled, and the kept tile pulses back to normal size. Kept
+                    // apart from the first tile's flight, which may still be running, so Clear
+                    // kills both.
                     BoxLetterRectTransform.SetAsLastSibling();
                     OriolCanvasGroup.gameObject.SetActive(true);
-                    _sequenceSetBox = DOTween.Sequence().
+                    _sequenceSetBoxTwo = DOTween.Sequence().
                         Append(recruitedWrapLettersView.BoxLetterRectTransform.DOSizeDelta(new Vector2(recruitedBoxSize, recruitedBoxSize), DurationFadeAndColor, false)).
                         Join(recruitedWrapLettersView.LetterRectTransform.DOSizeDelta(new Vector2(recruitedLetterSize, recruitedLetterSize), DurationFadeAndColor, false)).
                         Join(this.BoxLetterRecruited.BackgroundImage.DOColor(Colors[(int)State.TwoSucces], DurationFadeAndColor)).
