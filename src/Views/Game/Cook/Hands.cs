@@ -64,12 +64,12 @@ namespace MainApplication.Views.Game.Cook
 
         /// <summary>
         /// Instant version of the end state of a serve, with no sound or tween; the platter is left
-        /// at PizzaPositionHide.
+        /// at PizzaPositionShow and the hands at PizzaPositionHide.
         /// </summary>
         public void MakePizzaMoment()
         {
-            HandsRectTransform.anchoredPosition = PizzaPositionShow;
-            Platter.PlatterRectTransform.anchoredPosition = PizzaPositionHide;
+            HandsRectTransform.anchoredPosition = PizzaPositionHide;
+            Platter.PlatterRectTransform.anchoredPosition = PizzaPositionShow;
             Flingers.FlingersRectTransform.anchoredPosition = FlingerPositionHide;
         }
 
