@@ -71,8 +71,9 @@ namespace MainApplication.Views.Game.PizzaCooking
         {
             if (_pizzaView != null)
             {
-                // This destroys the PizzaView script component only, not its game object.
-                Destroy(_pizzaView);
+                // The shared copy goes with its whole game object, so no pizza stays on the share
+                // background.
+                Destroy(_pizzaView.gameObject);
             }
             SharePanel.gameObject.SetActive(false);
         }
