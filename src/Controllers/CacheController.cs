@@ -123,10 +123,12 @@ namespace MainApplication.Controllers
 
 		private IEnumerator LoadIcon(string id, string url)
 		{
-			var www = new WWW(url);
+			using var www = new WWW(url);
 			yield return www;
 
-			var sprite = Sprite.Create(www.texture, new Rect(0.0f, 0.0f, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f), 10.0f);
+			// A failed download gives no sprite, so nothing is cached or saved and a later request
+			// tries again.
+			var sprite = string.IsNullOrEmpty(www.error) ? Sprite.Create(www.texture, new Rect(0.0f, 0.0f, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f), 10.0f) : null;
 			if (sprite == null)
 			{
 				if (_waitDownload.ContainsKey(id))

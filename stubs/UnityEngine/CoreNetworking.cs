@@ -59,6 +59,8 @@ namespace UnityEngine.Networking
                 var message = new HttpRequestMessage(new HttpMethod(_method), _url) { Content = _content };
                 using var response = await _client.SendAsync(message);
                 downloadHandler._data = await response.Content.ReadAsByteArrayAsync();
+                if (!response.IsSuccessStatusCode)
+                    error = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
             }
             catch (Exception e)
             {
@@ -86,6 +88,8 @@ namespace UnityEngine
 
         public bool isDone => _request.isDone;
         public override bool keepWaiting => !isDone;
+        /// <summary>Null on success; the reason when the request failed or the answer is an HTTP error.</summary>
+        public string error => _request.error;
         public byte[] bytes => _request.downloadHandler.data ?? Array.Empty<byte>();
         public Texture2D texture
         {
