@@ -183,9 +183,10 @@ namespace MainApplication.Views.Map
                 soundController.Play(Sounds.SoundType.SfxAirplaneDown);
             });
             sequence.Insert(sequence.Duration(true) - 1, AirRectTransform.DOScale(Vector3.zero, 1).SetEase(Ease.InQuart));
-            // The fly loop stops 0.3 seconds into the landing. The null check covers flights short
-            // enough that the 0.7 second callback never fired.
-            sequence.InsertCallback(sequence.Duration(true) - 1 + 0.3f, () =>
+            // The fly loop stops 0.3 seconds into the landing, and never before it starts at 0.7
+            // seconds, so a short flight does not leave it looping. The null check covers sounds
+            // that are off.
+            sequence.InsertCallback(Math.Max(0.7f, sequence.Duration(true) - 1 + 0.3f), () =>
             {
                 if (fly != null)
                 {
