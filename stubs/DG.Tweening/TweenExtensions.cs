@@ -35,6 +35,13 @@ namespace DG.Tweening
             return t;
         }
 
+        // The object that DOKill on it (DOTween.Kill) kills the tween by.
+        public static T SetTarget<T>(this T t, object target) where T : Tween
+        {
+            t._target = target;
+            return t;
+        }
+
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
         {
             t._onComplete = action;

@@ -484,7 +484,7 @@ namespace MainApplication.Views.Game.PizzaCooking
                 var time     = 0f;
                 Action act   = () =>
                 {
-                    _sequence = DOTween.Sequence();
+                    _sequence = DOTween.Sequence().SetTarget(this);
                     foreach (var componenPizza in componentPizzas)
                     {
                         // A local copy is captured so each callback works on its own component.
@@ -503,7 +503,7 @@ namespace MainApplication.Views.Game.PizzaCooking
                     }
                     // Finish fires one step after the last topping starts, not when its animation
                     // ends.
-                    _sequenceCallback = DOTween.Sequence().InsertCallback(time, () =>
+                    _sequenceCallback = DOTween.Sequence().SetTarget(this).InsertCallback(time, () =>
                         {
                             if (finish != null)
                             {
@@ -568,6 +568,9 @@ namespace MainApplication.Views.Game.PizzaCooking
                 _sequenceCallback.Kill();
                 _sequenceCallback = null;
             }
+            // Earlier batches and the skip's reveals are not kept in fields; they share this view
+            // as their target.
+            this.DOKill();
             foreach (var component in _components)
             {
                 PoolController.ComponentsPizzaPool.Push(component);
@@ -625,7 +628,7 @@ namespace MainApplication.Views.Game.PizzaCooking
                 var componenPizzaLocal = componenPizza;
                 var position           = componenPizzaLocal.GenerationPosition(PositionsType(componenPizzaLocal.Description.ComponentType), _pizza.RandomPizza);
                 var angle              = _pizza.RandomPizza.Next(0, 360);
-                DOTween.Sequence().InsertCallback(duration, () =>
+                DOTween.Sequence().SetTarget(this).InsertCallback(duration, () =>
                     {
                         SoundPlay(componenPizzaLocal.Description.ComponentType);
                         componenPizzaLocal.SetState(ComponentPizza.StateAnimations.ShowScaleDuration, position, angle);
