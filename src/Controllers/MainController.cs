@@ -242,12 +242,13 @@ namespace MainApplication.Controllers
 					{
 						Lamp.Show(() =>
 						{
+							// The flag and scrolling are restored only in the lamp's callback, so
+							// if Show never calls back both stay locked. Scrolling comes back before
+							// finish, which may lock it again.
+							Adwards.ScrollStaticContent.enabled = true;
 							if (finish != null)
 								finish();
 							_block = false;
-							// The flag and scrolling are restored only in the lamp's callback, so
-							// if Show never calls back both stay locked.
-							Adwards.ScrollStaticContent.enabled = true;
 						});
 					});
 			}

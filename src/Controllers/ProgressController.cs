@@ -167,7 +167,7 @@ namespace MainApplication.Controllers
             else
             {
                 CountriesView.ScrollToCountries(next.CurrentCountry,
-                    CountriesView.ScrollInsideCountry(previous.CurrentCountry, ProgressRectTransform.rect.height),
+                    CountriesView.ScrollInsideCountry(next.CurrentCountry, ProgressRectTransform.rect.height),
                     ProgressRectTransform.rect.height);
 
 

@@ -20,7 +20,7 @@ namespace MainApplication.Views
         /// </summary>
         public void StartAnimation()
         {
-            DOTween.Sequence()
+            _sequence = DOTween.Sequence()
                 .InsertCallback(Random.Range(1f, 4f), () =>
                 {
                     var m = Random.Range(MinMaxY.x, MinMaxY.y);
@@ -45,8 +45,7 @@ namespace MainApplication.Views
         }
 
         /// <summary>
-        /// Kills only the flight sequence; the 1–4 s delay sequence is not stored, so if it is
-        /// still pending it will start a new flight.
+        /// Kills the current sequence: the 1–4 s delay while it is pending, else the flight.
         /// </summary>
         public void StopAnimation()
         {

@@ -160,6 +160,10 @@ namespace MainApplication.Controllers.Friends
                         {
                             _cacheController.LoadIconFriends(_baseSocialPlatform, playerInfo.id, sprite =>
                                     {
+                                        // An icon that comes after a logout, or after the friend was
+                                        // added again by a later load, adds nothing.
+                                        if (_friendsIds == null || _friends.Exists(f => f.Id.Equals(playerInfo.id)))
+                                            return;
                                         var modelFriend = new Models.Friend(playerInfo, sprite);
                                         modelFriend.SetFriendView(PoolController.FriendsPool.Pop());
                                         _friends.Add(modelFriend);

@@ -179,6 +179,8 @@ namespace MainApplication.Models.Server
 				if (onSuccess != null)
 					onSuccess(www.downloadHandler.text);
 			}
+
+			www.Dispose();
 		}
 	}
 }

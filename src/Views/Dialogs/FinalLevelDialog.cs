@@ -304,7 +304,7 @@ namespace MainApplication.Views.Dialogs
 
 									DOTween.Sequence()
 										.Append(hint.HintRectTransform.DOJump(_pointMoney.position, timer2, 1, 0.7f))
-										.AppendCallback(()=> SoundsController.Play(Hint.SoundsHintFinish[UnityEngine.Random.Range(0, Hint.SoundsHintFinish.Count-1)]))
+										.AppendCallback(()=> SoundsController.Play(Hint.SoundsHintFinish[UnityEngine.Random.Range(0, Hint.SoundsHintFinish.Count)]))
 										.Join(hint.HintRectTransform.DOScale(hint.HintRectTransform.localScale * 1.5f,
 											0.1f))
 										.Join(_pointMoney.DOScale(Vector3.one * 1.1f, 0.1f))

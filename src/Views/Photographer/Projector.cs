@@ -35,7 +35,7 @@ namespace MainApplication.Views.Photographer
 
 		void ChangeRotationValue()
 		{
-			var eulerAngles = ProjectorRectTransform.localRotation;
+			var eulerAngles = ProjectorRectTransform.localEulerAngles;
 			ProjectorRectTransform.localRotation = Quaternion.Euler(new Vector3(eulerAngles.x, eulerAngles.y, RotationValue));
 		}
 
