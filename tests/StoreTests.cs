@@ -145,26 +145,32 @@ namespace Tests
     }
 
     /// <summary>
-    /// The stand-ins' test switches (a paid purchase, a video closed before its end) and what the sounds do can only be
-    /// reached inside the game's process: this test builds the game in the test's own process. The engine's and the
-    /// game's singletons are static, so it runs alone (its collection is not parallel) and is the only test that builds
-    /// the whole game; it starts from a reset engine.
+    /// The stand-ins' test switches (a paid purchase, a video closed before its end), what the sounds do and what the
+    /// screen does not show can only be reached inside the game's process: these tests build the game in the test's own
+    /// process. The engine's and the game's singletons are static, so they run alone (their collection is not parallel),
+    /// one after another, each from a reset engine.
     /// </summary>
     [Collection("In-process game")]
     public class InProcessGameTests
     {
-        [Fact]
-        public void APaidPurchaseAddsHintsAndTurnsAdsOffAnUnfinishedVideoGrantsNothingAndTheTogglesSilenceTheGame()
+        /// <summary>Builds the game as the start does, with the server's stand-in as the proxy; all that is printed goes to log.</summary>
+        private static Host.Game Start(StringBuilder log, out GameServer.Server server)
         {
-            var log = new StringBuilder();
             Runtime.Log = line => { lock (log) log.AppendLine(line); }; // The server stand-in logs from its own thread.
             Runtime.PersistentDataPath = Path.Combine(Path.GetTempPath(), "pizza-test-" + Guid.NewGuid().ToString("N"));
             // Other in-process tests of this assembly may have left objects and texts of another language behind.
             Runtime.Reset();
             Singleton<MainApplication.Models.Localized>.Instance.UpdateLocalized();
-            var server = GameServer.Server.Start();
+            server = GameServer.Server.Start();
             server.UseAsProxy();
-            var game = new Host.Game();
+            return new Host.Game();
+        }
+
+        [Fact]
+        public void APaidPurchaseAddsHintsAndTurnsAdsOffAnUnfinishedVideoGrantsNothingAndTheTogglesSilenceTheGame()
+        {
+            var log = new StringBuilder();
+            var game = Start(log, out var server);
 
             Appodeal.TestCloseBeforeEnd = true;
             Assert.True(game.Click("StoreOnClick"));
@@ -212,6 +218,57 @@ namespace Tests
             game.Click("StoreOnClick");
             Assert.False(sounds.MusicKitchen.isPlaying || sounds.MusicGame.isPlaying);
             Assert.DoesNotContain("[audio]", log.ToString(silent, log.Length - silent));
+            Assert.Empty(Runtime.Errors);
+            server.Stop();
+            Directory.Delete(Runtime.PersistentDataPath, true);
+        }
+
+        [Fact]
+        public void WhatPlayingLeavesBehindIsCleared()
+        {
+            var log = new StringBuilder();
+            var game = Start(log, out var server);
+
+            // A found word's tiles swiped again while the first tile still flies, then the level is left: both flights end.
+            var tiles = UnitySingleton<PoolController>.Instance.BoxLettersPool;
+            var cell = tiles.Pop();
+            cell.SetBoxLetter(tiles.Pop());
+            cell.SetBoxLetter(tiles.Pop());
+            tiles.Push(cell);
+            game.Wait(2);
+            Assert.DoesNotContain("[dotween] error", log.ToString());
+
+            // Two shares of a pizza leave no copy on the share background.
+            var background = UnitySingleton<MainApplication.Views.Game.PizzaCooking.PizzaShare>.Instance.BackgroundImageRectTransform;
+            var children = background.childCount;
+            foreach (var line in new[] {"swipe ART", "swipe RAT", "swipe TAR", "swipe STAR", "wait 3", "click ContinueSkipButton", "wait 5",
+                         "click PhotoButton", "wait 1", "click PhotoButton", "wait 1", "click FatherButton", "wait 6"})
+                game.Command(line);
+            Assert.Equal(children, background.childCount);
+
+            // The flight to the next town (a short one) leaves no engine sound looping after landing.
+            foreach (var line in HostRun.Rome.Skip(9).Append("wait 20"))
+                game.Command(line);
+            Assert.Contains("[venice]", Host.Game.Screen());
+            Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<AudioSource>(true), a => a.isPlaying && a.clip.name == "SfxAirPlaneFly");
+
+            // The invite dialog closed while its first page still appears, then opened again: each friend once.
+            foreach (var (name, i) in new[] {"Ida", "Jon", "Kim", "Lee", "Max"}.Select((n, i) => (n, i)))
+                Facebook.Unity.FacebookStandIn.AddFriend("10002" + i, name, false);
+            game.Command("click LoginIn");
+            game.Command("wait 2");
+            game.Command("click OnClickClose");
+            UnityEngine.Object.FindObjectsOfType<MainApplication.Views.Progress.InviteFriends>(false).First(i => i.gameObject.activeInHierarchy).InviteOnClick();
+            UnityEngine.Object.FindObjectsOfType<MainApplication.Views.Dialogs.InviteFriendsDialog>(true).Single().OnClickClose();
+            game.Wait(2);
+            game.Command("click ReturnCurrentButton");
+            game.Wait(2);
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(Host.Game.Screen(), "NameText: \"Max\""));
+
+            // A picture that fails to download is neither cached nor kept, so a later request tries again.
+            UnitySingleton<CacheController>.Instance.LoadIconUrl("100029", "ftp://pictures.example/100029.png", null);
+            game.Wait(1);
+            Assert.DoesNotContain("100029", MainApplication.Models.Prefs.Instance.CacheIds);
             Assert.Empty(Runtime.Errors);
             server.Stop();
             Directory.Delete(Runtime.PersistentDataPath, true);
