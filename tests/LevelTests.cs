@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Playing a level (jobs 2 to 6 of shared/JOBS.md): the first level is Rome 1/3, ART RAT TAR STAR on the letters A R T S.</summary>
+    /// <summary>Playing a level: the first level is Rome 1/3, ART RAT TAR STAR on the letters A R T S.</summary>
     public class LevelTests
     {
         /// <summary>The game's screens in the order asked, from 1; 0 holds what came before them.</summary>

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Leaving and resuming, the progress screen, the map, the award, the main menu and the back key (jobs 7-11, 20).</summary>
+    /// <summary>Leaving and resuming, the progress screen, the map, the award, the main menu and the back key.</summary>
     public class ScreenTests
     {
         private static string[] Level(params string[] words) => HostRun.Win(words);

@@ -6,7 +6,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs 17-19 and 21 of shared/JOBS.md: social login and friends, the server sync, sharing the pizza, achievements and
+    /// Social login and friends, the server sync, sharing the pizza, achievements and
     /// analytics. Friends are made by the host's start options (the sign-in and server stand-ins' own calls).
     /// </summary>
     public class SocialTests

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Settings and language, the store, the daily bonus, the rate-us and promo dialogs and the ads (jobs 12 to 16).</summary>
+    /// <summary>Settings and language, the store, the daily bonus, the rate-us and promo dialogs and the ads.</summary>
     public class StoreTests
     {
         /// <summary>Changes one stored value in the PlayerPrefs file that an earlier start left, as a later start will read it.</summary>

@@ -2,8 +2,8 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>One short test a job of shared/JOBS.md, through the start and its typed commands.</summary>
-    public class JobTests
+    /// <summary>The launch, through the start and its typed commands.</summary>
+    public class LaunchTests
     {
         [Fact]
         public void LaunchSchedulesRemindersAndOpensTheFirstLevel()
