@@ -2,10 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
-using System.Security.Policy;
-using UnityEngine;
-using UnityEngine.Profiling;
 
 namespace SimpleJSON
 {
