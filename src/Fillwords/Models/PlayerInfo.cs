@@ -21,7 +21,7 @@ namespace Fillwords.Models
         {
             try
             {
-                var values = description.Split(' ');
+                var values = description.Split(Delimeter);
                 id = values[0];
                 score = int.Parse(values[1]);
             }
@@ -43,7 +43,7 @@ namespace Fillwords.Models
         public string Description()
         {
             // Writes the format that the string constructor reads back.
-            return new StringBuilder().Append(id).Append(' ').Append(score).ToString();
+            return new StringBuilder().Append(id).Append(Delimeter).Append(score).ToString();
         }
     }
 }
