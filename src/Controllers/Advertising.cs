@@ -88,22 +88,22 @@ namespace MainApplication.Controllers
 			{
 				if (!_activityInterstitial)
 				{
-					var names = Enum.GetNames(typeof(Prefs.Language));
+					var languages = Enum.GetNames(typeof(Prefs.Language));
 					// Sums progress over every language, e.g. levels 3 and 4 with a threshold of 6
 					// gives 7 > 6 and enables interstitials. Once true, it is never checked again
 					// for this session.
-					_activityInterstitial = names.Sum(language => _prefs.GetCurrentLevel(language)) > StartLevelShowInterstitial;
+					_activityInterstitial = languages.Sum(language => _prefs.GetCurrentLevel(language)) > StartLevelShowInterstitial;
 
 					if (!_activityInterstitial)
 						return false;
 				}
 				
-				var tiks = DateTime.Now;
+				var now = DateTime.Now;
 				// All three must hold: the gap has passed, a roll of 0 to 99 is under the chance
 				// (100 means always, 0 never), and an ad is loaded.
-				if (_showDateTimeInterstitial.AddMinutes(CountMinutesNotInterstitial) < tiks && _random.Next(0, 100) < PropabilityShowInterstitial && Appodeal.isLoaded(Appodeal.INTERSTITIAL))
+				if (_showDateTimeInterstitial.AddMinutes(CountMinutesNotInterstitial) < now && _random.Next(0, 100) < PropabilityShowInterstitial && Appodeal.isLoaded(Appodeal.INTERSTITIAL))
 				{
-					_showDateTimeInterstitial = tiks;
+					_showDateTimeInterstitial = now;
 					Appodeal.show(Appodeal.INTERSTITIAL);
 					return true;
 				}
