@@ -28,7 +28,7 @@ namespace MainApplication.Controllers
 		private void Awake()
 		{
 			_prefs = Prefs.Instance;
-			var t = DateTime.Now;
+			var startTime = DateTime.Now;
 			// The first launch schedules the daily bonus for one day later and flags the daily
 			// dialog.
 			if (_prefs.FirstLoading)
@@ -48,10 +48,10 @@ namespace MainApplication.Controllers
 
 			// Runs Initialized on each listed object in array order; objects without IInitialized
 			// are skipped. Prefs is read before any of them run, and progress loads after them.
-			foreach (var o in ObjectsInitialized)
+			foreach (var objectInitialized in ObjectsInitialized)
 			{
-				var iInitialized = o.GetComponent<IInitialized>();
-				iInitialized?.Initialized();
+				var initialized = objectInitialized.GetComponent<IInitialized>();
+				initialized?.Initialized();
 			}
 
 			UnitySingleton<ProgressController>.Instance.Load(countries);
@@ -67,14 +67,14 @@ namespace MainApplication.Controllers
 			else
 				SoundsController.MusicKitchenDoFadeGame();
 
-			Debug.Log(DateTime.Now - t);
+			Debug.Log(DateTime.Now - startTime);
 		}
 		
 		public StoreDialog StoreOnClick(Action finish = null, bool activityShowVideo = true)
 		{
 			SoundsController.Play(Sounds.SoundType.BSelStore);
 
-			var storeDialog = _dialogController.ShowStoreDialog(finish,
+			return _dialogController.ShowStoreDialog(finish,
 				() =>
 				{
 					// The reward is granted only from the rewarded video callback; if no video is
@@ -96,8 +96,6 @@ namespace MainApplication.Controllers
 						}
 					}, finish);
 				}, activityShowVideo);
-
-			return storeDialog;
 		}
     }
 }
