@@ -47,9 +47,9 @@ namespace MainApplication.Controllers
 					var bytes = File.ReadAllBytes(cachePath + cacheId + Jpg);
 					// The 256x256 size is a placeholder; LoadImage resizes the texture to the
 					// image.
-					var tex = new Texture2D(256, 256);
-					tex.LoadImage(bytes);
-					var sprite = Sprite.Create(tex, new Rect(0.0f, 0.0f, tex.width, tex.height), new Vector2(0.5f, 0.5f), 10.0f);
+					var texture = new Texture2D(256, 256);
+					texture.LoadImage(bytes);
+					var sprite = Sprite.Create(texture, new Rect(0.0f, 0.0f, texture.width, texture.height), new Vector2(0.5f, 0.5f), 10.0f);
 					_cache.Add(cacheId, sprite);
 				}
 				catch (Exception e)
