@@ -325,13 +325,13 @@ namespace MainApplication.Controllers
 
                         ShowPromoDialog();
 
-                        Action activityDailyBonus = () => { _mainController
+                        Action showDailyBonus = () => { _mainController
                             .ShowDailyBonus(MoneyRectTransform, UiMoneyView,
                                 () => { _advertising.HideBanner(); }, () => { _advertising.ShowBanner(); }); };
 
                         if (_beggarDialog)
                         {
-                            var imagineLevel = _prefs.CurrentLevel;
+                            var currentLevel = _prefs.CurrentLevel;
 
                             if (_countLevelPast > 0 &&
                                 _prefs.BeggarDialogShow &&
@@ -341,8 +341,8 @@ namespace MainApplication.Controllers
                                 // RepeartBeggar-th level after it, e.g. start 10 and repeat 5
                                 // gives 10, 15, 20. It is also held back for a day by
                                 // BeggarDateTime.
-                                if (Settings.LevelStartBeggar == imagineLevel ||
-                                    (Settings.LevelStartBeggar < imagineLevel && imagineLevel % Settings.RepeartBeggar == 0))
+                                if (Settings.LevelStartBeggar == currentLevel ||
+                                    (Settings.LevelStartBeggar < currentLevel && currentLevel % Settings.RepeartBeggar == 0))
                                 {
                                     // Cleared before showing; only the second callback sets it
                                     // back to true, so the prompt stays suppressed unless that
@@ -365,11 +365,11 @@ namespace MainApplication.Controllers
                                 }
                             }
 
-                            activityDailyBonus();
+                            showDailyBonus();
                         }
                         else
                         {
-                            activityDailyBonus();
+                            showDailyBonus();
                         }
 
                         TutorialHint.PlayTimeTutorial();
@@ -494,7 +494,7 @@ namespace MainApplication.Controllers
                 .InsertCallback(1f, () => { Platter.HideCommonLetters(); })
                 .InsertCallback(2.8f, () =>
                 {
-                    Action function = (() =>
+                    Action pickUpPizza = () =>
                         Hands.PickUpPizza(() =>
                         {
                             _advertising.HideBanner();
@@ -542,7 +542,7 @@ namespace MainApplication.Controllers
 
                                         if (lastLevel)
                                         {
-                                            Action firstAction = (() => ScreensController
+                                            Action showMap = () => ScreensController
                                                 .PlayTransitionBetweenScreens(() =>
                                                         {
                                                             _soundsController.MusicKitchenDoFadeGame();
@@ -607,7 +607,7 @@ namespace MainApplication.Controllers
                                                                         });
                                                                 }
                                                             });
-                                                    }));
+                                                    });
 
                                             if (lastTownCountry)
                                             {
@@ -646,12 +646,12 @@ namespace MainApplication.Controllers
                                                 }
                                                 else
                                                 {
-                                                    firstAction();
+                                                    showMap();
                                                 }
                                             }
                                             else
                                             {
-                                                firstAction();
+                                                showMap();
                                             }
                                         }
                                         else
@@ -669,9 +669,9 @@ namespace MainApplication.Controllers
                             {
                                 ShowFinalLevelDialog();
                             }
-                        }));
+                        });
 
-                    function();
+                    pickUpPizza();
                     Platter.ClearCommonLetters();
                 });
         }
