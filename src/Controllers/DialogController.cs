@@ -24,7 +24,7 @@ namespace MainApplication.Controllers
         
         [Required]
         public GameObject FinalLevelDialog;
-        private FinalLevelDialog _finalLevelDialogDialog;
+        private FinalLevelDialog _finalLevelDialog;
         
         public GameObject VideoAdvertisingDialog;
         private VideoAdvertisingDialog _videoAdvertisingDialog;
@@ -134,7 +134,7 @@ namespace MainApplication.Controllers
         public void Initialized()
         {
             _storeDialog = (StoreDialog)InstancePrefab(StoreDialog);
-            _finalLevelDialogDialog = (FinalLevelDialog)InstancePrefab(FinalLevelDialog);
+            _finalLevelDialog = (FinalLevelDialog)InstancePrefab(FinalLevelDialog);
             _videoAdvertisingDialog = (VideoAdvertisingDialog)InstancePrefab(VideoAdvertisingDialog);
             _beggarDialog = (BeggarDialog)InstancePrefab(BeggarDialog);
             _dailyBonusDialog = (DailyBonusDialog)InstancePrefab(DailyBonusDialog);
@@ -168,10 +168,10 @@ namespace MainApplication.Controllers
         public FinalLevelDialog ShowFinalLevelDialog(Views.Game.PizzaCooking.PizzaView pizzaView, int idCountry, string town, int currentLevel, 
             int countLevel, Action farther, UiMoneyView uiMoneyView, RectTransform point, bool firstGameTown)
         {
-            _stackDialogs.Push(_finalLevelDialogDialog);
-            _finalLevelDialogDialog.SetDialog(pizzaView, idCountry, town, currentLevel, countLevel,farther, uiMoneyView, point, firstGameTown);
-            _finalLevelDialogDialog.Show();
-            return _finalLevelDialogDialog;
+            _stackDialogs.Push(_finalLevelDialog);
+            _finalLevelDialog.SetDialog(pizzaView, idCountry, town, currentLevel, countLevel,farther, uiMoneyView, point, firstGameTown);
+            _finalLevelDialog.Show();
+            return _finalLevelDialog;
         }
         
         public VideoAdvertisingDialog ShowVideoAdversingDialog(Action showVideo, Action finish)
