@@ -27,18 +27,18 @@ namespace MainApplication.Controllers.Friends
 
         public List<Models.Friend> BotsFriends()
         {
-            var listBots = new List<Models.Friend>();
+            var bots = new List<Models.Friend>();
 
             // PhotoBots is indexed by the position in IdsBots, so it needs at least as many
             // entries as IdsBots or the lookup throws. If either array is null the result is
             // empty.
             if (IdsBots != null && PhotoBots != null)
             {
-                listBots.AddRange(IdsBots.Select((t, i) => 
-                    new Models.Friend(t, PhotoBots[i], true)));
+                bots.AddRange(IdsBots.Select((id, i) => 
+                    new Models.Friend(id, PhotoBots[i], true)));
             }
             
-            return listBots;
+            return bots;
         }
     }
     
