@@ -29,13 +29,13 @@ namespace MainApplication.Controllers
             var notificationUtil = Singleton<NotificationUtil>.Instance;
             var contents = Singleton<Localized>.Instance.GetLanguageText("notification_content").Split(';');
             var title = Singleton<Localized>.Instance.GetLanguageText("notification_title");
-            var time = System.DateTime.Now;
+            var now = System.DateTime.Now;
             // Delays are in seconds from now: one day is 86400, so the four slots fire after 1, 2,
             // 7 and 31 days.
-            SetNotification(notificationUtil, title, contents, (float)(System.DateTime.Now.AddDays(1) - time).TotalSeconds, 0);
-            SetNotification(notificationUtil, title, contents, (float)(System.DateTime.Now.AddDays(2) - time).TotalSeconds, 1);
-            SetNotification(notificationUtil, title, contents, (float)(System.DateTime.Now.AddDays(7) - time).TotalSeconds, 2);
-            SetNotification(notificationUtil, title, contents, (float)(System.DateTime.Now.AddDays(31) - time).TotalSeconds, 3);
+            SetNotification(notificationUtil, title, contents, (float)(System.DateTime.Now.AddDays(1) - now).TotalSeconds, 0);
+            SetNotification(notificationUtil, title, contents, (float)(System.DateTime.Now.AddDays(2) - now).TotalSeconds, 1);
+            SetNotification(notificationUtil, title, contents, (float)(System.DateTime.Now.AddDays(7) - now).TotalSeconds, 2);
+            SetNotification(notificationUtil, title, contents, (float)(System.DateTime.Now.AddDays(31) - now).TotalSeconds, 3);
         }
 
         /// <summary>
@@ -52,36 +52,36 @@ namespace MainApplication.Controllers
 
         IEnumerator LoadScene()
         {
-            var result = SceneManager.LoadSceneAsync("Word Pizza");
+            var loading = SceneManager.LoadSceneAsync("Word Pizza");
             // Activation is held back so the bar can reach 100% before the scene switches; while
             // held, Unity reports progress up to 0.9.
-            result.allowSceneActivation = false;
+            loading.allowSceneActivation = false;
             int progress = 12;
             float progressAmout = 0.12f;
-            while (!result.isDone)
+            while (!loading.isDone)
             {
                 // Offset by 12 so a held load at 0.9 shows 12 + 90 = 102, clamped to 100, which is
                 // what releases activation.
-                var tempProgress = 12 + (int)(result.progress * 100);
-                var tempProgressAmout = 0.12f + result.progress;
-                if (tempProgress > 100)
+                var reportedProgress = 12 + (int)(loading.progress * 100);
+                var reportedProgressAmout = 0.12f + loading.progress;
+                if (reportedProgress > 100)
                 {
-                    tempProgress = 100;
-                    tempProgressAmout = 1f;
+                    reportedProgress = 100;
+                    reportedProgressAmout = 1f;
                 }
                 // Progress only moves forward, so the bar never steps back if the reported value
                 // dips.
-                if (tempProgress > progress)
+                if (reportedProgress > progress)
                 {
-                    progress = tempProgress;
-                    progressAmout = tempProgressAmout;
+                    progress = reportedProgress;
+                    progressAmout = reportedProgressAmout;
                 }
                 LoadView.SetProgressAmout(progressAmout);
                 LoadView.SetProgressText(string.Format("{0}%", progress));
                 // Activation is released only when the clamped value is hit; if progress stalled
                 // below 0.88 the scene would never activate.
-                if (tempProgress == 100)
-                    result.allowSceneActivation = true;
+                if (reportedProgress == 100)
+                    loading.allowSceneActivation = true;
                 yield return null;
             }
         }
