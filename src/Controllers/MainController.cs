@@ -63,12 +63,12 @@ namespace MainApplication.Controllers
 		}
 		public void StartAndStopBirdie(bool start = true)
 		{
-			foreach (var item in Birdies)
+			foreach (var birdie in Birdies)
 			{
 				if (start)
-					item.StartAnimation();
+					birdie.StartAnimation();
 				else
-					item.StopAnimation();
+					birdie.StopAnimation();
 			}
 		}
 		/// <summary>
@@ -138,11 +138,11 @@ namespace MainApplication.Controllers
 				}
 				else
 				{
-					var result = _countries.PreviousNext();
+					var towns = _countries.PreviousNext();
 					// The map transition needs both a previous and next town; otherwise the normal
 					// start is used.
-					if (result.Count == 2)
-						GameController.ShowMapInMain(result[0], result[1], () => {
+					if (towns.Count == 2)
+						GameController.ShowMapInMain(towns[0], towns[1], () => {
 							TutorialPlayChef.StopTutorial();
 							Chef.NotBlock();
 						});
@@ -296,7 +296,7 @@ namespace MainApplication.Controllers
 			Lamp.gameObject.SetActive(!_prefs.ActivityAds);
 			_baseSocialPlatform = Singleton<SocialPlatformFactory>.Instance.CurrentSocialPlatfom();
 			_friendsController = UnitySingleton<FriendsController>.Instance;
-			Action function = () =>
+			Action activateAndLoadFriends = () =>
 			{
 				_baseSocialPlatform.ActivateApp();
 				_friendsController.LoadFriends();
@@ -304,9 +304,9 @@ namespace MainApplication.Controllers
 			// Friends load only after the social platform is ready, either now or in its init
 			// callback.
 			if (_baseSocialPlatform.IsInitialized)
-				function();
+				activateAndLoadFriends();
 			else
-				_baseSocialPlatform.Init(() => { function(); });
+				_baseSocialPlatform.Init(() => { activateAndLoadFriends(); });
 		}
 	}
 }
