@@ -102,7 +102,7 @@ namespace MainApplication.Controllers
                 CountriesView.ShowStateActivity(previous.Towns[previous.Towns.Count - 1], () =>
                 {
 
-                    Action action = () =>
+                    Action showSticker = () =>
                     {
                         CountriesView.ReturnCountryView(previous).ShowStiker(() =>
                         {
@@ -131,11 +131,11 @@ namespace MainApplication.Controllers
                     // Animates back to the previous country over 0.5 s before showing the sticker.
                     if (scrollInsideCountry)
                     {
-                        CountriesView.ScrollToCountriesDuration(previous, action, 0.5f);
+                        CountriesView.ScrollToCountriesDuration(previous, showSticker, 0.5f);
                     }
                     else
                     {
-                        action.Invoke();
+                        showSticker.Invoke();
                     }
                 });
             });
