@@ -55,7 +55,7 @@ namespace MainApplication.Controllers
             MusicGame.Stop();
         }
 
-        private void Fade(AudioSource play, AudioSource fade)
+        private void Fade(AudioSource fadeIn, AudioSource fadeOut)
         {
             if (!Singleton<Prefs>.Instance.MusicActivity)
             {
@@ -63,16 +63,16 @@ namespace MainApplication.Controllers
                 return;
             }
             _fade?.Kill();
-            if (!play.isPlaying)
+            if (!fadeIn.isPlaying)
             {
-                play.volume = 0f;
-                play.loop = true;
-                play.Play();
+                fadeIn.volume = 0f;
+                fadeIn.loop = true;
+                fadeIn.Play();
             }
             _fade = DOTween.Sequence()
-                .Join(DOTween.To(v => play.volume = v, play.volume, 1f, DurationFade))
-                .Join(DOTween.To(v => fade.volume = v, fade.volume, 0f, DurationFade))
-                .AppendCallback(fade.Stop);
+                .Join(DOTween.To(v => fadeIn.volume = v, fadeIn.volume, 1f, DurationFade))
+                .Join(DOTween.To(v => fadeOut.volume = v, fadeOut.volume, 0f, DurationFade))
+                .AppendCallback(fadeOut.Stop);
         }
     }
 }
