@@ -15,9 +15,9 @@ namespace MainApplication.Models.Pool
         
         protected RectTransform PoolRectTransform;
         
-        public abstract void SetParrent(T tempT);
-        protected abstract void SetActive(T tempT, bool active);
-        protected abstract void SetClear(T tempT);
+        public abstract void SetParrent(T item);
+        protected abstract void SetActive(T item, bool active);
+        protected abstract void SetClear(T item);
         
         protected BasePool(GameObject prefab, RectTransform parent, int defaultCount)
         {
@@ -33,34 +33,34 @@ namespace MainApplication.Models.Pool
         
         private T Create()
         {
-            var obj = UnityEngine.Object.Instantiate(_prefab);
-            if (obj == null)
+            var instance = UnityEngine.Object.Instantiate(_prefab);
+            if (instance == null)
                 throw new ArgumentNullException("ArgumentNullException BasePool<T>");
             // Takes the component from the instance or its children, so the prefab must carry T
             // somewhere in its hierarchy.
-            var tempT = obj.GetComponentInChildren<T>();
-            SetParrent(tempT);
-            return tempT;
+            var item = instance.GetComponentInChildren<T>();
+            SetParrent(item);
+            return item;
         }
 
         public T Pop()
         {
             // An empty stack creates a new instance instead of failing.
-            var obj = _stack.Count > 0 ? _stack.Pop() : Create();
-            SetActive(obj, true);
-            return obj;
+            var item = _stack.Count > 0 ? _stack.Pop() : Create();
+            SetActive(item, true);
+            return item;
         }
 
         /// <summary>
         /// Deactivates, reparents and clears before storing, so a popped item comes back in its
         /// initial state. Pushing the same item twice lets Pop return it twice.
         /// </summary>
-        public void Push(T tempT)
+        public void Push(T item)
         {
-            SetActive(tempT, false);
-            SetParrent(tempT);
-            SetClear(tempT);
-            _stack.Push(tempT);
+            SetActive(item, false);
+            SetParrent(item);
+            SetClear(item);
+            _stack.Push(item);
         }
     }
 }

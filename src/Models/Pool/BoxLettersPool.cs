@@ -14,20 +14,20 @@ namespace MainApplication.Models.Pool
         {
         }
 
-        public override void SetParrent(BoxLetter tempT)
+        public override void SetParrent(BoxLetter item)
         {
             // Passing false keeps local layout values instead of preserving the world position.
-            tempT.transform.SetParent(PoolRectTransform, false);
+            item.transform.SetParent(PoolRectTransform, false);
         }
 
-        protected override void SetActive(BoxLetter tempT, bool active)
+        protected override void SetActive(BoxLetter item, bool active)
         {
-            tempT.gameObject.SetActive(active);
+            item.gameObject.SetActive(active);
         }
 
-        protected override void SetClear(BoxLetter tempT)
+        protected override void SetClear(BoxLetter item)
         {
-            tempT.Clear();
+            item.Clear();
         }
     }
 }

@@ -14,20 +14,20 @@ namespace MainApplication.Models.Pool
         {
         }
 
-        public override void SetParrent(ComponentPizza tempT)
+        public override void SetParrent(ComponentPizza item)
         {
             // Passing false keeps local layout values instead of preserving the world position.
-            tempT.transform.SetParent(PoolRectTransform, false);
+            item.transform.SetParent(PoolRectTransform, false);
         }
 
-        protected override void SetActive(ComponentPizza tempT, bool active)
+        protected override void SetActive(ComponentPizza item, bool active)
         {
-            tempT.gameObject.SetActive(active);
+            item.gameObject.SetActive(active);
         }
 
-        protected override void SetClear(ComponentPizza tempT)
+        protected override void SetClear(ComponentPizza item)
         {
-            tempT.Clear();
+            item.Clear();
         }
     }
 }

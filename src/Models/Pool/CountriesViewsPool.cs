@@ -14,20 +14,20 @@ namespace MainApplication.Models.Pool
         {
         }
 
-        public override void SetParrent(CountryView tempT)
+        public override void SetParrent(CountryView item)
         {
             // Passing false keeps local layout values instead of preserving the world position.
-            tempT.transform.SetParent(PoolRectTransform, false);
+            item.transform.SetParent(PoolRectTransform, false);
         }
 
-        protected override void SetActive(CountryView tempT, bool active)
+        protected override void SetActive(CountryView item, bool active)
         {
-            tempT.gameObject.SetActive(active);
+            item.gameObject.SetActive(active);
         }
 
-        protected override void SetClear(CountryView tempT)
+        protected override void SetClear(CountryView item)
         {
-            tempT.Clear();
+            item.Clear();
         }
     }
 }

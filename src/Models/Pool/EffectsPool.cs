@@ -15,20 +15,20 @@ namespace MainApplication.Models.Pool
             
         }
         
-        public override void SetParrent(Effects tempT)
+        public override void SetParrent(Effects item)
         {
             // Passing false keeps local layout values instead of preserving the world position.
-            tempT.transform.SetParent(PoolRectTransform, false);
+            item.transform.SetParent(PoolRectTransform, false);
         }
 
-        protected override void SetActive(Effects tempT, bool active)
+        protected override void SetActive(Effects item, bool active)
         {
-            tempT.gameObject.SetActive(active);
+            item.gameObject.SetActive(active);
         }
 
-        protected override void SetClear(Effects tempT)
+        protected override void SetClear(Effects item)
         {
-            tempT.Clear();
+            item.Clear();
         }
     }
 }

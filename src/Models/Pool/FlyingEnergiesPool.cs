@@ -14,20 +14,20 @@ namespace MainApplication.Models.Pool
         {
         }
 
-        public override void SetParrent(FlyingEnergy tempT)
+        public override void SetParrent(FlyingEnergy item)
         {
             // Passing false keeps local layout values instead of preserving the world position.
-            tempT.transform.SetParent(PoolRectTransform, false);
+            item.transform.SetParent(PoolRectTransform, false);
         }
 
-        protected override void SetActive(FlyingEnergy tempT, bool active)
+        protected override void SetActive(FlyingEnergy item, bool active)
         {
-            tempT.gameObject.SetActive(active);
+            item.gameObject.SetActive(active);
         }
 
-        protected override void SetClear(FlyingEnergy tempT)
+        protected override void SetClear(FlyingEnergy item)
         {
-            tempT.Clear();
+            item.Clear();
         }
     }
 }

@@ -14,20 +14,20 @@ namespace MainApplication.Models.Pool
         {
         }
 
-        public override void SetParrent(FriendView tempT)
+        public override void SetParrent(FriendView item)
         {
             // Passing false keeps local layout values instead of preserving the world position.
-            tempT.transform.SetParent(PoolRectTransform, false);
+            item.transform.SetParent(PoolRectTransform, false);
         }
 
-        protected override void SetActive(FriendView tempT, bool active)
+        protected override void SetActive(FriendView item, bool active)
         {
-            tempT.gameObject.SetActive(active);
+            item.gameObject.SetActive(active);
         }
 
-        protected override void SetClear(FriendView tempT)
+        protected override void SetClear(FriendView item)
         {
-            tempT.Clear();
+            item.Clear();
         }
     }
 }

@@ -14,21 +14,21 @@ namespace MainApplication.Models.Pool
         {
         }
         
-        public override void SetParrent(Hint tempT)
+        public override void SetParrent(Hint item)
         {
             // Moves HintRectTransform rather than the component's transform, and passing false
             // keeps its local layout.
-            tempT.HintRectTransform.SetParent(PoolRectTransform, false);
+            item.HintRectTransform.SetParent(PoolRectTransform, false);
         }
 
-        protected override void SetActive(Hint tempT, bool active)
+        protected override void SetActive(Hint item, bool active)
         {
-            tempT.gameObject.SetActive(active);
+            item.gameObject.SetActive(active);
         }
 
-        protected override void SetClear(Hint tempT)
+        protected override void SetClear(Hint item)
         {
-            tempT.Clear();
+            item.Clear();
         }
     }
 }

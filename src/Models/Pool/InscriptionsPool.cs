@@ -14,20 +14,20 @@ namespace MainApplication.Models.Pool
         {
         }
 
-        public override void SetParrent(Inscription tempT)
+        public override void SetParrent(Inscription item)
         {
             // Moves InscriptionRectTransform, and passing false keeps its local layout.
-            tempT.InscriptionRectTransform.SetParent(PoolRectTransform, false);
+            item.InscriptionRectTransform.SetParent(PoolRectTransform, false);
         }
 
-        protected override void SetActive(Inscription tempT, bool active)
+        protected override void SetActive(Inscription item, bool active)
         {
-            tempT.gameObject.SetActive(active);
+            item.gameObject.SetActive(active);
         }
 
-        protected override void SetClear(Inscription tempT)
+        protected override void SetClear(Inscription item)
         {
-            tempT.Clear();
+            item.Clear();
         }
     }
 }

@@ -14,20 +14,20 @@ namespace MainApplication.Models.Pool
         {
         }
 
-        public override void SetParrent(InviteFriend tempT)
+        public override void SetParrent(InviteFriend item)
         {
             // Moves InviteFriendRectTransform, and passing false keeps its local layout.
-            tempT.InviteFriendRectTransform.SetParent(PoolRectTransform, false);
+            item.InviteFriendRectTransform.SetParent(PoolRectTransform, false);
         }
 
-        protected override void SetActive(InviteFriend tempT, bool active)
+        protected override void SetActive(InviteFriend item, bool active)
         {
-            tempT.gameObject.SetActive(active);
+            item.gameObject.SetActive(active);
         }
 
-        protected override void SetClear(InviteFriend tempT)
+        protected override void SetClear(InviteFriend item)
         {
-            tempT.Clear();
+            item.Clear();
         }
     }
 }

@@ -14,20 +14,20 @@ namespace MainApplication.Models.Pool
         {
         }
 
-        public override void SetParrent(Letter tempT)
+        public override void SetParrent(Letter item)
         {
             // Passing false keeps local layout values instead of preserving the world position.
-            tempT.transform.SetParent(PoolRectTransform, false);
+            item.transform.SetParent(PoolRectTransform, false);
         }
 
-        protected override void SetActive(Letter tempT, bool active)
+        protected override void SetActive(Letter item, bool active)
         {
-            tempT.gameObject.SetActive(active);
+            item.gameObject.SetActive(active);
         }
         
-        protected override void SetClear(Letter tempT)
+        protected override void SetClear(Letter item)
         {
-            tempT.Clear();
+            item.Clear();
         }
     }
 }

@@ -14,20 +14,20 @@ namespace MainApplication.Models.Pool
         {
         }
 
-        public override void SetParrent(NoteList tempT)
+        public override void SetParrent(NoteList item)
         {
             // Moves NoteListRectTransform, and passing false keeps its local layout.
-            tempT.NoteListRectTransform.SetParent(PoolRectTransform, false);
+            item.NoteListRectTransform.SetParent(PoolRectTransform, false);
         }
 
-        protected override void SetActive(NoteList tempT, bool active)
+        protected override void SetActive(NoteList item, bool active)
         {
-            tempT.gameObject.SetActive(active);
+            item.gameObject.SetActive(active);
         }
 
-        protected override void SetClear(NoteList tempT)
+        protected override void SetClear(NoteList item)
         {
-            tempT.Clear();
+            item.Clear();
         }
     }
 }

@@ -14,20 +14,20 @@ namespace MainApplication.Models.Pool
         {
         }
 
-        public override void SetParrent(Sound tempT)
+        public override void SetParrent(Sound item)
         {
             // Passing false keeps local values instead of preserving the world position.
-            tempT.transform.SetParent(PoolRectTransform, false);
+            item.transform.SetParent(PoolRectTransform, false);
         }
 
-        protected override void SetActive(Sound tempT, bool active)
+        protected override void SetActive(Sound item, bool active)
         {
-            tempT.gameObject.SetActive(active);
+            item.gameObject.SetActive(active);
         }
 
-        protected override void SetClear(Sound tempT)
+        protected override void SetClear(Sound item)
         {
-            tempT.Clear();
+            item.Clear();
         }
     }
 }

@@ -14,20 +14,20 @@ namespace MainApplication.Models.Pool
         {
         }
         
-        public override void SetParrent(Spice tempT)
+        public override void SetParrent(Spice item)
         {
             // Moves SpiceRectTransform, and passing false keeps its local layout.
-            tempT.SpiceRectTransform.SetParent(PoolRectTransform, false);
+            item.SpiceRectTransform.SetParent(PoolRectTransform, false);
         }
 
-        protected override void SetActive(Spice tempT, bool active)
+        protected override void SetActive(Spice item, bool active)
         {
-            tempT.gameObject.SetActive(active);
+            item.gameObject.SetActive(active);
         }
 
-        protected override void SetClear(Spice tempT)
+        protected override void SetClear(Spice item)
         {
-            tempT.Clear();
+            item.Clear();
         }
     }
 }

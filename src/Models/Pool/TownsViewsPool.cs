@@ -14,20 +14,20 @@ namespace MainApplication.Models.Pool
         {
         }
 
-        public override void SetParrent(TownView tempT)
+        public override void SetParrent(TownView item)
         {
             // Passing false keeps local layout values instead of preserving the world position.
-            tempT.transform.SetParent(PoolRectTransform, false);
+            item.transform.SetParent(PoolRectTransform, false);
         }
         
-        protected override void SetActive(TownView tempT, bool active)
+        protected override void SetActive(TownView item, bool active)
         {
-            tempT.gameObject.SetActive(active);
+            item.gameObject.SetActive(active);
         }
 
-        protected override void SetClear(TownView tempT)
+        protected override void SetClear(TownView item)
         {
-            tempT.Clear();
+            item.Clear();
         }
     }
 }
