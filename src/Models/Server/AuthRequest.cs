@@ -28,9 +28,9 @@ namespace MainApplication.Models.Server
 
         public override void SendRequest(Action onComplete)
         {
-            var str = string.Format("oauth/{0}", _socialPlatform.StringValue());
+            var action = string.Format("oauth/{0}", _socialPlatform.StringValue());
 
-            UnitySingleton<ServerRequestManager>.Instance.DoRequest(str, "GET", new System.Collections.Generic.Dictionary<string, string>()
+            UnitySingleton<ServerRequestManager>.Instance.DoRequest(action, "GET", new System.Collections.Generic.Dictionary<string, string>()
             {
                 {"token", _token}
             }, delegate(string result)

@@ -27,8 +27,7 @@ namespace MainApplication.Models.Server
         {
             try
             {
-                var code = json["error"]["code"].AsInt;
-                return code;
+                return json["error"]["code"].AsInt;
             }
             catch (Exception)
             {

@@ -27,11 +27,11 @@ namespace MainApplication.Models.Server
 
         public override void SendRequest(Action onComplete)
         {
-            var str = string.Format("link/{0}", _socialPlatform.StringValue());
+            var action = string.Format("link/{0}", _socialPlatform.StringValue());
 
             // This needs a valid session code; if the stored key marker is sent instead, the
             // server would reject the request.
-            UnitySingleton<ServerRequestManager>.Instance.DoRequest(str, "POST", new System.Collections.Generic.Dictionary<string, string>()
+            UnitySingleton<ServerRequestManager>.Instance.DoRequest(action, "POST", new System.Collections.Generic.Dictionary<string, string>()
             {
                 {"scode", Singleton<Prefs>.Instance.SessionCode},
                 {"token", _token}

@@ -25,9 +25,9 @@ namespace MainApplication.Models.Server
         public override void SendRequest(Action onComplete)
         {
             // The path uses the enum name, for example "Ru/score_count".
-            var str = string.Format("{0}/score_count", Singleton<Prefs>.Instance.CurrentLanguage);
+            var action = string.Format("{0}/score_count", Singleton<Prefs>.Instance.CurrentLanguage);
 
-            UnitySingleton<ServerRequestManager>.Instance.DoRequest(str, "GET", new System.Collections.Generic.Dictionary<string, string>()
+            UnitySingleton<ServerRequestManager>.Instance.DoRequest(action, "GET", new System.Collections.Generic.Dictionary<string, string>()
             {
                 {"min_score", _minScore.ToString()}
             }, delegate(string result)

@@ -148,7 +148,7 @@ namespace MainApplication.Models.Server
 					// An empty key marks a prebuilt query string. It is appended unescaped, so the
 					// caller must escape it.
 					if (string.IsNullOrEmpty(valuePair.Key))
-						 sb.Append(valuePair.Value).ToString();
+						 sb.Append(valuePair.Value);
 					else
 						sb.Append(WWW.EscapeURL(valuePair.Key)).Append("=").Append(WWW.EscapeURL(valuePair.Value));
 				}
