@@ -236,23 +236,23 @@ namespace MainApplication.Models
 
         public void SetFriendsUsingApp(int count)
         {
-            string propkeyerty;
+            string propertyKey;
 
             // Any platform other than Facebook or Vk records nothing.
             switch (Singleton<SocialPlatformFactory>.Instance.CurrentSocialPlatfom().SocialPlatform)
             {
                 case SocialPlatform.Facebook:
-                    propkeyerty = "facebook_fb_friends_using_app";
+                    propertyKey = "facebook_fb_friends_using_app";
                     break;
                 case SocialPlatform.Vk:
-                    propkeyerty = "vk_fb_friends_using_app";
+                    propertyKey = "vk_fb_friends_using_app";
                     break;
                 default:
                     return;
             }
 
             // Firebase user properties take strings, so the count is sent as its decimal text.
-            FirebaseAnalytics.SetUserProperty(propkeyerty, count.ToString());
+            FirebaseAnalytics.SetUserProperty(propertyKey, count.ToString());
         }
 
         /// <summary>
