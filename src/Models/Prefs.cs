@@ -284,13 +284,13 @@ namespace MainApplication.Models
         /// Parses a ';'-separated list of ints, for example "5;2;9" gives [2,5,9] when sorted. Null
         /// or empty input gives an empty list, and a trailing ';' would make int.Parse throw.
         /// </summary>
-        public static List<int> StringToList(string stroka, bool sort = true)
+        public static List<int> StringToList(string value, bool sort = true)
         {
             var list = new List<int>();
 
-            if (!string.IsNullOrEmpty(stroka))
+            if (!string.IsNullOrEmpty(value))
             {
-                list.AddRange((stroka.Split(';')).Select(int.Parse));
+                list.AddRange(value.Split(';').Select(int.Parse));
             }
 
             if (sort)
