@@ -107,8 +107,8 @@ namespace MainApplication.Models.PizzaCooking
 
             public static Description CreateElement(int idWord, GetSpriteComponent getSpriteComponent, GetSpriteCookingComponent getSpriteCookingComponent, ComponentsPizza.Components components, System.Random random)
             {
-                var rnd = random.Next(0,  Enum.GetNames(typeof(T)).Length);
-                return new Description(getSpriteComponent(rnd), getSpriteCookingComponent(rnd), idWord, components);
+                var type = random.Next(0,  Enum.GetNames(typeof(T)).Length);
+                return new Description(getSpriteComponent(type), getSpriteCookingComponent(type), idWord, components);
             }
             
             #endregion
@@ -317,7 +317,7 @@ namespace MainApplication.Models.PizzaCooking
                 },
                 ComponentsPizza.Components.Cheese,
                 random,
-                (type) => type != 3));
+                (type) => type != (int) ComponentsPizza.Cheese.Slices));
             
             // Cheese elements left over after its single type are added to the herb count, so the
             // total stays the same.
@@ -330,8 +330,8 @@ namespace MainApplication.Models.PizzaCooking
                 (index) => components.CookingFragrantHerbComponent(index),
                 (type) =>
                 {
-                    var cheeseType = (ComponentsPizza.FragrantHerb) type;
-                    var foundedIndex = FragrantHerbsElementsLayer.IndexOf(cheeseType);
+                    var herbType = (ComponentsPizza.FragrantHerb) type;
+                    var foundedIndex = FragrantHerbsElementsLayer.IndexOf(herbType);
                     return foundedIndex >= 0 ? MaxFragrantHerb[foundedIndex] : MaxCountElementType;
                 },
                 ComponentsPizza.Components.FragrantHerb,
@@ -339,35 +339,35 @@ namespace MainApplication.Models.PizzaCooking
 
             //------------------------------------------ResultValues----------------------------------------------
 
-            var tmp    = Descriptions.Count - 2;
-            // Splits every element after base and sauce evenly across the words, and del1 holds
-            // the remainder. Example: 17 elements over 7 words gives 2 each with 3 left over.
-            // With fewer elements than words each element takes a word of its own.
-            var divMod = Math.Max(1, tmp / countWords);
-            var del1   = tmp - divMod * countWords;
+            var toppingCount = Descriptions.Count - 2;
+            // Splits every element after base and sauce evenly across the words, and remainder
+            // holds what is left over. Example: 17 elements over 7 words gives 2 each with 3 left
+            // over. With fewer elements than words each element takes a word of its own.
+            var elementsPerWord = Math.Max(1, toppingCount / countWords);
+            var remainder       = toppingCount - elementsPerWord * countWords;
 
-            var startCookingComponentsPosition = 0;
+            var positionInGroup = 0;
             var id = 2;
             
             // Starts at 2 because base and sauce already hold word ids 0 and 1.
             for (var i = 2; i < Descriptions.Count; i++)
             {
                 Descriptions[i].IdWord = id;
-                // Closes a word's group once it reaches divMod elements. While a remainder is
-                // left, one more element is pulled into the same group through ++i.
-                if (startCookingComponentsPosition + 1 == divMod)
+                // Closes a word's group once it reaches elementsPerWord elements. While a remainder
+                // is left, one more element is pulled into the same group through ++i.
+                if (positionInGroup + 1 == elementsPerWord)
                 {
-                    if (del1 > 0)
+                    if (remainder > 0)
                     {
                         Descriptions[++i].IdWord = id;
-                        del1--;
+                        remainder--;
                     }
 
                     id++;
-                    startCookingComponentsPosition = -1;
+                    positionInGroup = -1;
                 }
 
-                startCookingComponentsPosition++;
+                positionInGroup++;
             }
         }
     }
