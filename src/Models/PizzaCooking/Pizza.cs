@@ -12,7 +12,7 @@ namespace MainApplication.Models.PizzaCooking
     public class Pizza
     {
         private readonly PizzaView _pizzaView;
-        private int _numberInitialization;
+        private int _seed;
         
         public Pizza(PizzaView pizzaView)
         {
@@ -48,8 +48,8 @@ namespace MainApplication.Models.PizzaCooking
             if (string.IsNullOrEmpty(componentsPizza))
             {
                 // The seed must be kept because ToString saves it for rebuilding.
-                _numberInitialization = (int)Utilities.TotalSeconds(DateTime.Now);
-                RandomPizza = new Random(_numberInitialization);
+                _seed = (int)Utilities.TotalSeconds(DateTime.Now);
+                RandomPizza = new Random(_seed);
                 FormulaPizza.NumberInitialization(RandomPizza, countWord, (int) (_pizzaView.ElementsRectTransform.rect.width / 2));
 
                 isOpen = false;
@@ -60,8 +60,8 @@ namespace MainApplication.Models.PizzaCooking
                 // Throws on a malformed string or one with a missing field; no fallback is
                 // provided.
                 CountOpen = int.Parse(values[0]);
-                _numberInitialization = int.Parse(values[1]);
-                RandomPizza = new Random(_numberInitialization);
+                _seed = int.Parse(values[1]);
+                RandomPizza = new Random(_seed);
                 FormulaPizza.NumberInitialization(RandomPizza, countWord, (int) (_pizzaView.ElementsRectTransform.rect.width / 2));
 
                 isOpen = true;
@@ -74,7 +74,7 @@ namespace MainApplication.Models.PizzaCooking
         public override string ToString()
         {
             // Writes "CountOpen;seed", which SetPizza parses back.
-            return new StringBuilder().Append(CountOpen).Append(';').Append(_numberInitialization).ToString();
+            return new StringBuilder().Append(CountOpen).Append(';').Append(_seed).ToString();
         }
 
         public void Clear()
