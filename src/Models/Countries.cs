@@ -44,8 +44,8 @@ namespace MainApplication.Models
                 var country = new Country(CountriesGame.Count, parts[0]);
                 foreach (var part in parts.Skip(1))
                 {
-                    var town = part.Split(':');
-                    previous = new Town(country, country.Towns.Count, town[0], int.Parse(town[1]),
+                    var townParts = part.Split(':');
+                    previous = new Town(country, country.Towns.Count, townParts[0], int.Parse(townParts[1]),
                         previous == null ? 0 : previous.MaxGlobalLevel + 1, previous);
                     country.Towns.Add(previous);
                 }
