@@ -151,7 +151,7 @@ namespace MainApplication.Views.Game
             }
 
             var maxLengthColumn = MaxLengthColumn(countColumn);
-            _spacingHeightTable = ((panelHeight) - (maxLengthColumn * size)) / (maxLengthColumn) - 1;
+            _spacingHeightTable = (panelHeight - maxLengthColumn * size) / maxLengthColumn - 1;
             if (_spacingHeightTable > size * SpacingHeightTablePercent)
             {
                 _spacingHeightTable = size * SpacingHeightTablePercent;
@@ -299,32 +299,32 @@ namespace MainApplication.Views.Game
             int countColumn, int maxLengthColumn, float size, float requiredHeight, float requiredWidth)
         {
             var positionsWrapsLitters = new List<Vector2>();
-            float num1;
-            var num2 = 0.0f;
-            var num3 = requiredWidth / 2f - size / 2f;
-            var num4 = requiredHeight / 2f - size / 2f;
-            for (var index1 = 0; index1 < countColumn; ++index1)
+            float rowY;
+            var nextColumnX = 0.0f;
+            var centerOffsetX = requiredWidth / 2f - size / 2f;
+            var centerOffsetY = requiredHeight / 2f - size / 2f;
+            for (var column = 0; column < countColumn; ++column)
             {
-                num1 = 0.0f;
-                var num5 = num2;
-                for (var index2 = 0; index2 < maxLengthColumn; ++index2)
+                rowY = 0.0f;
+                var columnX = nextColumnX;
+                for (var row = 0; row < maxLengthColumn; ++row)
                 {
-                    var num6 = num5;
+                    var letterX = columnX;
 
-                    if (index1 * maxLengthColumn + index2 >= _words.Count)
+                    if (column * maxLengthColumn + row >= _words.Count)
                         return positionsWrapsLitters;
-                    for (var index3 = 0; index3 < _words[index1 * maxLengthColumn + index2].Length; ++index3)
+                    for (var letterIndex = 0; letterIndex < _words[column * maxLengthColumn + row].Length; ++letterIndex)
                     {
-                        positionsWrapsLitters.Add(new Vector2(num6 - num3, num1 + num4));
-                        num6 += size + _spacingWidthTable;
+                        positionsWrapsLitters.Add(new Vector2(letterX - centerOffsetX, rowY + centerOffsetY));
+                        letterX += size + _spacingWidthTable;
                     }
 
-                    if (((num6)) > ((num2)))
-                        num2 = num6;
-                    num1 -= size + _spacingHeightTable;
+                    if (letterX > nextColumnX)
+                        nextColumnX = letterX;
+                    rowY -= size + _spacingHeightTable;
                 }
 
-                num2 += _barrier + _spacingWidthTable * 2f;
+                nextColumnX += _barrier + _spacingWidthTable * 2f;
             }
 
             return positionsWrapsLitters;
@@ -332,38 +332,38 @@ namespace MainApplication.Views.Game
 
         private int MaxLength(int countColumn)
         {
-            var val2 = 0;
+            var maxLength = 0;
             if (countColumn == 1)
             {
-                val2 = _words.Select((Func<string, int>)(word => word.Length))
+                maxLength = _words.Select(word => word.Length)
                     .Concat(new int[1]
                         {
-                            val2
+                            maxLength
                         })
                     .Max();
             }
             else
             {
-                var num1 = _words.Count / countColumn;
-                var num2 = _words.Count % countColumn;
-                var num3 = num2 == 0 ? num1 : num1 + 1;
+                var fullColumnWords = _words.Count / countColumn;
+                var remainingWords = _words.Count % countColumn;
+                var wordsInColumn = remainingWords == 0 ? fullColumnWords : fullColumnWords + 1;
 
-                var num4 = 0;
-                for (var index1 = 0; index1 < countColumn; ++index1)
+                var wordIndex = 0;
+                for (var column = 0; column < countColumn; ++column)
                 {
-                    var num5 = 0;
-                    for (var index2 = 0; index2 < num3; ++index2)
+                    var columnLength = 0;
+                    for (var row = 0; row < wordsInColumn; ++row)
                     {
-                        if (num4 < _words.Count && num5 < _words[num4].Length)
-                            num5 = _words[num4].Length;
-                        ++num4;
+                        if (wordIndex < _words.Count && columnLength < _words[wordIndex].Length)
+                            columnLength = _words[wordIndex].Length;
+                        ++wordIndex;
                     }
 
-                    val2 += num5;
+                    maxLength += columnLength;
                 }
             }
 
-            return val2;
+            return maxLength;
         }
 
         private int MaxLengthColumn(int countColumn)
@@ -657,27 +657,27 @@ namespace MainApplication.Views.Game
 
         private void UpdateRecruitedPanel()
         {
-            var num1 = _recruitedWrapLettersViews.Count * PreferableSizeRecruited +
-                       (_recruitedWrapLettersViews.Count - 1) * SpacingRecruited;
-            float num2;
-            if (num1 <= RecruitedPanelRectTransform.rect.width)
+            var width = _recruitedWrapLettersViews.Count * PreferableSizeRecruited +
+                        (_recruitedWrapLettersViews.Count - 1) * SpacingRecruited;
+            float size;
+            if (width <= RecruitedPanelRectTransform.rect.width)
             {
-                num2 = PreferableSizeRecruited;
+                size = PreferableSizeRecruited;
             }
             else
             {
-                num2 = (RecruitedPanelRectTransform.rect.width - (_recruitedWrapLettersViews.Count - 1) * SpacingRecruited) /
+                size = (RecruitedPanelRectTransform.rect.width - (_recruitedWrapLettersViews.Count - 1) * SpacingRecruited) /
                        _recruitedWrapLettersViews.Count;
-                num1 = _recruitedWrapLettersViews.Count * num2 + (_recruitedWrapLettersViews.Count - 1) * SpacingRecruited;
+                width = _recruitedWrapLettersViews.Count * size + (_recruitedWrapLettersViews.Count - 1) * SpacingRecruited;
             }
 
-            var num3 = 0.0f;
-            var num4 = num1 / 2.0f - num2 / 2.0f;
+            var x = 0.0f;
+            var centerOffsetX = width / 2.0f - size / 2.0f;
             foreach (var boxLetter in _recruitedWrapLettersViews)
             {
-                boxLetter.SizeDelta = new Vector2(num2, num2);
-                boxLetter.BoxLetterRectTransform.anchoredPosition = new Vector2(num3 - num4, 0.0f);
-                num3 += num2 + SpacingRecruited;
+                boxLetter.SizeDelta = new Vector2(size, size);
+                boxLetter.BoxLetterRectTransform.anchoredPosition = new Vector2(x - centerOffsetX, 0.0f);
+                x += size + SpacingRecruited;
             }
         }
 
