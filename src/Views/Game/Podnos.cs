@@ -100,9 +100,9 @@ namespace MainApplication.Views.Game
         {
             if (_tablePreviousWrapLettersView.Count > 0)
             {
-                foreach (var _ in _tablePreviousWrapLettersView)
+                foreach (var letter in _tablePreviousWrapLettersView)
                 {
-                    PoolController.BoxLettersPool.Push(_);
+                    PoolController.BoxLettersPool.Push(letter);
                 }
 
                 _tablePreviousWrapLettersView.Clear();
@@ -246,20 +246,19 @@ namespace MainApplication.Views.Game
         {
             _soundsController.Play(SoundType.BSkip);
             var time = 0f;
-            var flag = _tableWrapLettersView.FindAll(letter => letter.FirstLetter).Count <=
-                       MaxCountWordsSkipLetters;
-            foreach (var t in _tableWrapLettersView)
+            var letterByLetter = _tableWrapLettersView.FindAll(letter => letter.FirstLetter).Count <=
+                                 MaxCountWordsSkipLetters;
+            foreach (var letter in _tableWrapLettersView)
             {
-                if (t.LetterShow)
+                if (letter.LetterShow)
                     continue;
-                var letterLocale = t;
-                if (letterLocale.FirstLetter)
+                if (letter.FirstLetter)
                 {
                     time += TimeSkip;
                 }
 
-                DOTween.Sequence().InsertCallback(time, () => { letterLocale.ShowSucces(true); });
-                if (flag)
+                DOTween.Sequence().InsertCallback(time, () => { letter.ShowSucces(true); });
+                if (letterByLetter)
                 {
                     time += TimeSkip;
                 }
@@ -277,19 +276,19 @@ namespace MainApplication.Views.Game
         public void Hint()
         {
             _soundsController.Play(SoundType.BHint);
-            var flag = false;
-            for (var count1 = 0; count1 < _maxLengthWords; count1++)
-            for (var count2 = 0; count2 < _tableWrapLettersView.Count; count2++)
+            var hintShown = false;
+            for (var letterOffset = 0; letterOffset < _maxLengthWords; letterOffset++)
+            for (var wordStart = 0; wordStart < _tableWrapLettersView.Count; wordStart++)
             {
-                if (!_tableWrapLettersView[count2].FirstLetter) continue;
-                var num = count2 + count1;
-                if (num >= _tableWrapLettersView.Count || !_tableWrapLettersView[num].Hint) continue;
-                if (flag)
+                if (!_tableWrapLettersView[wordStart].FirstLetter) continue;
+                var letterIndex = wordStart + letterOffset;
+                if (letterIndex >= _tableWrapLettersView.Count || !_tableWrapLettersView[letterIndex].Hint) continue;
+                if (hintShown)
                     return;
                 _soundsController.Play(SoundType.SfxHint);
-                _tableWrapLettersView[num].ShowHint(true);
-                HintOpens.Add(num);
-                flag = true;
+                _tableWrapLettersView[letterIndex].ShowHint(true);
+                HintOpens.Add(letterIndex);
+                hintShown = true;
             }
 
             BlockHintAndSkip = true;
@@ -440,21 +439,21 @@ namespace MainApplication.Views.Game
 
                 var flagShowNoRecruitedLetter = false;
                 _soundCell = true;
-                var i1 = countChar;
-                var num2 = 0;
-                while (i1 < countChar + word.Length)
+                var cellIndex = countChar;
+                var recruitedIndex = 0;
+                while (cellIndex < countChar + word.Length)
                 {
-                    if (i1 < _tableWrapLettersView.Count)
+                    if (cellIndex < _tableWrapLettersView.Count)
                     {
-                        if (_tableWrapLettersView[i1].BoxLetterRecruited == null)
+                        if (_tableWrapLettersView[cellIndex].BoxLetterRecruited == null)
                         {
-                            _recruitedWrapLettersViews[num2].ShowSucces(true);
+                            _recruitedWrapLettersViews[recruitedIndex].ShowSucces(true);
                             flagShowNoRecruitedLetter = true;
                         }
 
                         if (!flagShowNoRecruitedLetter)
                             _soundCell = false;
-                        _tableWrapLettersView[i1].SetBoxLetter(_recruitedWrapLettersViews[num2], true, () =>
+                        _tableWrapLettersView[cellIndex].SetBoxLetter(_recruitedWrapLettersViews[recruitedIndex], true, () =>
                         {
                             if (_soundCell)
                             {
@@ -464,8 +463,8 @@ namespace MainApplication.Views.Game
                         });
                     }
 
-                    ++i1;
-                    ++num2;
+                    ++cellIndex;
+                    ++recruitedIndex;
                 }
 
                 _soundsController.Play(flagShowNoRecruitedLetter
@@ -578,8 +577,8 @@ namespace MainApplication.Views.Game
                         .AppendCallback(() =>
                         {
                             Notebook.AccidentallyTyped(indexWord);
-                            foreach (var boxLetter1 in copyRecruitedWrapLettersViews)
-                                PoolController.BoxLettersPool.Push(boxLetter1);
+                            foreach (var boxLetter in copyRecruitedWrapLettersViews)
+                                PoolController.BoxLettersPool.Push(boxLetter);
                             additional.gameObject.SetActive(false);
                         });
                 }
@@ -627,21 +626,20 @@ namespace MainApplication.Views.Game
                         _soundsController.Play(SoundType.SfxLetterEnterBreak);
                     }
 
-                    foreach (var boxLetter1 in _recruitedWrapLettersViews)
+                    foreach (var boxLetter in _recruitedWrapLettersViews)
                     {
-                        var letterTemp = boxLetter1;
                         if (contains)
                         {
-                            letterTemp.ShowTwoSucces();
+                            boxLetter.ShowTwoSucces();
                         }
                         else
                         {
-                            letterTemp.ShowFailure();
+                            boxLetter.ShowFailure();
                         }
 
                         DOTween.Sequence().InsertCallback(0.3f, () =>
                         {
-                            letterTemp.Hide(() => { PoolController.BoxLettersPool.Push(letterTemp); });
+                            boxLetter.Hide(() => { PoolController.BoxLettersPool.Push(boxLetter); });
                         });
                     }
 
