@@ -55,8 +55,8 @@ namespace MainApplication.Views.Game
         private int _currentAdditionalIndex;
         private DateTime _startLevelDateTime;
         private DateTime _foundWordDateTime;
-        private bool _inscriptionTaskOne;
-        private bool _activityTaskThree;
+        private bool _noWordOpenedYet;
+        private bool _singleLongestWord;
 
         [Required, SceneObjectsOnly] public Inscriptions Inscriptions;
         [BoxGroup("Settings")] public int InscriptionSimpleSeconds;
@@ -118,10 +118,10 @@ namespace MainApplication.Views.Game
         {
             _startLevelDateTime = DateTime.Now;
             _foundWordDateTime = DateTime.Now;
-            _inscriptionTaskOne = true;
+            _noWordOpenedYet = true;
             _words = words;
             _maxLengthWords = _words.Max(word => word.Length);
-            _activityTaskThree = _words.Count(word => word.Length == _maxLengthWords) == 1;
+            _singleLongestWord = _words.Count(word => word.Length == _maxLengthWords) == 1;
             var countColumn = CountColumn();
             var maxLength = MaxLength(countColumn);
             _barrier = PreferableSize;
@@ -220,7 +220,7 @@ namespace MainApplication.Views.Game
                         letterPrefabCharacter.SetSprite(Alphabet.ReturnSpriteRus(letterChar));
                         letterPrefabCharacter.ShowSucces(false);
                         letter.SetBoxLetter(letterPrefabCharacter, false, null);
-                        _inscriptionTaskOne = false;
+                        _noWordOpenedYet = false;
                     }
 
                     if (HintOpens.Count > hintIndex && HintOpens[hintIndex] == globalLetterIndex)
@@ -474,7 +474,7 @@ namespace MainApplication.Views.Game
                 {
                     TutorialHint.Reset();
                     var validateTasks = true;
-                    if (_inscriptionTaskOne)
+                    if (_noWordOpenedYet)
                     {
                         var totalSeconds = (DateTime.Now - _startLevelDateTime).TotalSeconds;
                         if (totalSeconds > InscriptionsEpicSeconds)
@@ -505,7 +505,7 @@ namespace MainApplication.Views.Game
                             validateTasks = false;
                         }
 
-                        if (validateTasks && _activityTaskThree &&
+                        if (validateTasks && _singleLongestWord &&
                             word.Length == _maxLengthWords)
                         {
                             Inscriptions.ShowInscription(Inscription.TypeInscription.Simple);
@@ -513,7 +513,7 @@ namespace MainApplication.Views.Game
                     }
 
                     _foundWordDateTime = DateTime.Now;
-                    _inscriptionTaskOne = false;
+                    _noWordOpenedYet = false;
 
                     TutorialPizzaLetters.RemoveWord(word);
                 }
