@@ -63,7 +63,7 @@ namespace MainApplication.Views.Game
         }
         public void ShowLength(bool tutorialLength)
         {
-            Show(string.Format(_localized.GetLanguageText(ListLocalizedsKeys[3]), (tutorialLength? LongerTutorialLevel: LongerLetters)));
+            Show(string.Format(_localized.GetLanguageText(ListLocalizedsKeys[3]), tutorialLength? LongerTutorialLevel: LongerLetters));
         }
         private void Show(string text)
         {

@@ -104,13 +104,13 @@ namespace MainApplication.Views.Game
             set
             {
                 float scale = value.x / BoxSizeDelta.x;
-                Vector2 input = this.BoxSizeDelta * scale;
-                input += input * (1 - Percent);
-                BoxLetterRectTransform.sizeDelta = input;
+                Vector2 scaledSize = this.BoxSizeDelta * scale;
+                scaledSize += scaledSize * (1 - Percent);
+                BoxLetterRectTransform.sizeDelta = scaledSize;
 
-                input = this.LetterSizeDelta * scale;
-                input += input * (1 - Percent);
-                LetterRectTransform.sizeDelta = input;
+                scaledSize = this.LetterSizeDelta * scale;
+                scaledSize += scaledSize * (1 - Percent);
+                LetterRectTransform.sizeDelta = scaledSize;
 
                 CanvasGroupOriolSmailBackground.gameObject.SetActive(BoxLetterRectTransform.sizeDelta.x < Size);
             }
