@@ -15,8 +15,8 @@ namespace MainApplication.Views.Game.Cook
 
         public void Clear()
         {
-            foreach (var item in FlingersCook)
-                item.Clear();
+            foreach (var flinger in FlingersCook)
+                flinger.Clear();
         }
     }
 }

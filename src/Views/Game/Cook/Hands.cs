@@ -54,8 +54,8 @@ namespace MainApplication.Views.Game.Cook
                 {
                     // Children are reset only after the sequence ends, so each run starts from
                     // StartPosition again.
-                    foreach (var item in HandsCook)
-                        item.Clear();
+                    foreach (var hand in HandsCook)
+                        hand.Clear();
                     Flingers.Clear();
                     gameObject.SetActive(false);
                     Flingers.gameObject.SetActive(false);
