@@ -44,15 +44,15 @@ namespace MainApplication.Views.Game
                     ? "inscriptions_simple"
                     : "inscriptions_epic").Split(';');
             var index = _random.Next(0, inscriptions.Length);
-            var ins = PoolController.InscriptionsPool.Pop();
-            ins.InscriptionRectTransform.SetParent(InscriptionsRectTransform);
-            ins.InscriptionRectTransform.anchoredPosition = Vector3.zero;
-            ins.Play(typeInscription, inscriptions[index], _random,
+            var inscription = PoolController.InscriptionsPool.Pop();
+            inscription.InscriptionRectTransform.SetParent(InscriptionsRectTransform);
+            inscription.InscriptionRectTransform.anchoredPosition = Vector3.zero;
+            inscription.Play(typeInscription, inscriptions[index], _random,
                 () =>
                 {
                     // The caption goes back to the pool only once its animation has finished, so
                     // captions shown close together each use their own instance.
-                    PoolController.InscriptionsPool.Push(ins);
+                    PoolController.InscriptionsPool.Push(inscription);
                 });
         }
     }
