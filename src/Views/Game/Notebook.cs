@@ -113,9 +113,9 @@ namespace MainApplication.Views.Game
             });
         }
 
-        void UpdateShowNotebook(bool patycle = false)
+        void UpdateShowNotebook(bool playEffect = false)
         {
-            if (patycle)
+            if (playEffect)
             {
                 // Effect One plays only on the word that reaches exactly CountStep. Every other
                 // added word uses Two.
