@@ -56,7 +56,7 @@ namespace MainApplication.Views.Game
             SetupLineRenderer();
             _linePoints.Clear();
             // The first piece uses its own start point as its entry handle.
-            var t = _path[0];
+            var entryHandle = _path[0];
             // For each inner point, the control handles are set perpendicular to the line between
             // its two neighbours, at a fifth of the distance between them. The right handle
             // becomes the entry handle of the next piece, which keeps the curve smooth at the
@@ -77,14 +77,14 @@ namespace MainApplication.Views.Game
                     new Vector3(_path[i + 1].x + Mathf.Cos(angleLeft) * dist / 5f,
                         _path[i + 1].y + Mathf.Sin(angleLeft) * dist / 5f, 0);
 
-                DrawCubicBezierCurve(_path[i], t, controlPointLeft, _path[i + 1], _linePoints);
+                DrawCubicBezierCurve(_path[i], entryHandle, controlPointLeft, _path[i + 1], _linePoints);
 
-                t = new Vector3(_path[i + 1].x + Mathf.Cos(angleRight) * dist / 5f,
+                entryHandle = new Vector3(_path[i + 1].x + Mathf.Cos(angleRight) * dist / 5f,
                     _path[i + 1].y + Mathf.Sin(angleRight) * dist / 5f, 0);
             }
 
             // The last piece ends at the pointer, and both of its end controls sit on the pointer.
-            DrawCubicBezierCurve(_path[_path.Count - 2], t, _path[_path.Count - 1], _path[_path.Count - 1],
+            DrawCubicBezierCurve(_path[_path.Count - 2], entryHandle, _path[_path.Count - 1], _path[_path.Count - 1],
                 _linePoints);
 
             _lineRenderer.positionCount = _linePoints.Count;
