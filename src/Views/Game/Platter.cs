@@ -102,9 +102,9 @@ namespace MainApplication.Views.Game {
         public List<RectTransform> FillCommonLetters(List<char> commonLetters) {
             // With zero letters this divides by zero and gives infinity, but the loop body never
             // runs, so the empty list comes back.
-            float parts = 360.0f / commonLetters.Count;
+            float angleStep = 360.0f / commonLetters.Count;
 
-            var height = LettersRectTransform.rect.height / 2f;
+            var radius = LettersRectTransform.rect.height / 2f;
 
             var angle = 0f;
 
@@ -122,8 +122,8 @@ namespace MainApplication.Views.Game {
                 var rad = angle * System.Math.PI / 180.0;
                 // Sine gives x and cosine gives y, so angle 0 is straight up and angles grow
                 // clockwise; with 4 letters they sit at 0, 90, 180 and 270 degrees.
-                var vector = new Vector2((float) (height * System.Math.Sin(rad)),
-                    (float) (height * System.Math.Cos(rad)));
+                var vector = new Vector2((float) (radius * System.Math.Sin(rad)),
+                    (float) (radius * System.Math.Cos(rad)));
                 // These vectors are kept in the same order as _lettersViews so Mix can shuffle
                 // them and hand one slot to each letter.
                 _commontLettersVectors.Add(vector);
@@ -140,7 +140,7 @@ namespace MainApplication.Views.Game {
                 _lettersViews.Add(letter);
 
 
-                angle += parts;
+                angle += angleStep;
 
                 listLetters.Add(letter.LetterRectTransform);
             }
@@ -154,7 +154,7 @@ namespace MainApplication.Views.Game {
         /// <param name="finish"></param>
         public void ShowLetters(Action finish) {
             float secondsSpan = 0.0f;
-            var timeSolt = 0.1f;
+            var timeSlot = 0.1f;
             var soundController = UnitySingleton<SoundsController>.Instance;
             foreach (var letterView in _lettersViews) {
                 DOTween.Sequence()
@@ -164,7 +164,7 @@ namespace MainApplication.Views.Game {
                         soundController.Play(_listSounds[UnityEngine.Random.Range(0, _listSounds.Count)]);
                     })
                     .InsertCallback(secondsSpan + 0.05f, () => { letterView.Show(); });
-                secondsSpan += timeSolt;
+                secondsSpan += timeSlot;
             }
 
             // finish fires at the start time one slot after the last letter, so 3 letters finish
@@ -203,7 +203,7 @@ namespace MainApplication.Views.Game {
         private void Update() {
             if (!GameController.GameActivity)
                 return;
-            var action = new Action(() => {
+            var beginSwipe = new Action(() => {
                 if (!_activity) {
                     foreach (var letter in _lettersViews) {
                         letter.Activity = true;
@@ -218,7 +218,7 @@ namespace MainApplication.Views.Game {
                 if (Input.touchCount > 0) {
                     switch (Input.GetTouch(0).phase) {
                         case TouchPhase.Began:
-                            action();
+                            beginSwipe();
 
                             break;
                         case TouchPhase.Ended:
@@ -227,7 +227,7 @@ namespace MainApplication.Views.Game {
                     }
                 }
             } else if (Input.GetMouseButton(0))
-                action();
+                beginSwipe();
             else
                 Up();
 
@@ -244,16 +244,16 @@ namespace MainApplication.Views.Game {
         /// <summary>
         /// Действия при клике на букву
         /// </summary>
-        /// <param name="wordPosition"></param>
+        /// <param name="letterPosition"></param>
         /// <param name="letter"></param>
-        private void LitterOnClick(Vector3 wordPosition, Letter letter) {
+        private void LitterOnClick(Vector3 letterPosition, Letter letter) {
             // Letters picked during a shuffle or without an active swipe are ignored.
             if (!_activity || _blockMix || !GameController.GameActivity)
                 return;
             // Turning the letter off stops it being added twice in one swipe; Up turns all letters
             // back on.
             letter.Activity = false;
-            _lettersPositions.Add(new Vector3(wordPosition.x, wordPosition.y, 0));
+            _lettersPositions.Add(new Vector3(letterPosition.x, letterPosition.y, 0));
             Podnos.AddLitterRecruited(letter.Character);
         }
 
