@@ -165,7 +165,7 @@ namespace MainApplication.Views.Game.PizzaCooking
             // 301-wide base gives a radius of 150.
             var radiusPizza = (int)(_parentRectTransform.rect.width / 2);
             var result = Vector2.zero;
-            float max = -1;
+            float bestDistance = -1;
             // The larger side of the sprite is taken as its diameter, so a rotated ingredient
             // still fits inside that circle.
             float radiusComponent = ComponentRectTransform.rect.width > ComponentRectTransform.rect.height ? ComponentRectTransform.rect.width : ComponentRectTransform.rect.height;
@@ -192,16 +192,16 @@ namespace MainApplication.Views.Game.PizzaCooking
                     );
                 }
                 while (position.x * position.x + position.y * position.y > radiusPizza * radiusPizza);
-                var temp   = 0f;
+                var nearestDistance = 0f;
                 // With no earlier positions every candidate scores 0, so only the first one beats
                 // -1 and is kept.
                 if (positions.Count > 0)
                 {
-                    temp = positions.Min(p => Vector2.Distance(p, position));
+                    nearestDistance = positions.Min(p => Vector2.Distance(p, position));
                 }
-                if (temp > max)
+                if (nearestDistance > bestDistance)
                 {
-                    max    = temp;
+                    bestDistance = nearestDistance;
                     result = position;
                 }
             }
