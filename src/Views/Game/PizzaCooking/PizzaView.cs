@@ -355,16 +355,15 @@ namespace MainApplication.Views.Game.PizzaCooking
                 parent = ElementsRectTransform;
                 first = false;
             }
-            var radius    = ElementsRectTransform.rect.width;
-            var radiusPizza = (int)(radius / 2);
+            var radiusPizza = (int)(ElementsRectTransform.rect.width / 2);
             for (int i = 0; i < count; i++)
             {
-                // This value is a distance despite the name; the square root spreads points evenly
-                // over the disc, with the radius being half the elements area width.
-                var angle   = Math.Sqrt(_randomPepperView.NextDouble()) * radiusPizza;
+                // The square root spreads points evenly over the disc, with the radius being half
+                // the elements area width.
+                var distance = Math.Sqrt(_randomPepperView.NextDouble()) * radiusPizza;
                 var phi     = _randomPepperView.Next(0, 360);
-                var x       = (float)(angle * Math.Cos(phi / 180d * Math.PI));
-                var y       = (float)(angle * Math.Sin(phi / 180d * Math.PI));
+                var x       = (float)(distance * Math.Cos(phi / 180d * Math.PI));
+                var y       = (float)(distance * Math.Sin(phi / 180d * Math.PI));
                 var spice   = PoolController.SpicesPool.Pop();
                 spice.SpiceRectTransform.SetParent(parent);
                 if (first)
@@ -392,10 +391,10 @@ namespace MainApplication.Views.Game.PizzaCooking
             Sauce.SetDescription(_pizza.FormulaPizza.Descriptions[1]);
             for (int i = 2; i < _pizza.FormulaPizza.Descriptions.Count; i++)
             {
-                var pc                              = PoolController.ComponentsPizzaPool.Pop();
-                pc.SetParent(ElementsRectTransform);
-                pc.SetDescription(_pizza.FormulaPizza.Descriptions[i]);
-                _components.Add(pc);
+                var component                       = PoolController.ComponentsPizzaPool.Pop();
+                component.SetParent(ElementsRectTransform);
+                component.SetDescription(_pizza.FormulaPizza.Descriptions[i]);
+                _components.Add(component);
             }
         }
         /// <summary>
@@ -482,21 +481,19 @@ namespace MainApplication.Views.Game.PizzaCooking
                     stepTime = 0.3f;
                 }
                 var time     = 0f;
-                Action act   = () =>
+                Action queueBatch = () =>
                 {
                     _sequence = DOTween.Sequence().SetTarget(this);
                     foreach (var componenPizza in componentPizzas)
                     {
-                        // A local copy is captured so each callback works on its own component.
-                        var componenPizzaLocal = componenPizza;
                         // Position and angle are drawn now, not in the callback, so the order of
                         // random draws stays fixed no matter when the callbacks fire.
-                        var position           = componenPizzaLocal.GenerationPosition(PositionsType(componenPizzaLocal.Description.ComponentType), _pizza.RandomPizza);
+                        var position           = componenPizza.GenerationPosition(PositionsType(componenPizza.Description.ComponentType), _pizza.RandomPizza);
                         var angle              = _pizza.RandomPizza.Next(0, 360);
                         _sequence.InsertCallback(time, () =>
                             {
-                                SoundPlay(componenPizzaLocal.Description.ComponentType);
-                                componenPizzaLocal.SetState(ComponentPizza.StateAnimations.ShowScaleDuration, position, angle);
+                                SoundPlay(componenPizza.Description.ComponentType);
+                                componenPizza.SetState(ComponentPizza.StateAnimations.ShowScaleDuration, position, angle);
                             }
                         );
                         time += stepTime;
@@ -514,14 +511,14 @@ namespace MainApplication.Views.Game.PizzaCooking
                 };
                 if (_sequence == null || _sequence.IsComplete())
                 {
-                    act();
+                    queueBatch();
                 }
                 else
                 {
                     // If an earlier batch is still running, the new one starts one step after that
                     // batch's remaining time, so batches follow each other instead of overlapping.
                     time = _sequence.Duration(true) - _sequence.Elapsed(true) + stepTime;
-                    act();
+                    queueBatch();
                 }
             }
         }
@@ -610,11 +607,11 @@ namespace MainApplication.Views.Game.PizzaCooking
             }
             // The skip time is split evenly over the remaining reveals, starting right away.
             var stepTime = time / count;
-            var duration = 0f;
+            var delay = 0f;
             if (!Sauce.Activity)
             {
                 Sauce.SetState(ComponentPizza.StateAnimations.ShowDoFade, Vector2.zero);
-                duration += stepTime;
+                delay += stepTime;
             }
             foreach (var componenPizza in _components)
             {
@@ -625,16 +622,15 @@ namespace MainApplication.Views.Game.PizzaCooking
                 {
                     continue;
                 }
-                var componenPizzaLocal = componenPizza;
-                var position           = componenPizzaLocal.GenerationPosition(PositionsType(componenPizzaLocal.Description.ComponentType), _pizza.RandomPizza);
+                var position           = componenPizza.GenerationPosition(PositionsType(componenPizza.Description.ComponentType), _pizza.RandomPizza);
                 var angle              = _pizza.RandomPizza.Next(0, 360);
-                DOTween.Sequence().SetTarget(this).InsertCallback(duration, () =>
+                DOTween.Sequence().SetTarget(this).InsertCallback(delay, () =>
                     {
-                        SoundPlay(componenPizzaLocal.Description.ComponentType);
-                        componenPizzaLocal.SetState(ComponentPizza.StateAnimations.ShowScaleDuration, position, angle);
+                        SoundPlay(componenPizza.Description.ComponentType);
+                        componenPizza.SetState(ComponentPizza.StateAnimations.ShowScaleDuration, position, angle);
                     }
                 );
-                duration += stepTime;
+                delay += stepTime;
             }
             // CountOpen is set to the last topping's id, which takes the highest id to be last in
             // the list, and an empty list throws here.
