@@ -23,16 +23,16 @@ namespace MainApplication.Views
             _sequence = DOTween.Sequence()
                 .InsertCallback(Random.Range(1f, 4f), () =>
                 {
-                    var m = Random.Range(MinMaxY.x, MinMaxY.y);
-                    var m2 = Random.Range(MinMaxY.x, MinMaxY.y);
+                    var startY = Random.Range(MinMaxY.x, MinMaxY.y);
+                    var finishY = Random.Range(MinMaxY.x, MinMaxY.y);
                     BirdieRectTransform.gameObject.SetActive(true);
-                    BirdieRectTransform.anchoredPosition = new Vector2(MinMaxX.x, m);
+                    BirdieRectTransform.anchoredPosition = new Vector2(MinMaxX.x, startY);
                     // The flight starts after a further 0–10 s delay and lasts between
                     // MinMaxTime.x and MinMaxTime.y seconds.
                     _sequence = DOTween.Sequence()
                         .Insert(Random.Range(0f, 10f),
                             BirdieRectTransform
-                                .DOAnchorPos(new Vector2(MinMaxX.y, m2), Random.Range(MinMaxTime.x, MinMaxTime.y))
+                                .DOAnchorPos(new Vector2(MinMaxX.y, finishY), Random.Range(MinMaxTime.x, MinMaxTime.y))
                                 .SetEase(Ease.Linear))
                         .AppendCallback(() =>
                         {

@@ -122,13 +122,13 @@ namespace MainApplication.Views
         }
 
 
-        public void ChangeScroll(Vector2 vector2)
+        public void ChangeScroll(Vector2 normalizedPosition)
         {
-            var value = vector2.x;
+            var scrollX = normalizedPosition.x;
             // Counts as scrolling only if the horizontal value moved by more than 0.01 since the
             // previous call.
-            _scrollActivity = Math.Abs(value - _scrollX) > 0.01f;
-            _scrollX = value;
+            _scrollActivity = Math.Abs(scrollX - _scrollX) > 0.01f;
+            _scrollX = scrollX;
         }
 
         private void OnEnable()
