@@ -146,9 +146,9 @@ namespace MainApplication.Views.Map
             var halfWidthContent = ContentRectTransform.rect.width / 2;
             var halfHeightContent = ContentRectTransform.rect.height / 2;
 
-            var scalePos1 = ScaleMap(halfWidthMap, halfWidthContent, finishPosition.x, halfHeightMap, halfHeightContent, finishPosition.y);
-            var scalePos2 = ScaleMap(halfWidthMap, halfWidthContent, startPosition.x, halfHeightMap, halfHeightContent, startPosition.y);
-            var scale = Math.Max(scalePos1, scalePos2);
+            var finishScale = ScaleMap(halfWidthMap, halfWidthContent, finishPosition.x, halfHeightMap, halfHeightContent, finishPosition.y);
+            var startScale = ScaleMap(halfWidthMap, halfWidthContent, startPosition.x, halfHeightMap, halfHeightContent, startPosition.y);
+            var scale = Math.Max(finishScale, startScale);
 
             // The 0.01 floor stops a division by zero when both towns share an x or a y
             // coordinate.
@@ -159,22 +159,22 @@ namespace MainApplication.Views.Map
 
             // The zoom takes the first half of the flight and the return zoom takes the second
             // half.
-            var timeScale = duration * 0.5f;
+            var zoomDuration = duration * 0.5f;
 
             var soundController = UnitySingleton<SoundsController>.Instance;
             soundController.Play(Sounds.SoundType.SfxAirPlaneUp);
-            Sound fly = null;
+            Sound flySound = null;
 
             var sequence = DOTween.Sequence();
             sequence.Append(ContentRectTransform.DOLocalMove(-finishPosition, duration).SetEase(Ease.InOutSine));
-            sequence.Join(MapRectTransform.DOScale(new Vector3(scale, scale, 1.0f), timeScale).SetEase(Ease.OutCubic));
-            sequence.Insert(timeScale, MapRectTransform.DOScale(new Vector3(3, 3, 1.0f), timeScale).SetEase(Ease.InCubic));
+            sequence.Join(MapRectTransform.DOScale(new Vector3(scale, scale, 1.0f), zoomDuration).SetEase(Ease.OutCubic));
+            sequence.Insert(zoomDuration, MapRectTransform.DOScale(new Vector3(3, 3, 1.0f), zoomDuration).SetEase(Ease.InCubic));
             sequence.Insert(0, AirRectTransform.DOScale(Vector3.one * 3, 1).SetEase(Ease.OutQuart));
             var lengthSound = UnitySingleton<Sounds>.Instance.LengthSounds(Sounds.SoundType.SfxAirPlaneUp);
             // The looping engine sound starts 0.7 seconds in, after the take-off sound has begun.
             sequence.InsertCallback(0.7f, () =>
             {
-                fly = soundController.PlaySound(Sounds.SoundType.SfxAirPlaneFly, true);
+                flySound = soundController.PlaySound(Sounds.SoundType.SfxAirPlaneFly, true);
             });
             // Duration(true) is read at the point each call is made. Each of these inserts lands
             // one second before the end of the tweens added before it.
@@ -188,9 +188,9 @@ namespace MainApplication.Views.Map
             // that are off.
             sequence.InsertCallback(Math.Max(0.7f, sequence.Duration(true) - 1 + 0.3f), () =>
             {
-                if (fly != null)
+                if (flySound != null)
                 {
-                    fly.Stop();
+                    flySound.Stop();
                 }
             });
             sequence.OnUpdate(() =>
