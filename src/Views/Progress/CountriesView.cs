@@ -35,7 +35,7 @@ namespace MainApplication.Views.Progress
 
 		Countries _countries;
 
-		TownView _townView;
+		TownView _breathingTownView;
 
 		TownView _townViewInviteFriends;
 
@@ -47,15 +47,15 @@ namespace MainApplication.Views.Progress
 
 			// Keeps exactly one pulsing play button: the new current town starts breathing and the
 			// previous one stops.
-			if (currentTownView != _townView)
+			if (currentTownView != _breathingTownView)
 			{
 				currentTownView.PlayButtonBreath.Play();
-				if (_townView != null)
+				if (_breathingTownView != null)
 				{
-					_townView.PlayButtonBreath.Clear();
+					_breathingTownView.PlayButtonBreath.Clear();
 				}
 
-				_townView = currentTownView;
+				_breathingTownView = currentTownView;
 			}
 
 			ShowInviteFriends();
@@ -118,28 +118,28 @@ namespace MainApplication.Views.Progress
 
 			// The total content height is set only after every country is sized, so earlier grow
 			// and shrink callbacks are overwritten by this sum.
-			float yTemp = 0f;
+			float contentHeight = 0f;
 			foreach (Country country in _countries.CountriesGame)
 			{
 				CountryView countryView = countriesViewsPool.Pop();
 				countryView.transform.SetParent(ScrollRect.content, false);
 				countryView.SetCountry(country,
-					heightTemp =>
+					height =>
 					{
-						ScrollRect.content.sizeDelta = new Vector2(ScrollRect.content.sizeDelta.x, ScrollRect.content.sizeDelta.y + heightTemp);
-						ScrollRect.content.anchoredPosition = new Vector2(ScrollRect.content.anchoredPosition.x, ScrollRect.content.anchoredPosition.y - heightTemp);
+						ScrollRect.content.sizeDelta = new Vector2(ScrollRect.content.sizeDelta.x, ScrollRect.content.sizeDelta.y + height);
+						ScrollRect.content.anchoredPosition = new Vector2(ScrollRect.content.anchoredPosition.x, ScrollRect.content.anchoredPosition.y - height);
 					},
-					heightTemp =>
+					height =>
 					{
-						ScrollRect.content.sizeDelta = new Vector2(ScrollRect.content.sizeDelta.x, ScrollRect.content.sizeDelta.y - heightTemp);
+						ScrollRect.content.sizeDelta = new Vector2(ScrollRect.content.sizeDelta.x, ScrollRect.content.sizeDelta.y - height);
 					}
 				);
-				yTemp += countryView.RectTransform.rect.height;
+				contentHeight += countryView.RectTransform.rect.height;
 				CountriesViewsList.Add(countryView);
 			}
 			// Country views are indexed by Country.Id, so ids must match the order of
 			// CountriesGame.
-			ScrollRect.content.sizeDelta = new Vector2(ScrollRect.content.sizeDelta.x, yTemp);
+			ScrollRect.content.sizeDelta = new Vector2(ScrollRect.content.sizeDelta.x, contentHeight);
 		}
 
 		public void UpdateLanguage()
@@ -163,9 +163,9 @@ namespace MainApplication.Views.Progress
 			HideNotShow();
 		}
 
-		public void ChangeValue(Vector2 vector)
+		public void ChangeValue(Vector2 normalizedPosition)
 		{
-			ScrollStaticContent.ChangeValue(ScrollRect, vector, Step);
+			ScrollStaticContent.ChangeValue(ScrollRect, normalizedPosition, Step);
 		}
 
 		void HideNotShow()
@@ -175,18 +175,18 @@ namespace MainApplication.Views.Progress
 			// scrollable range.
 			float halfHeightProgressScreen = (ScrollRect.content.rect.height - heightProgressScreen) / 2f;
 
-			float yTemp = ScrollRect.content.anchoredPosition.y + halfHeightProgressScreen + heightProgressScreen / 2f;
+			float viewportCenterY = ScrollRect.content.anchoredPosition.y + halfHeightProgressScreen + heightProgressScreen / 2f;
 			foreach (CountryView countryView in CountriesViewsList)
 			{
 				Vector2 countryViewMinMaxY = countryView.MinMaxY;
-				Vector2 world = new Vector2(yTemp - heightProgressScreen, yTemp + heightProgressScreen);
+				Vector2 shownRange = new Vector2(viewportCenterY - heightProgressScreen, viewportCenterY + heightProgressScreen);
 
 				// A background is shown only if the country's span lies within one screen height
 				// above or below the viewport centre.
-				bool value = world.x < -countryViewMinMaxY.x && world.y > -countryViewMinMaxY.y;
-				if (value != countryView.Background.activeInHierarchy)
+				bool showBackground = shownRange.x < -countryViewMinMaxY.x && shownRange.y > -countryViewMinMaxY.y;
+				if (showBackground != countryView.Background.activeInHierarchy)
 				{
-					countryView.Background.SetActive(value);
+					countryView.Background.SetActive(showBackground);
 				}
 			}
 		}
@@ -213,19 +213,19 @@ namespace MainApplication.Views.Progress
 			return false;
 		}
 
-		public void ScrollToCountries(Country country = null, bool flag = false, float heightProgressScreen = 0f)
+		public void ScrollToCountries(Country country = null, bool scrollInsideCountry = false, float heightProgressScreen = 0f)
 		{
-			if (flag)
+			if (scrollInsideCountry)
 			{
 				CountryView countryView = Find(country);
 
-				float value = 0f;
+				float offsetY = 0f;
 				if (countryView != null)
 				{
-					value = countryView.RectTransform.rect.height - heightProgressScreen;
+					offsetY = countryView.RectTransform.rect.height - heightProgressScreen;
 				}
 
-				ScrollRect.content.anchoredPosition = AnchoredPosition(country) + new Vector2(0f, value);
+				ScrollRect.content.anchoredPosition = AnchoredPosition(country) + new Vector2(0f, offsetY);
 			}
 			else
 			{
@@ -238,7 +238,7 @@ namespace MainApplication.Views.Progress
 		CountryView Find(Country country)
 		{
 			// A null country means the last country that has an active town.
-			return country == null ? CountriesViewsList.FindLast(countryViewTemp => countryViewTemp.CountryActivity) : CountriesViewsList.Find(countryViewTemp => countryViewTemp.Country == country);
+			return country == null ? CountriesViewsList.FindLast(view => view.CountryActivity) : CountriesViewsList.Find(view => view.Country == country);
 		}
 
 		Vector2 AnchoredPosition(Country country)
@@ -255,7 +255,7 @@ namespace MainApplication.Views.Progress
 			// For example content 3000 and screen 1000 give max 1000; the offset is -1000 plus the
 			// heights of the countries above, capped at 1000.
 			float max = halfRectContentHeight - halfHeightProgressScreen;
-			float result = -max + CountriesViewsList.TakeWhile(countriesViewTemp => countriesViewTemp != countryView).Sum(countriesViewTemp => countriesViewTemp.RectTransform.rect.height);
+			float result = -max + CountriesViewsList.TakeWhile(view => view != countryView).Sum(view => view.RectTransform.rect.height);
 			if (result > max)
 			{
 				result = max;
