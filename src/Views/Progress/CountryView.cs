@@ -76,8 +76,8 @@ namespace MainApplication.Views.Progress
 		{
 			TitleGraysScale.text = Title.text = Singleton<Localized>.Instance.GetLanguageText(Country.Code);
 
-			bool newFlag = false;
-			bool flagActivity = false;
+			bool showSticker = false;
+			bool anyTownActive = false;
 
 			var towns = Country.Towns;
 			for (var i = 0; i < towns.Count; i++)
@@ -86,28 +86,28 @@ namespace MainApplication.Views.Progress
 				TownsViews[i].UpdateLanguage();
 				// Overwritten on every pass, so only the last town's FirstGame decides the
 				// sticker.
-				newFlag = !town.FirstGame;
+				showSticker = !town.FirstGame;
 
 				if (town.ActivityTown)
 				{
-					flagActivity = true;
+					anyTownActive = true;
 				}
 			}
 
 			// Grayscale overlays are hidden as soon as any town in the country is active.
-			PlushkaCanvasGroup.alpha = PopupCanvasGroup.alpha = flagActivity ? 0f : 1f;
-			UpdateStrips(flagActivity);
+			PlushkaCanvasGroup.alpha = PopupCanvasGroup.alpha = anyTownActive ? 0f : 1f;
+			UpdateStrips(anyTownActive);
 
-			Stiker.ShowStikerMoment(newFlag);
+			Stiker.ShowStikerMoment(showSticker);
 		}
 
-		void UpdateStrips(bool flag)
+		void UpdateStrips(bool anyTownActive)
 		{
 			foreach (TownView townView in TownsViews)
 			{
 				foreach (CanvasGroup canvasGroup in townView.StripsGraysScaleCanvasGroups)
 				{
-					canvasGroup.alpha = flag ? 0f : 1f;
+					canvasGroup.alpha = anyTownActive ? 0f : 1f;
 				}
 			}
 		}
@@ -122,9 +122,9 @@ namespace MainApplication.Views.Progress
 
 			var townsViewsPool = UnitySingleton<PoolController>.Instance.TownsViewsPool;
 
-			float yTemp = 0f;
-			bool newFlag = false;
-			bool flagActivity = false;
+			float townsHeight = 0f;
+			bool showSticker = false;
+			bool anyTownActive = false;
 			foreach (Town town in Country.Towns)
 			{
 				TownView townView = townsViewsPool.Pop();
@@ -132,30 +132,30 @@ namespace MainApplication.Views.Progress
 				// while reparenting, unlike the country views.
 				townView.transform.SetParent(TownsRectTransform);
 				townView.Initialized();
-				townView.SetTown(town, townOnClick => UnitySingleton<ProgressController>.Instance.StartGame(townOnClick));
+				townView.SetTown(town, clickedTown => UnitySingleton<ProgressController>.Instance.StartGame(clickedTown));
 
 				TownsViews.Add(townView);
-				yTemp += townView.RectTransform.rect.height;
+				townsHeight += townView.RectTransform.rect.height;
 
-				newFlag = !town.FirstGame;
+				showSticker = !town.FirstGame;
 
 				if (town.ActivityTown)
 				{
-					flagActivity = true;
+					anyTownActive = true;
 				}
 			}
 
-			PlushkaCanvasGroup.alpha = PopupCanvasGroup.alpha = flagActivity ? 0f : 1f;
-			UpdateStrips(flagActivity);
+			PlushkaCanvasGroup.alpha = PopupCanvasGroup.alpha = anyTownActive ? 0f : 1f;
+			UpdateStrips(anyTownActive);
 
-			Stiker.ShowStikerMoment(newFlag);
+			Stiker.ShowStikerMoment(showSticker);
 			// Grows the country by the summed town heights on top of its prefab height.
-			RectTransform.sizeDelta = new Vector2(RectTransform.sizeDelta.x, RectTransform.sizeDelta.y + yTemp);
+			RectTransform.sizeDelta = new Vector2(RectTransform.sizeDelta.x, RectTransform.sizeDelta.y + townsHeight);
 		}
 
 		public bool CountryActivity
 		{
-			get { return TownsViews.Any(town => town.ActivityTown); }
+			get { return TownsViews.Any(townView => townView.ActivityTown); }
 		}
 
 		public void HideGrayscale(Action finish)
@@ -206,7 +206,7 @@ namespace MainApplication.Views.Progress
 		{
 		}
 
-		public void ShowInSocial(int index)
+		public void ShowInSocial(int townIndex)
 		{
 			// The login row is shown only to players who are not logged in.
 			if (Singleton<SocialPlatformFactory>.Instance.CurrentSocialPlatfom().IsLoggedIn)
@@ -235,7 +235,7 @@ namespace MainApplication.Views.Progress
 			_addSizeDelta(SocialButtonProgress.SocialButtonProgressRectTransform.sizeDelta.y);
 
 			// Places the row directly below the current town among its siblings.
-			SocialButtonProgress.SocialButtonProgressRectTransform.SetSiblingIndex(index + 1);
+			SocialButtonProgress.SocialButtonProgressRectTransform.SetSiblingIndex(townIndex + 1);
 			SocialButtonProgress.Set(_disableSocial);
 		}
 	}

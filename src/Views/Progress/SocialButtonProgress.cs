@@ -62,14 +62,14 @@ namespace MainApplication.Views.Progress
 			gameObject.SetActive(true);
 			Buttons[index].gameObject.SetActive(true);
 
-			string value = Singleton<Localized>.Instance.GetLanguageText("button_friends_body");
+			string body = Singleton<Localized>.Instance.GetLanguageText("button_friends_body");
 			// The coin count is shown only until the reward has been given.
 			if (!Singleton<Prefs>.Instance.InSocial)
 			{
-				value += string.Format(" <sprite name=\"piece\"> +{0}", UnitySingleton<Store>.Instance.CountMoneyInSocial);
+				body += string.Format(" <sprite name=\"piece\"> +{0}", UnitySingleton<Store>.Instance.CountMoneyInSocial);
 			}
 
-			BodyesTexts[index].text = value;
+			BodyesTexts[index].text = body;
 		}
 
 		public void Hide()
