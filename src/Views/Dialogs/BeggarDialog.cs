@@ -48,15 +48,15 @@ namespace MainApplication.Views.Dialogs
             _later = later;
             SkeletonGraphic.AnimationState.ClearTracks();
             SkeletonGraphic.AnimationState.SetAnimation(0, Thumbsub, true);
-            var oneSounds = true;
+            var firstLoop = true;
             _sequence = DOTween.Sequence()
                 .InsertCallback(1f, () =>
                 {
                     // The first loop always plays the sound; later loops play it with a 50%
                     // chance.
-                    if (UnityEngine.Random.Range(0, 2) == 0 || oneSounds)
+                    if (UnityEngine.Random.Range(0, 2) == 0 || firstLoop)
                     {
-                        oneSounds = false;
+                        firstLoop = false;
                         SoundsController.Play(Models.Sounds.SoundType.SfxThumbsUp1);
                     }
                 })

@@ -19,7 +19,7 @@ namespace MainApplication.Views.Dialogs
 		public List<TextMeshProUGUI> ListTexts;
 
 		private Action<Action> _changeLanguage;
-		private bool _onClick;
+		private bool _chosen;
 		public List<Sprite> Sprites;
 
 		private Localized _localized;
@@ -43,34 +43,34 @@ namespace MainApplication.Views.Dialogs
 		{
 			_changeLanguage = changeLanguage;
 
-			var countryCode = _prefs.CurrentLanguage.ToString();
-			var list = Enum.GetNames(typeof(Prefs.Language));
+			var currentLanguage = _prefs.CurrentLanguage.ToString();
+			var languageNames = Enum.GetNames(typeof(Prefs.Language));
 
-			var count = 0;
+			var slot = 0;
 
 			// Flags and texts are filled in enum order, leaving out the current language. That
 			// means FlagsImages and ListTexts need one entry fewer than the enum has names.
-			for (var i = 0; i < list.Length; i++)
+			for (var i = 0; i < languageNames.Length; i++)
 			{
-				if (countryCode.Equals(list[i]))
+				if (currentLanguage.Equals(languageNames[i]))
 				{
 					_currentIndex = i;
 					continue;
 				}
 
-				FlagsImages[count].sprite = Sprites[i];
-				ListTexts[count].text = _localized.GetLanguageText("language_" + list[i]);
-				count++;
+				FlagsImages[slot].sprite = Sprites[i];
+				ListTexts[slot].text = _localized.GetLanguageText("language_" + languageNames[i]);
+				slot++;
 			}
 		}
 
 		public void OnClickLanguage(int index)
 		{
-			if (_onClick)
+			if (_chosen)
 				return;
 
 			ReactionPlayer = true;
-			_onClick = true;
+			_chosen = true;
 			ActivitySoundClose = false;
 
 			SoundsController.Play(SoundType.BSelLanguage);
@@ -96,7 +96,7 @@ namespace MainApplication.Views.Dialogs
 		protected override void Clear()
 		{
 			base.Clear();
-			_onClick = false;
+			_chosen = false;
 			ReactionPlayer = false;
 		}
 	}
