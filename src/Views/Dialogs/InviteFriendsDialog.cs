@@ -74,11 +74,11 @@ namespace MainApplication.Views.Dialogs
 			LoadFriends();
 		}
 
-		public void ChangeScroll(Vector2 vector2)
+		public void ChangeScroll(Vector2 normalizedPosition)
 		{
 			// A vertical normalized scroll position of 0 means the bottom of the list has been
 			// reached.
-			if (vector2.y <= 0f)
+			if (normalizedPosition.y <= 0f)
 			{
 				LoadFriends();
 			}
@@ -91,7 +91,7 @@ namespace MainApplication.Views.Dialogs
 
 			_block = true;
 
-			HideNodFriends(true);
+			HideNotFriends(true);
 			LoadingProgress.StartLoadingProgress();
 
 			var clearCount = _clearCount;
@@ -100,14 +100,12 @@ namespace MainApplication.Views.Dialogs
 				if (clearCount != _clearCount)
 					return;
 
-				var timer = 0f;
+				var delay = 0f;
 
-				foreach (var info in friendsList)
+				foreach (var friendInfo in friendsList)
 				{
-					var friendInfo = info;
-
 					DOTween.Sequence()
-						.InsertCallback(timer ,()=>
+						.InsertCallback(delay ,()=>
 						{
 							if (clearCount != _clearCount)
 								return;
@@ -128,8 +126,8 @@ namespace MainApplication.Views.Dialogs
 
 							_friends.Add(friend);
 
-							var temp = new Vector2(0, friend.InviteFriendRectTransform.rect.height + Spacing);
-							NotFriends();
+							var rowStep = new Vector2(0, friend.InviteFriendRectTransform.rect.height + Spacing);
+							UpdateNotFriends();
 
 							var count = _friends.Count;
 							
@@ -137,7 +135,7 @@ namespace MainApplication.Views.Dialogs
 							// five, the inner content grows instead so the list scrolls.
 							if (count > 5)
 							{
-								FriendsPanelRectTransform.sizeDelta += temp;
+								FriendsPanelRectTransform.sizeDelta += rowStep;
 							}
 							else
 								if (count > 1)
@@ -146,23 +144,23 @@ namespace MainApplication.Views.Dialogs
 										_sequence.Kill(false);
 
 									_sequence = DOTween.Sequence()
-										.Append(PanelRt.DOSizeDelta(DefaultSizeDeltaPanelRt + temp * (count - 1), 0.15f));
+										.Append(PanelRt.DOSizeDelta(DefaultSizeDeltaPanelRt + rowStep * (count - 1), 0.15f));
 								}
 						});
 					
 					// Items appear 0.1 s apart. Loading stops after the last one, and the block is
 					// lifted then.
-					timer += 0.1f;
+					delay += 0.1f;
 				}
 				
-				DOTween.Sequence().InsertCallback(timer, () =>
+				DOTween.Sequence().InsertCallback(delay, () =>
 				{
 					if (clearCount != _clearCount)
 						return;
 
 					LoadingProgress.StopLoadingProgress(() =>
 					{
-						NotFriends();
+						UpdateNotFriends();
 						_block = false;
 					}, false);
 				});
@@ -173,12 +171,12 @@ namespace MainApplication.Views.Dialogs
 			_currentPosition += CountAddFrineds;
 		}
 
-		private void NotFriends()
+		private void UpdateNotFriends()
 		{
-			HideNodFriends(_friends.Count != 0);
+			HideNotFriends(_friends.Count != 0);
 		}
 
-		private void HideNodFriends(bool hide)
+		private void HideNotFriends(bool hide)
 		{
 			NotFriendsCanvasGroup.DOKill(false);
 			NotFriendsCanvasGroup.DOFade(hide ? 0 : 1, 0.3f);
@@ -190,9 +188,9 @@ namespace MainApplication.Views.Dialogs
 			_block = true;
 			_clearCount++;
 
-			foreach (var friend1 in _friends)
+			foreach (var friend in _friends)
 			{
-				_poolController.InvitesFriendsPool.Push(friend1);
+				_poolController.InvitesFriendsPool.Push(friend);
 			}
 
 			_friends.Clear();
@@ -206,7 +204,7 @@ namespace MainApplication.Views.Dialogs
 				_sequence = null;
 			}
 
-			HideNodFriends(true);
+			HideNotFriends(true);
 			PanelRt.sizeDelta = DefaultSizeDeltaPanelRt;
 			FriendsPanelRectTransform.sizeDelta = Vector2.zero;
 		}
