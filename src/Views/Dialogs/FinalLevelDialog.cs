@@ -95,7 +95,7 @@ namespace MainApplication.Views.Dialogs
 		private bool _fatherOnClick;
 
 		private Models.Store _store;
-		private int _gravity;
+		private int _gratuity;
 		private RectTransform _pointMoney;
 
 		private UiMoneyView _uiMoneyView;
@@ -159,8 +159,8 @@ namespace MainApplication.Views.Dialogs
 
 			// Hints are granted up front only in the first game. In later games the bonus starts
 			// at zero and can only grow through the "+N" rewards.
-			_gravity = _firstGame ? _store.Gratuity : 0;
-			GratuityText.text = _gravity.ToString();
+			_gratuity = _firstGame ? _store.Gratuity : 0;
+			GratuityText.text = _gratuity.ToString();
 			// Fill shows the levels already completed. The show-finish tween then animates it to
 			// currentLevel + 1.
 			ProgressImage.fillAmount = 1f / countLevel * currentLevel;
@@ -185,10 +185,10 @@ namespace MainApplication.Views.Dialogs
 
 			EventShowFinish += () =>
 			{
-				var finalTown = 1f / countLevel * (currentLevel + 1);
+				var finalFill = 1f / countLevel * (currentLevel + 1);
 
 				DOTween.Sequence()
-					.Insert(0.5f, ProgressImage.DOFillAmount(finalTown, 0.3f))
+					.Insert(0.5f, ProgressImage.DOFillAmount(finalFill, 0.3f))
 					.InsertCallback(0.65f, () =>
 					{
 						SoundsController.Play(SoundType.SfxProgressBarClick);
@@ -257,10 +257,10 @@ namespace MainApplication.Views.Dialogs
 
 			// This is ceiling division, so a partial batch still gets a flight. For example, 12
 			// hints give 3 flights carrying 5, 5 and 2.
-			var count = _gravity / 5;
+			var flightCount = _gratuity / 5;
 
-			if (_gravity % 5 != 0)
-				count++;
+			if (_gratuity % 5 != 0)
+				flightCount++;
 
 			Action finish = () =>
 			{
@@ -271,20 +271,20 @@ namespace MainApplication.Views.Dialogs
 				base.Close(false);
 			};
 
-			if (count > 0)
+			if (flightCount > 0)
 			{
-				var time = 0.5f / count;
+				var flightInterval = 0.5f / flightCount;
 
-				var timer = 0f;
+				var delay = 0f;
 
 				// The counter fades out over every flight except the first one.
 				DOTween.Sequence()
-					.Insert(time, HintsGratuityCanvasGroup.DOFade(0, time * (count - 1)));
+					.Insert(flightInterval, HintsGratuityCanvasGroup.DOFade(0, flightInterval * (flightCount - 1)));
 
-				for (var i = 0; i < count; i++)
+				for (var i = 0; i < flightCount; i++)
 				{
 					DOTween.Sequence()
-						.InsertCallback(timer, () =>
+						.InsertCallback(delay, () =>
 						{
 							var hint = poolController.HintsPool.Pop();
 
@@ -295,15 +295,15 @@ namespace MainApplication.Views.Dialogs
 							SoundsController.Play(Hint.SoundsHintStart[UnityEngine.Random.Range(0, Hint.SoundsHintStart.Count)]);
 
 							DOTween.Sequence().Append(hint.HintCanvasGroup.DOFade(1, 0.15f))
-								.Join(hint.HintRectTransform.DOScale(UnityEngine.Vector3.one, 0.15f))
+								.Join(hint.HintRectTransform.DOScale(Vector3.one, 0.15f))
 								.Join(hint.HintRectTransform.DOMove(
 									OutPointRectTransformp.position + new Vector3(UnityEngine.Random.Range(-0.3f, 0.3f), 0f, 0f), 0.25f))
 								.AppendCallback(() =>
 								{
-									var timer2 = UnityEngine.Random.Range(-3f, -1f);
+									var jumpPower = UnityEngine.Random.Range(-3f, -1f);
 
 									DOTween.Sequence()
-										.Append(hint.HintRectTransform.DOJump(_pointMoney.position, timer2, 1, 0.7f))
+										.Append(hint.HintRectTransform.DOJump(_pointMoney.position, jumpPower, 1, 0.7f))
 										.AppendCallback(()=> SoundsController.Play(Hint.SoundsHintFinish[UnityEngine.Random.Range(0, Hint.SoundsHintFinish.Count)]))
 										.Join(hint.HintRectTransform.DOScale(hint.HintRectTransform.localScale * 1.5f,
 											0.1f))
@@ -311,32 +311,32 @@ namespace MainApplication.Views.Dialogs
 										.AppendCallback(() =>
 										{
 											// Each landing credits at most 5 hints and subtracts
-											// them from _gravity. Once _gravity reaches 0, every
+											// them from _gratuity. Once _gratuity reaches 0, every
 											// flight has landed.
-											var maxAdd = _gravity >= 5;
-											prefs.Hints += maxAdd ? 5 : _gravity;
-											_gravity -= maxAdd ? 5 : _gravity;
+											var fullBatch = _gratuity >= 5;
+											prefs.Hints += fullBatch ? 5 : _gratuity;
+											_gratuity -= fullBatch ? 5 : _gratuity;
 											Effects.Play(Effects.TypeEffects.Two, _pointMoney);
 										})
-										.Append(hint.HintRectTransform.DOScale(UnityEngine.Vector3.zero, 0.2f))
-										.Join(_pointMoney.DOScale(UnityEngine.Vector3.one, 0.2f))
+										.Append(hint.HintRectTransform.DOScale(Vector3.zero, 0.2f))
+										.Join(_pointMoney.DOScale(Vector3.one, 0.2f))
 										.Join(hint.HintCanvasGroup.DOFade(0, 0.2f))
 										.AppendCallback(() =>
 										{
 											poolController.HintsPool.Push(hint);
 
-											if (_gravity == 0)
+											if (_gratuity == 0)
 											{
-												// Pushing _gravity to -1 means no later callback
+												// Pushing _gratuity to -1 means no later callback
 												// sees 0 again, so finish runs only once.
-												_gravity--;
+												_gratuity--;
 												finish.Invoke();
 											}
 										});
 								});
 						});
 
-					timer += time;
+					delay += flightInterval;
 				}
 			}
 			else
@@ -367,45 +367,45 @@ namespace MainApplication.Views.Dialogs
 		{
 			// If the gratuity was zero, the hint counter was hidden in later games and must be
 			// faded in.
-			var showGravityHints = _gravity == 0;
+			var showGratuityHints = _gratuity == 0;
 
-			var curentGratuity = _gravity;
-			var oldGratuity = _gravity;
+			var startGratuity = _gratuity;
+			var oldGratuity = _gratuity;
 
 			// In the first game a gratuity of 0 stays 0 under multiplication, so analytics records
 			// nothing.
 			if (_firstGame)
-				_gravity *= increase;
-			else _gravity += increase;
+				_gratuity *= increase;
+			else _gratuity += increase;
 
 			// oldGratuity now holds the gain from this reward, not the previous value.
-			oldGratuity = _gravity - oldGratuity;
+			oldGratuity = _gratuity - oldGratuity;
 
 			if (oldGratuity > 0)
 			{
-				var param = share ? Analytics.ResouceItemTypes.Share : Analytics.ResouceItemTypes.VideoFinal;
-				Singleton<Analytics>.Instance.TrackHintsAmountChanges(true, oldGratuity,  param, param.ToString());
+				var itemType = share ? Analytics.ResouceItemTypes.Share : Analytics.ResouceItemTypes.VideoFinal;
+				Singleton<Analytics>.Instance.TrackHintsAmountChanges(true, oldGratuity,  itemType, itemType.ToString());
 			}
 
 			SoundsController.Play(SoundType.WpSfxCoins2XTo);
 
 			DOTween.Sequence()
 				.Append(rectTransform.DOJump(GravityImageRectTransform.position, -1f, 1, 0.3f))
-				.Join(textRectTransform.DOScale(UnityEngine.Vector3.zero, 0.15f))
+				.Join(textRectTransform.DOScale(Vector3.zero, 0.15f))
 				.AppendCallback(() =>
 				{
 					SoundsController.Play(SoundType.WpSfxCoins2X);
 
-					if (showGravityHints)
+					if (showGratuityHints)
 						HintsGratuityCanvasGroup.DOFade(1, 0.1f);
 				})
-				.Append(rectTransform.DOScale(UnityEngine.Vector3.zero, 0.1f))
+				.Append(rectTransform.DOScale(Vector3.zero, 0.1f))
 				.Append(GravityImageRectTransform.DOScale(Vector3.one * 1.1f, 0.1f))
 				.Append(GravityImageRectTransform.DOScale(Vector3.one, 0.1f))
 				.Append(DOTween.To(x =>
 					{
 						GratuityText.text = ((int) x).ToString();
-					}, curentGratuity, _gravity, 0.5f)
+					}, startGratuity, _gratuity, 0.5f)
 					.SetEase(Ease.Linear))
 				.AppendCallback(() =>
 					{
