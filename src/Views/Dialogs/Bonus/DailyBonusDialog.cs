@@ -71,11 +71,11 @@ namespace MainApplication.Views.Dialogs.Bonus
             TakeButton.enabled = false;
             SoundsController.Play(SoundType.RewardPickUp);
             // A coin landing after the dialog was closed (and credited the rest) adds nothing.
-            Hint.Fly(BackgroundRt, GiftRectTransform, _point, _hints, n =>
+            Hint.Fly(BackgroundRt, GiftRectTransform, _point, _hints, landed =>
             {
-                n = Math.Min(n, _hints);
-                _prefs.Hints += n;
-                _hints -= n;
+                landed = Math.Min(landed, _hints);
+                _prefs.Hints += landed;
+                _hints -= landed;
             }, () => Close());
         }
     }

@@ -41,11 +41,11 @@ namespace MainApplication.Views.Dialogs.Bonus
         {
             var pool = UnitySingleton<PoolController>.Instance.HintsPool;
             var sounds = UnitySingleton<SoundsController>.Instance;
-            var count = (hints + 4) / 5;
-            for (var i = 0; i < count; i++)
+            var coinCount = (hints + 4) / 5;
+            for (var i = 0; i < coinCount; i++)
             {
-                var add = Math.Min(5, hints - i * 5);
-                var last = i == count - 1;
+                var coinHints = Math.Min(5, hints - i * 5);
+                var last = i == coinCount - 1;
                 var hint = pool.Pop();
                 hint.HintRectTransform.SetParent(parent, false);
                 hint.HintRectTransform.position = from.position;
@@ -61,7 +61,7 @@ namespace MainApplication.Views.Dialogs.Bonus
                     .AppendCallback(() =>
                     {
                         sounds.Play(SoundsHintFinish[UnityEngine.Random.Range(0, SoundsHintFinish.Count)]);
-                        land(add);
+                        land(coinHints);
                         Effects.Play(Effects.TypeEffects.Two, point);
                     })
                     .Append(hint.HintRectTransform.DOScale(Vector3.zero, 0.2f))

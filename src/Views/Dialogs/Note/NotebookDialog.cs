@@ -78,11 +78,11 @@ namespace MainApplication.Views.Dialogs.Note
             SoundsController.Play(SoundType.RewardPickUp);
             Singleton<Analytics>.Instance.TrackHintsAmountChanges(true, _hints, Analytics.ResouceItemTypes.Tip, "Notebook");
             // A coin landing after the dialog was closed (and credited the rest) adds nothing.
-            Hint.Fly(BackgroundRt, GiftRectTransform, _point, _hints, n =>
+            Hint.Fly(BackgroundRt, GiftRectTransform, _point, _hints, landed =>
             {
-                n = Math.Min(n, _hints);
-                _prefs.Hints += n;
-                _hints -= n;
+                landed = Math.Min(landed, _hints);
+                _prefs.Hints += landed;
+                _hints -= landed;
             }, () => Close());
         }
 
