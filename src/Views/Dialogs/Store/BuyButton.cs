@@ -93,14 +93,14 @@ namespace MainApplication.Views.Dialogs.Store
         {
             if(showThree)
             {
-                return string.Format("{0:D2}:{1:D2}:{2:D2}", (int)(second / 3600), (int)(second%3600 /60) , (int)(second % 60));
+                return string.Format("{0:D2}:{1:D2}:{2:D2}", second / 3600, second%3600 /60 , second % 60);
             } else
             {
                 if (second >= 3600)
                 {
-                    return string.Format("{0:D2}:{1:D2}", (int)(second / 3600), (int)(second % 3600 / 60));
+                    return string.Format("{0:D2}:{1:D2}", second / 3600, second % 3600 / 60);
                 }
-                return string.Format("{0:D2}:{1:D2}", (int)(second %3600 / 60), (int)(second % 60));
+                return string.Format("{0:D2}:{1:D2}", second %3600 / 60, second % 60);
             }
         }
 
@@ -108,7 +108,7 @@ namespace MainApplication.Views.Dialogs.Store
         {
             // FinishBreath runs after the caller's callback, so the scale is reset to one only
             // once the row is already inactive.
-            System.Action function = () =>
+            System.Action hide = () =>
             {
                 gameObject.SetActive(false);
                 finish?.Invoke();
@@ -119,12 +119,12 @@ namespace MainApplication.Views.Dialogs.Store
             // With durationMoment the row is hidden at once and the duration is ignored.
             if (durationMoment)
             {
-                function.Invoke();
+                hide.Invoke();
             }
             else
             { 
                 _sequence = DOTween.Sequence().Append(CanvasGroup.DOFade(0, duration)).OnComplete(()=> {
-                    function.Invoke();
+                    hide.Invoke();
                 });
             }
         }
@@ -161,16 +161,16 @@ namespace MainApplication.Views.Dialogs.Store
                 return;
             }
 
-            Vector3 startVector3 = new Vector3(0.97f, 0.97f, 1);
-            Vector3 finishVector3 = new Vector3(1.03f, 1.03f, 1); 
+            Vector3 smallScale = new Vector3(0.97f, 0.97f, 1);
+            Vector3 largeScale = new Vector3(1.03f, 1.03f, 1); 
             
             // First eases down to 0.97 in half the duration, then the callback swaps in an endless
             // loop of 0.97 to 1.03 and back, each leg taking the full duration.
-            _sequenceBreath = DOTween.Sequence().Append(RectTransform.DOScale(startVector3, duration / 2));
+            _sequenceBreath = DOTween.Sequence().Append(RectTransform.DOScale(smallScale, duration / 2));
             _sequenceBreath.AppendCallback(() => {
                 // The field is replaced here, so FinishBreath kills the loop rather than the
                 // finished intro sequence.
-                _sequenceBreath = DOTween.Sequence().Append(RectTransform.DOScale(finishVector3, duration)).Insert(duration, RectTransform.DOScale(startVector3, duration)).SetLoops(-1);
+                _sequenceBreath = DOTween.Sequence().Append(RectTransform.DOScale(largeScale, duration)).Insert(duration, RectTransform.DOScale(smallScale, duration)).SetLoops(-1);
             });
         }
 
