@@ -22,12 +22,12 @@ namespace MainApplication.Views.AutoAnimations
             // Each star rises for Duration and falls for Duration, with start times staggered by
             // Step; e.g. Step 0.2 and three stars start at 0, 0.2 and 0.4.
             _sequence = DOTween.Sequence();
-            var last = 0f;
+            var startTime = 0f;
             foreach (var starsRectTransform in StartsRectTransforms)
             {
-                _sequence.Insert(last, starsRectTransform.DOAnchorPosY(FinishPosition, Duration))
-                    .Insert(last + Duration, starsRectTransform.DOAnchorPosY(StartPosition, Duration));
-                last += Step;
+                _sequence.Insert(startTime, starsRectTransform.DOAnchorPosY(FinishPosition, Duration))
+                    .Insert(startTime + Duration, starsRectTransform.DOAnchorPosY(StartPosition, Duration));
+                startTime += Step;
             }
 
             // An empty callback at Sleep stretches the loop to at least Sleep seconds, adding a

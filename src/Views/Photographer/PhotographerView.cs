@@ -51,7 +51,7 @@ namespace MainApplication.Views.Photographer
             _layerFourAnchorPosition = LayerFourRectTransform.anchoredPosition;
 
             // Each side curtain slides outward by half the chef's width.
-            var centerX = PovarRectTransform.rect.width / 2f;
+            var halfChefWidth = PovarRectTransform.rect.width / 2f;
 
             var soundController = UnitySingleton<SoundsController>.Instance;
             soundController.Play(Sounds.SoundType.SfxCurtain);
@@ -67,11 +67,11 @@ namespace MainApplication.Views.Photographer
                 })
             ).Join(
                 ShTwoOneRectTransform.DOAnchorPos(
-                    new Vector2(ShTwoOneRectTransform.anchoredPosition.x + centerX,
+                    new Vector2(ShTwoOneRectTransform.anchoredPosition.x + halfChefWidth,
                         ShTwoOneRectTransform.anchoredPosition.y),
                     Duration)
             ).Join(ShTwoTwoRectTransform.DOAnchorPos(
-                    new Vector2(ShTwoTwoRectTransform.anchoredPosition.x - centerX,
+                    new Vector2(ShTwoTwoRectTransform.anchoredPosition.x - halfChefWidth,
                         ShTwoTwoRectTransform.anchoredPosition.y),
                     Duration)
             ).Join(LayerFourRectTransform.DOAnchorPos(new Vector2(_layerFourAnchorPosition.x, _layerFourAnchorPosition.y + LayerFourRectTransform.rect.height / 4), Duration * 0.5f)).InsertCallback(Duration, () =>

@@ -39,7 +39,7 @@ namespace MainApplication.Views.Dialogs.Bonus
             base.Show();
         }
 
-        public void SetDailyDialog(RectTransform point, UiMoneyView moneyUiMoneyView, Action finish)
+        public void SetDailyDialog(RectTransform point, UiMoneyView uiMoneyView, Action finish)
         {
             var day = _prefs.DailyBonusCurrentDay % Bonuses.Count;
             _hints = Bonuses[day];
@@ -56,8 +56,8 @@ namespace MainApplication.Views.Dialogs.Bonus
             BonusText.text = "+" + _hints;
             TakeButton.enabled = true;
 
-            EventShowStart += () => moneyUiMoneyView.SetParent(BackgroundRt, false);
-            EventCloseStart += moneyUiMoneyView.ReturnDefaultParent;
+            EventShowStart += () => uiMoneyView.SetParent(BackgroundRt, false);
+            EventCloseStart += uiMoneyView.ReturnDefaultParent;
             EventCloseFinish += () =>
             {
                 _prefs.Hints += _hints;
