@@ -274,7 +274,7 @@ namespace MainApplication.Controllers
 				return;
 			ShowLamp(() => { ShowDailyBonus(HintRectTransform, MoneyBackgroundUiMoneyView); });
 		}
-		public void ShowDailyBonus(RectTransform hinTransform, UiMoneyView uiMoneyView, Action start = null, Action finish = null)
+		public void ShowDailyBonus(RectTransform hintTransform, UiMoneyView uiMoneyView, Action start = null, Action finish = null)
 		{
 			// Shows the bonus only when no daily dialog is open and the stored date has passed;
 			// start runs just before the dialog.
@@ -282,7 +282,7 @@ namespace MainApplication.Controllers
 			{
 				if (start != null)
 					start();
-				_dialogController.ShowDailyBonusDialog(hinTransform, uiMoneyView, finish);
+				_dialogController.ShowDailyBonusDialog(hintTransform, uiMoneyView, finish);
 			}
 		}
 		public void Initialized()

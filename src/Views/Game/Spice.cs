@@ -14,7 +14,7 @@ namespace MainApplication.Views.Game
         private CanvasGroup _canvasGroup;
         public System.Collections.Generic.List<Sprite> ListSpices;
         public int IdWord { get; set; }
-        public PepperView.TypeSpice GetTypeSpiceSpice { get; private set; }
+        public PepperView.TypeSpice TypeSpice { get; private set; }
 
         public RectTransform SpiceRectTransform =>
             _rectTransform ?? (_rectTransform = GetComponent<RectTransform>());
@@ -27,7 +27,7 @@ namespace MainApplication.Views.Game
 
         public void ShowSpice(PepperView.TypeSpice typeSpice)
         {
-            GetTypeSpiceSpice = typeSpice;
+            TypeSpice = typeSpice;
             SpiceImage.sprite = ListSpices[(int) typeSpice];
             _sequence = DOTween.Sequence().Append(SpiceCanvasGroup.DOFade(1f, 0.3f));
         }

@@ -312,7 +312,7 @@ namespace MainApplication.Views.Game.PizzaCooking
                 }
                 result.Append
                 (
-                    $"{spice.IdWord}!{spice.GetTypeSpiceSpice}!{spice.SpiceRectTransform.anchoredPosition.x:0.#}!{spice.SpiceRectTransform.anchoredPosition.y:0.#}"
+                    $"{spice.IdWord}!{spice.TypeSpice}!{spice.SpiceRectTransform.anchoredPosition.x:0.#}!{spice.SpiceRectTransform.anchoredPosition.y:0.#}"
                 );
             }
             return result.ToString();
